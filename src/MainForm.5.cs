@@ -12,11 +12,7 @@ using System.IO;
 using System.Diagnostics;
 using System.ServiceProcess;
 
-using CheckComboBoxForm;
 using Colposcopy.RSIP.ClassMigration;
-using Colposcopy.RSIP.ClassConfigIni;
-using DownloadThaiCitizenQR;
-using _Excel = Microsoft.Office.Interop.Excel;
 
 namespace Colposcopy
 {

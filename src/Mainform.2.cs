@@ -7,7 +7,6 @@ using System.IO;
 using System.Collections.Generic;
 using CrystalDecisions.Windows.Forms;
 using CrystalDecisions.CrystalReports.Engine;
-using CrystalDecisions.Shared;
 using System.Data.SqlClient; 
 using System.Diagnostics; 
 using System.Management;  

@@ -7,7 +7,6 @@ using DbAgent;
 using LibConfigureFile;
 using System.Management;
 using System.Linq;
-using Excel = Microsoft.Office.Interop.Excel;
 
 namespace Colposcopy
 {

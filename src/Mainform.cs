@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Globalization;
 using DbAgent;
-using Excel = Microsoft.Office.Interop.Excel;
 using System.Reflection;
 using System.Xml;
 using System.Security.Cryptography;
