@@ -7,7 +7,53 @@ namespace DbAgent
     public class CDbAgent
     {
         // SKELETON: every "throw new NotImplementedException()" below is still to be written.
-        public CDbAgent(string server, string login, string password, string database) { }
+        private readonly string m_connectionString;
+
+        public CDbAgent(string server, string login, string password, string database)
+        {
+            m_connectionString = new SqlConnectionStringBuilder
+            {
+                DataSource = server,
+                InitialCatalog = database,
+                UserID = login,
+                Password = password
+            }.ConnectionString;
+        }
+
+        // One pooled connection per call: the image copy runs on a worker thread while the UI polls.
+        private SqlCommand NewCommand(SqlConnection conn, string sql, SqlParameter[] parameters)
+        {
+            SqlCommand cmd = new SqlCommand(sql, conn) { CommandTimeout = 0 };
+            cmd.Parameters.AddRange(parameters);
+            return cmd;
+        }
+
+        private DataSet Fill(string sql, string tableName, params SqlParameter[] parameters)
+        {
+            DataSet ds = new DataSet();
+            using (SqlConnection conn = new SqlConnection(m_connectionString))
+            using (SqlDataAdapter da = new SqlDataAdapter(NewCommand(conn, sql, parameters)))
+                da.Fill(ds, tableName);
+            return ds;
+        }
+
+        private int Execute(string sql, params SqlParameter[] parameters)
+        {
+            using (SqlConnection conn = new SqlConnection(m_connectionString))
+            {
+                conn.Open();
+                return NewCommand(conn, sql, parameters).ExecuteNonQuery();
+            }
+        }
+
+        private object Scalar(string sql, params SqlParameter[] parameters)
+        {
+            using (SqlConnection conn = new SqlConnection(m_connectionString))
+            {
+                conn.Open();
+                return NewCommand(conn, sql, parameters).ExecuteScalar();
+            }
+        }
 
 
         // ---- connection / generic ----

@@ -302,7 +302,7 @@ namespace Colposcopy
                 menuFixCaptureFrame.Checked,
                 accNumPrefix,
                 bAutoGenAccNum,
-                b_norneVanView,
+                b_thaiColpoView,
                 headAlign, 
                 assistPhysician_id,
                 physicianLog_id ,

@@ -876,7 +876,17 @@ namespace Colposcopy
             }
  }
 
-       
+
+        private bool IsRectVisibleOnAnyScreen(Rectangle r)
+        {
+            foreach (Screen screen in Screen.AllScreens)
+                if (screen.WorkingArea.IntersectsWith(r))
+                    return true;
+            return false;
+        }
+
+        // SKELETON: to be written
+        private bool createXmlConfFile(string path) { throw new System.NotImplementedException(); }
     }
 
 }

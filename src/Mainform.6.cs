@@ -567,7 +567,7 @@ namespace Colposcopy
                     var state1 = DCXOBJ.DCXMSGSTATE.STATE_ERROR;
                     DCXASSOC.DCXRESULT result;
                     string assocErrMsg = "";
-                    var dcxAssoc = MeHand.requestAssoc(dcxWorkList, state1, out result, out assocErrMsg);
+                    var dcxAssoc = MeHand.requestAssoc(dcxWorkList, ref state1, out result, out assocErrMsg);
 
                     if (result == DCXASSOC.DCXRESULT.RESULT_OK)
                     {
