@@ -1,17 +1,47 @@
-// SKELETON stand-in for the rzdcxLib DICOM toolkit: to be written
+// Stands in for rzdcxLib, an outside DICOM toolkit (a Windows COM library) that cannot be had here.
+// Only the members the callers use. DCXOBJ is a DICOM data set, DCXELM one element of it.
 using System;
+using System.Collections.Generic;
 
 namespace rzdcxLib
 {
     public class DCXOBJ
     {
         public enum DCXMSGSTATE { STATE_ERROR, STATE_PENDING, STATE_SUCCESS }
-        public DCXELM getElementByTag(int tag) { throw new NotImplementedException(); }
+
+        // Keyed by tag, group << 16 | element. A sequence element's Value is the DCXOBJ of its one item.
+        private readonly Dictionary<int, DCXELM> elements = new Dictionary<int, DCXELM>();
+
+        public DCXELM getElementByTag(int tag)
+        {
+            DCXELM elm;
+            elements.TryGetValue(tag, out elm);
+            return elm;
+        }
+
+        public void insertElement(int tag, object value)
+        {
+            elements[tag] = new DCXELM { Value = value };
+        }
+
+        // The data set as findscu override keys: "gggg,eeee=value", an item's as "gggg,eeee[0].gggg,eeee=value".
+        internal IEnumerable<string> Keys(string prefix)
+        {
+            foreach (KeyValuePair<int, DCXELM> e in elements)
+            {
+                string key = prefix + (e.Key >> 16).ToString("x4") + "," + (e.Key & 0xffff).ToString("x4");
+                DCXOBJ item = e.Value.Value as DCXOBJ;
+                if (item != null)
+                    foreach (string k in item.Keys(key + "[0]."))
+                        yield return k;
+                else
+                    yield return key + "=" + e.Value.Value;
+            }
+        }
     }
-    public class DCXELM { public object Value { get; set; } }
-    public class DCXASSOC
+
+    public class DCXELM
     {
-        public enum DCXRESULT { RESULT_OK, RESULT_ERROR, RESULT_ABORT, RESULT_REJECT }
-        public object getQueryResponses() { throw new NotImplementedException(); }
+        public object Value { get; set; }
     }
 }
