@@ -1,15 +1,32 @@
 using System;
-using System.Data;
-using System.Drawing;
-using System.Windows.Forms;
-using DbAgent;
+using System.Xml;
 
 namespace MyCommon
 {
-    // SKELETON: to be written
+    /// <summary>
+    /// Reads license.xml. Read throws when the node is missing and gives null when it is empty.
+    /// </summary>
     public class CConfigureReader
     {
-        public bool Load(string path) { throw new NotImplementedException(); }
-        public string Read(string xpath) { throw new NotImplementedException(); }
+        private XmlDocument doc = new XmlDocument();
+
+        public bool Load(string path)
+        {
+            try
+            {
+                doc.Load(path);
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        public string Read(string xpath)
+        {
+            string text = doc.SelectSingleNode(xpath).InnerText;
+            return text == "" ? null : text;
+        }
     }
 }

@@ -885,8 +885,57 @@ namespace Colposcopy
             return false;
         }
 
-        // SKELETON: to be written
-        private bool createXmlConfFile(string path) { throw new System.NotImplementedException(); }
+        /// <summary>
+        /// Writes a new colposcopy.conf holding every key the program reads, with the defaults the
+        /// start-up code gives them; the server is SQL Server's default instance on this machine.
+        /// Returns false when the file cannot be written.
+        /// </summary>
+        private bool createXmlConfFile(string path)
+        {
+            string[,] keys =
+            {
+                { "server", "localhost" }, { "login", "sa" }, { "password", "" },
+                { "sqlServiceName", "MSSQL$NORNEVAN" }, { "autoSqlService", "True" },
+                { "unitid", "1" }, { "reclimit", "600" },
+                { "picwidth", "0" }, { "picheight", "0" }, { "p9width", "0" }, { "p9height", "0" },
+                { "pbigwidth", "0" }, { "pbigheight", "0" },
+                { "capture", "" }, { "enablefoot", "True" }, { "footname", "" }, { "videodevice", "" },
+                { "localAe", "MyAeTitle" }, { "targetAe", "NorneVanAe" }, { "pacsHost", "localhost" },
+                { "pacsPort", "4343" }, { "modality", "US" }, { "AccNumPrefix", "CP" },
+                { "MwlLocalAe", "DSRSVC" }, { "MwlTargetAe", "TargetAe" }, { "MwlHost", "localhost" },
+                { "MwlPort", "104" }, { "MwlModality", "US" }, { "MwlDateFormat", "yyyy-MM-dd" },
+                { "MwlNameSeperator", "^" }, { "MwlCulture", "th-TH" }, { "MwlNameFormat", "I^N^S" },
+                { "UseInternalCapture", "1" }, { "ExeCommand", "" }, { "ExeArguments", "" },
+                { "WatchVdoFolder", "" }, { "WatchImgFolder", "" }, { "VideoFilter", ".*" },
+                { "ImageFilter", ".bmp,.jpg,.jpeg,.gif,.tif,.tga" },
+                { "DetailSplit1", "0" }, { "DetailSplit2", "0" }, { "DetailWidth", "0" }, { "DetailHeight", "0" },
+                { "MainSplit1", "0" }, { "MainSplit2", "0" }, { "MainSplit3", "0" }, { "MainSplit4", "0" },
+                { "MainSplit5", "0" }, { "MultiFilePac", "True" }, { "FixSplitPanel", "False" },
+                { "FormHeight", "0" }, { "FormWidth", "0" },
+                { "bShowFileName", "True" }, { "bShowHn", "True" }, { "bShowDateTime", "True" },
+                { "TextFontName", "Arial" }, { "TextFontSize", "20" }, { "TextFontStyle", "0" },
+                { "DateColor", "Red" }, { "DateLeft", "0" }, { "DateTop", "0" },
+                { "FormPatientDatailLocation", "0,0" }, { "FormCaptureLocation", "0,0" },
+                { "FixCaptureFrame", "False" }, { "dbFormHeight", "0" }, { "dbFormWidth", "0" },
+                { "maxRow", "40" }, { "HideMwlPane", "False" }, { "MainSplit6", "0" }, { "AddPatSize", "0,0" },
+                { "AddPatV", "0" }, { "MainSplit7", "0" }, { "MainLocation", "0,0" },
+                { "AutoGenAccNum", "True" }, { "ComboLogin", "True" }, { "HeadAlignment", "Left" }
+            };
+            try
+            {
+                var doc = new System.Xml.XmlDocument();
+                doc.AppendChild(doc.CreateXmlDeclaration("1.0", "utf-8", null));
+                var config = doc.AppendChild(doc.CreateElement("colposcopy")).AppendChild(doc.CreateElement("config"));
+                for (int i = 0; i < keys.GetLength(0); i++)
+                    config.AppendChild(doc.CreateElement(keys[i, 0])).InnerText = keys[i, 1];
+                doc.Save(path);
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
     }
 
 }
