@@ -449,11 +449,12 @@ namespace SqlServerStandIn
         {
             var obj = Lex(Convert.ToString(args[0].V)).Where(k => k.Name).Select(k => k.S).ToList();
             var nw = Convert.ToString(args[1].V); var ty = args.Count > 2 ? Convert.ToString(args[2].V).ToUpperInvariant() : "OBJECT";
-            if (ty == "COLUMN" && obj.Count >= 2)
-                Exec("ALTER TABLE " + Quote(obj[obj.Count - 2]) + " RENAME COLUMN " + Quote(obj[obj.Count - 1]) + " TO " + Quote(nw));
-            else if (ty == "OBJECT" && Q("SELECT 1 FROM sqlite_master WHERE type='table' AND name=@p0 COLLATE NOCASE", obj.Last()).Count > 0)
-                Exec("ALTER TABLE " + Quote(obj.Last()) + " RENAME TO " + Quote(nw));
-            else throw Unsupported("sp_rename of '" + args[0].V + "' as " + ty);
+            var table = obj.Count >= 2 && ty == "COLUMN" ? obj[obj.Count - 2] : obj.Last();
+            if ((ty != "COLUMN" || obj.Count < 2) && (ty != "OBJECT" || Q("SELECT 1 FROM sqlite_master WHERE type='table' AND name=@p0 COLLATE NOCASE", table).Count == 0))
+                throw Unsupported("sp_rename of '" + args[0].V + "' as " + ty);
+            Triggers(table, false);
+            try { Exec("ALTER TABLE " + Quote(table) + (ty == "COLUMN" ? " RENAME COLUMN " + Quote(obj.Last()) + " TO " : " RENAME TO ") + Quote(nw)); if (ty == "OBJECT") table = nw; }
+            finally { Triggers(table, true); }
         }
 
         // ---- DDL ----
@@ -479,7 +480,10 @@ namespace SqlServerStandIn
         {
             switch (t[1].U)
             {
-                case "TABLE": AlterTable(t, 2); return;
+                case "TABLE":
+                    int i = 2; var name = ObjName(t, ref i); Triggers(name, false);
+                    try { AlterTable(t, i, name); } finally { Triggers(name, true); }
+                    return;
                 case "VIEW": View(t, 2, 1); return;
                 case "PROC": case "PROCEDURE": Proc(t, 2, 1); return;
                 case "DATABASE": case "LOGIN": case "SERVER": case "INDEX": case "USER": case "ROLE": throw Lacks("ALTER " + t[1].U);
@@ -547,6 +551,7 @@ namespace SqlServerStandIn
             }
             used.Clear();
             Exec("CREATE TABLE " + Quote(name) + " (" + string.Join(", ", defs) + ")");
+            Triggers(name, true);
         }
 
         static bool IsConStart(Tok k) => k.Is("CONSTRAINT") || k.Is("PRIMARY") || k.Is("UNIQUE") || k.Is("FOREIGN") || k.Is("CHECK");
@@ -615,9 +620,8 @@ namespace SqlServerStandIn
 
         static int ProcDefBody(string def) { ProcDef(Lex(def), out int at); return at; }
 
-        void AlterTable(List<Tok> t, int i)
+        void AlterTable(List<Tok> t, int i, string name)
         {
-            var name = ObjName(t, ref i);
             if (t[i].Is("WITH")) i += 2;   // WITH CHECK | NOCHECK
             var k = t[i];
             if (((k.Is("CHECK") || k.Is("NOCHECK")) && t[i + 1].Is("CONSTRAINT")) || k.Is("SET")) return;
@@ -731,6 +735,18 @@ namespace SqlServerStandIn
             finally { Exec("PRAGMA legacy_alter_table=OFF"); Exec("PRAGMA foreign_keys=ON"); }
         }
 
+        /// <summary>Triggers that store whatever goes into a datetime column as ISO text, as SQL Server converts it on the way in.</summary>
+        void Triggers(string table, bool make)
+        {
+            foreach (var k in new[] { "i", "u" }) Exec("DROP TRIGGER IF EXISTS " + Quote("__dt_" + k + "_" + table));
+            var cols = make ? Q("SELECT name, type FROM pragma_table_info(@p0)", table).Where(r => Col.For("", (string)r[1], null).T == 'd').ToList() : null;
+            if (cols == null || cols.Count == 0) return;
+            var body = " ON " + Quote(table) + " BEGIN UPDATE " + Quote(table) + " SET " + string.Join(", ", cols.Select(r => Quote((string)r[0])
+                + " = tsql_todate(" + Quote((string)r[0]) + ", NULL, " + (Base((string)r[1]) == "date" ? 1 : 0) + ")")) + " WHERE rowid = NEW.rowid; END";
+            Exec("CREATE TRIGGER " + Quote("__dt_i_" + table) + " AFTER INSERT" + body);
+            Exec("CREATE TRIGGER " + Quote("__dt_u_" + table) + " AFTER UPDATE OF " + string.Join(", ", cols.Select(r => Quote((string)r[0]))) + body);
+        }
+
         void Databases()
         {
             Exec("DELETE FROM temp.\"sys.databases\"");
@@ -745,6 +761,7 @@ namespace SqlServerStandIn
         static SqlErr Map(SqliteException e)
         {
             var m = Last(e.Message); Match x;
+            if (Failed != null && Failed.Message == m) { var f = Failed; Failed = null; return f; }
             if ((x = Regex.Match(m, @"^no such table: (?:main\.|temp\.)?(.+)$")).Success) return new SqlErr(208, "Invalid object name '" + x.Groups[1].Value + "'.");
             if ((x = Regex.Match(m, @"^no such column: (?:.*\.)?(.+)$")).Success) return new SqlErr(207, "Invalid column name '" + x.Groups[1].Value + "'.");
             if ((x = Regex.Match(m, "^near \"(.*)\": syntax error$")).Success) return new SqlErr(102, "Incorrect syntax near '" + x.Groups[1].Value + "'.");
@@ -765,7 +782,7 @@ namespace SqlServerStandIn
                 return new SqlErr(515, "Cannot insert the value NULL into column '" + tc[1] + "', table '" + Db + ".dbo." + tc[0] + "'; column does not allow nulls. " + verb + " fails.");
             }
             if (m.StartsWith("CHECK constraint failed: "))
-                return new SqlErr(547, "The " + verb + " statement conflicted with the CHECK constraint \"" + m.Substring(25) + "\". The conflict occurred in database \"" + Db + "\", table \"dbo." + target + "\".");
+                return new SqlErr(547, "The " + verb + " statement conflicted with the CHECK constraint \"" + (m.Substring(25).Contains(" ") ? "CK__" + target : m.Substring(25)) + "\". The conflict occurred in database \"" + Db + "\", table \"dbo." + target + "\".");
             return Map(e);
         }
 
@@ -786,7 +803,7 @@ namespace SqlServerStandIn
             if (table == null) return new SqlErr(547, "The " + verb + " statement conflicted with a FOREIGN KEY constraint.");
             var fk = Q("SELECT \"from\", \"to\" FROM pragma_foreign_key_list(@p0) WHERE id = @p1", table, id);
             string from = (string)fk[0][0], to = fk[0][1] as string ?? (string)Q("SELECT name FROM pragma_table_info(@p0) WHERE pk = 1", parent)[0][0];
-            var name = Cons(table).FirstOrDefault(k => k.Kind == "FK" && k.Cols.Contains(from, StringComparer.OrdinalIgnoreCase) && k.Ref.Equals(parent, IC))?.Name;
+            var name = Cons(table).OrderBy(k => k.Name.StartsWith("FK__")).FirstOrDefault(k => k.Kind == "FK" && k.Cols.Contains(from, StringComparer.OrdinalIgnoreCase) && k.Ref.Equals(parent, IC))?.Name;
             if (verb != "DELETE" && table.Equals(target, IC))
                 return new SqlErr(547, "The " + verb + " statement conflicted with the FOREIGN KEY constraint \"" + name + "\". The conflict occurred in database \"" + Db + "\", table \"dbo." + parent + "\", column '" + to + "'.");
             return new SqlErr(547, "The " + verb + " statement conflicted with the REFERENCE constraint \"" + name + "\". The conflict occurred in database \"" + Db + "\", table \"dbo." + table + "\", column '" + from + "'.");

@@ -282,14 +282,6 @@ CREATE TEMP VIEW ""INFORMATION_SCHEMA.ROUTINES"" AS SELECT '$db' AS ROUTINE_CATA
             byte t = d[p++]; int len;
             switch (t)
             {
-                case 0x30: type = "tinyint"; return d[p++];
-                case 0x34: type = "smallint"; p += 2; return BitConverter.ToInt16(d, p - 2);
-                case 0x38: type = "int"; p += 4; return BitConverter.ToInt32(d, p - 4);
-                case 0x7F: type = "bigint"; p += 8; return BitConverter.ToInt64(d, p - 8);
-                case 0x32: type = "bit"; return d[p++] != 0;
-                case 0x3E: type = "float"; p += 8; return BitConverter.ToDouble(d, p - 8);
-                case 0x3B: type = "real"; p += 4; return BitConverter.ToSingle(d, p - 4);
-                case 0x3D: type = "datetime"; p += 8; return Reply.DateTime(d, p - 8);
                 case 0x26: case 0x68: case 0x6D: case 0x6E: case 0x6F: case 0x24:
                     int ml = d[p++]; len = d[p++]; p += len;
                     type = t == 0x68 ? "bit" : t == 0x6D ? "float" : t == 0x6E ? "money" : t == 0x6F ? "datetime" : t == 0x24 ? "uniqueidentifier"

@@ -41,7 +41,7 @@ namespace SqlServerStandIn
                 }
                 switch (k.K)
                 {
-                    case K.Str: o.Append(' ').Append(Lit(NormDate(k.S))); continue;
+                    case K.Str: o.Append(' ').Append(Lit(Compared(t, i, a, b) ? NormDate(k.S) : k.S)); continue;
                     case K.Var: o.Append(' ').Append(VarSql(k.S)); continue;
                     case K.Sym:
                         if (k.Is("(")) { int e = Close(t, i, b); o.Append(" (").Append(X(t, i + 1, e)).Append(" )"); i = e; continue; }
@@ -85,6 +85,12 @@ namespace SqlServerStandIn
             if (limit != null) o.Append(" LIMIT ").Append(limit);
             return o.ToString();
         }
+
+        static readonly HashSet<string> Cmp = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "=", "<", ">", "<=", ">=", "<>", "!=", "BETWEEN" };
+
+        /// <summary>Whether the literal at i is compared (a date literal then compares like a datetime).</summary>
+        static bool Compared(List<Tok> t, int i, int a, int b) => (i > a && Cmp.Contains(t[i - 1].S)) || (i + 1 < b && Cmp.Contains(t[i + 1].S))
+            || (i - 3 >= a && t[i - 1].Is("AND") && t[i - 3].Is("BETWEEN"));
 
         string VarSql(string s)
         {
@@ -138,6 +144,8 @@ namespace SqlServerStandIn
                 case "DB_ID": Databases(); return g.Count == 0 ? "(SELECT database_id FROM \"sys.databases\" WHERE name = " + Lit(Db) + ")"
                         : "(SELECT database_id FROM \"sys.databases\" WHERE name = " + A(0) + ")";
                 case "NEWID": return "tsql_newid()";
+                case "REPLICATE": return "replace(hex(zeroblob(" + A(1) + ")),'00'," + A(0) + ")";
+                case "SPACE": return "replace(hex(zeroblob(" + A(0) + ")),'00',' ')";
             }
             return null;
         }

@@ -273,69 +273,64 @@ namespace SqlServerStandIn
 
         public static void RegisterFunctions()
         {
-            foreach (var t in typeof(Tsql).GetNestedTypes(System.Reflection.BindingFlags.NonPublic)) SqliteFunction.RegisterFunction(t);
+            foreach (var t in typeof(Tsql).GetNestedTypes(System.Reflection.BindingFlags.NonPublic))
+                if (t.IsSubclassOf(typeof(Fn))) SqliteFunction.RegisterFunction(t);
         }
 
-        static bool Null(object[] a) { foreach (var x in a) if (x == null || x is DBNull) return true; return false; }
+        /// <summary>The error a function gave SQLite last (SQLite passes on only its text).</summary>
+        [ThreadStatic] public static SqlErr Failed;
 
-        [SqliteFunction(Name = "tsql_datepart", Arguments = 2, FuncType = FunctionType.Scalar)]
-        sealed class FDatePart : SqliteFunction { public override object Invoke(object[] a) => Null(a) ? null : (object)DatePart((string)a[0], D(a[1])); }
-        [SqliteFunction(Name = "tsql_dateadd", Arguments = 3, FuncType = FunctionType.Scalar)]
-        sealed class FDateAdd : SqliteFunction { public override object Invoke(object[] a) => Null(a) ? null : Iso(DateAdd((string)a[0], Convert.ToInt64(a[1]), D(a[2]))); }
-        [SqliteFunction(Name = "tsql_datediff", Arguments = 3, FuncType = FunctionType.Scalar)]
-        sealed class FDateDiff : SqliteFunction { public override object Invoke(object[] a) => Null(a) ? null : (object)DateDiff((string)a[0], D(a[1]), D(a[2])); }
-        [SqliteFunction(Name = "tsql_todate", Arguments = 3, FuncType = FunctionType.Scalar)]
-        sealed class FToDate : SqliteFunction
+        /// <summary>A function SQLite calls; null in its first Req arguments gives null, an error fails the statement.</summary>
+        abstract class Fn : SqliteFunction
         {
+            protected virtual int Req => int.MaxValue;
+            protected abstract object Call(object[] a);
             public override object Invoke(object[] a)
             {
-                if (a[0] == null || a[0] is DBNull) return null;
-                var d = Date(a[0], a[1] is DBNull || a[1] == null ? null : Convert.ToString(a[1], CultureInfo.InvariantCulture)).Value;
-                return Iso(Convert.ToInt64(a[2]) == 1 ? d.Date : d);
+                for (int i = 0; i < a.Length && i < Req; i++) if (a[i] == null || a[i] is DBNull) return null;
+                try { return Call(a); }
+                catch (Exception e) { return Failed = e as SqlErr ?? new SqlErr(245, e.Message); }
             }
         }
-        [SqliteFunction(Name = "tsql_datestr", Arguments = 2, FuncType = FunctionType.Scalar)]
-        sealed class FDateStr : SqliteFunction { public override object Invoke(object[] a) => Null(a) ? null : DateText(a[0], Convert.ToString(a[1], CultureInfo.InvariantCulture)); }
-        [SqliteFunction(Name = "tsql_objname", Arguments = 1, FuncType = FunctionType.Scalar)]
-        sealed class FObjName : SqliteFunction
+
+        static string S(object v) => v == null || v is DBNull ? null : Convert.ToString(v, CultureInfo.InvariantCulture);
+
+        [SqliteFunction(Name = "tsql_datepart", Arguments = 2)] sealed class FDatePart : Fn { protected override object Call(object[] a) => DatePart(S(a[0]), D(a[1])); }
+        [SqliteFunction(Name = "tsql_dateadd", Arguments = 3)] sealed class FDateAdd : Fn { protected override object Call(object[] a) => Iso(DateAdd(S(a[0]), Convert.ToInt64(a[1]), D(a[2]))); }
+        [SqliteFunction(Name = "tsql_datediff", Arguments = 3)] sealed class FDateDiff : Fn { protected override object Call(object[] a) => DateDiff(S(a[0]), D(a[1]), D(a[2])); }
+        [SqliteFunction(Name = "tsql_datestr", Arguments = 2)] sealed class FDateStr : Fn { protected override object Call(object[] a) => DateText(a[0], S(a[1])); }
+        [SqliteFunction(Name = "tsql_datalength", Arguments = 1)]
+        sealed class FDataLength : Fn { protected override object Call(object[] a) => a[0] is byte[] b ? b.Length : a[0] is string s ? 2L * s.Length : S(a[0]).Length; }
+        [SqliteFunction(Name = "tsql_newid", Arguments = 0)] sealed class FNewId : Fn { protected override object Call(object[] a) => Guid.NewGuid().ToString().ToUpperInvariant(); }
+        [SqliteFunction(Name = "tsql_todate", Arguments = 3)]
+        sealed class FToDate : Fn
         {
-            public override object Invoke(object[] a)
+            protected override int Req => 1;
+            protected override object Call(object[] a) { var d = Date(a[0], S(a[1])).Value; return Iso(Convert.ToInt64(a[2]) == 1 ? d.Date : d); }
+        }
+        [SqliteFunction(Name = "tsql_objname", Arguments = 1)]
+        sealed class FObjName : Fn { protected override object Call(object[] a) { var t = Lex(S(a[0])); int i = 0; return t.Count == 0 ? "" : ObjName(t, ref i); } }
+        [SqliteFunction(Name = "tsql_charindex", Arguments = 3)]
+        sealed class FCharIndex : Fn
+        {
+            protected override int Req => 2;
+            protected override object Call(object[] a)
             {
-                if (Null(a)) return null;
-                var t = Lex(Convert.ToString(a[0])); int i = 0;
-                return t.Count == 0 ? "" : ObjName(t, ref i);
+                int st = a[2] == null || a[2] is DBNull ? 0 : Math.Max(0, Convert.ToInt32(a[2]) - 1); var s = S(a[1]);
+                return st >= s.Length ? 0L : s.IndexOf(S(a[0]), st, StringComparison.OrdinalIgnoreCase) + 1L;
             }
         }
-        [SqliteFunction(Name = "tsql_datalength", Arguments = 1, FuncType = FunctionType.Scalar)]
-        sealed class FDataLength : SqliteFunction
+        [SqliteFunction(Name = "tsql_int", Arguments = 1)]
+        sealed class FInt : Fn
         {
-            public override object Invoke(object[] a) => Null(a) ? null : a[0] is byte[] b ? b.Length : a[0] is string s ? 2L * s.Length : (object)Convert.ToString(a[0], CultureInfo.InvariantCulture).Length;
-        }
-        [SqliteFunction(Name = "tsql_charindex", Arguments = 3, FuncType = FunctionType.Scalar)]
-        sealed class FCharIndex : SqliteFunction
-        {
-            public override object Invoke(object[] a)
+            protected override object Call(object[] a)
             {
-                if (a[0] == null || a[0] is DBNull || a[1] == null || a[1] is DBNull) return null;
-                int st = a[2] is DBNull || a[2] == null ? 0 : Math.Max(0, Convert.ToInt32(a[2]) - 1);
-                var s = Convert.ToString(a[1]);
-                return st >= s.Length ? 0L : s.IndexOf(Convert.ToString(a[0]), st, StringComparison.OrdinalIgnoreCase) + 1L;
-            }
-        }
-        [SqliteFunction(Name = "tsql_int", Arguments = 1, FuncType = FunctionType.Scalar)]
-        sealed class FInt : SqliteFunction
-        {
-            public override object Invoke(object[] a)
-            {
-                if (Null(a)) return null;
-                if (a[0] is long || a[0] is int) return a[0];
+                if (a[0] is long) return a[0];
                 if (a[0] is double d) return (long)Math.Truncate(d);
-                if (long.TryParse(Convert.ToString(a[0]).Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out var l)) return l;
+                if (long.TryParse(S(a[0]).Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out var l)) return l;
                 throw new SqlErr(245, "Conversion failed when converting the nvarchar value '" + a[0] + "' to data type int.");
             }
         }
-        [SqliteFunction(Name = "tsql_newid", Arguments = 0, FuncType = FunctionType.Scalar)]
-        sealed class FNewId : SqliteFunction { public override object Invoke(object[] a) => Guid.NewGuid().ToString().ToUpperInvariant(); }
     }
 
     /// <summary>Splits a batch into statements. T-SQL needs no semicolons, so a statement ends where the next one starts.</summary>
@@ -414,10 +409,11 @@ namespace SqlServerStandIn
                 if (k.Is(";")) break;
                 if (k.K != K.Word) continue;
                 if (k.Is("VALUES")) seenRows = true;
-                if (!Starters.Contains(k.S)) continue;
+                if (!Starters.Contains(k.S) || cases > 0) continue;
                 var prev = t[p - 1];
                 if (k.Is("ELSE") || k.Is("END")) break;
-                if (prev.Is("ON") || prev.Is("FOR") || prev.Is("AFTER") || prev.Is("OF") || prev.Is("GRANT") || prev.Is("DENY") || prev.Is("REVOKE")) continue;
+                if (prev.Is("GRANT") || prev.Is("DENY") || prev.Is("REVOKE") || ((k.Is("DELETE") || k.Is("UPDATE") || k.Is("INSERT"))
+                    && (prev.Is("ON") || prev.Is("FOR") || prev.Is("AFTER") || prev.Is("OF")))) continue;
                 if (k.Is("SET") && (prev.Is("DELETE") || prev.Is("UPDATE")) && t[p - 2].Is("ON")) continue;
                 if (k.Is("SET") && ((first == "UPDATE" && !seenSet) || first == "ALTER")) { seenSet = true; continue; }
                 if (k.Is("SELECT") && (prev.Is("UNION") || prev.Is("ALL") || prev.Is("EXCEPT") || prev.Is("INTERSECT") || (first == "INSERT" && !seenRows)))
