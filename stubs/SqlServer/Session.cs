@@ -76,7 +76,7 @@ namespace SqlServerStandIn
             catch (Return) { return true; }
             catch (Exception e)
             {
-                var x = e as SqlErr ?? (e is SqliteException s ? Map(s) : new SqlErr(50000, e.Message));
+                var x = e as SqlErr ?? (e is SqliteException s ? Map(s) : new SqlErr(e is OverflowException ? 8115 : e is FormatException || e is InvalidCastException ? 245 : 50000, e.Message));
                 W.Error(x.Number, x.Class, x.Message);
                 W.Done(doneToken, 2, 0, 0);
                 return false;
@@ -94,11 +94,7 @@ namespace SqlServerStandIn
                 else if (n.Else != null) Run(n.Else);
                 return;
             }
-            try { Stmt(n.T); }
-            catch (SqliteException e) { throw Map(e); }
-            catch (FormatException e) { throw new SqlErr(245, "Conversion failed: " + e.Message); }
-            catch (InvalidCastException e) { throw new SqlErr(245, "Conversion failed: " + e.Message); }
-            catch (OverflowException e) { throw new SqlErr(8115, "Arithmetic overflow error: " + e.Message); }
+            Stmt(n.T);
         }
 
         void Stmt(List<Tok> t)
@@ -122,19 +118,14 @@ namespace SqlServerStandIn
                 case "ROLLBACK": Tran(8); Done(0, 0, 0); return;
                 case "RETURN": throw new Return(t.Count > 1 ? (int)Convert.ToInt64(Eval(t, 1, t.Count)) : 0);
                 case "PRINT": W.Error(0, 0, Convert.ToString(Eval(t, 1, t.Count), CultureInfo.InvariantCulture), true); return;
-                case "RAISERROR":
-                    {
-                        var g = Split(t, 2, Close(t, 1, t.Count));
-                        var msg = Convert.ToString(Eval(t, g[0][0], g[0][1]), CultureInfo.InvariantCulture);
-                        var cls = g.Count > 1 ? (byte)Convert.ToInt32(Eval(t, g[1][0], g[1][1])) : (byte)16;
-                        if (cls < 11) { W.Error(50000, cls, msg, true); return; }
-                        throw new SqlErr(50000, msg, cls);
-                    }
-                case "THROW":
-                    {
-                        var g = Split(t, 1, t.Count);
-                        if (g.Count < 2) throw Unsupported("THROW without arguments");
-                        throw new SqlErr((int)Convert.ToInt64(Eval(t, g[0][0], g[0][1])), Convert.ToString(Eval(t, g[1][0], g[1][1])));
+                case "RAISERROR": case "THROW":
+                    {   // RAISERROR (msg, severity, state) | THROW number, msg, state
+                        var g = f == "THROW" ? Split(t, 1, t.Count) : Split(t, 2, Close(t, 1, t.Count));
+                        if (g.Count < 2) throw Unsupported(f + " without arguments");
+                        var a = g.Select(x => Convert.ToString(Eval(t, x[0], x[1]), CultureInfo.InvariantCulture)).ToList();
+                        var e = f == "THROW" ? new SqlErr(int.Parse(a[0]), a[1]) : new SqlErr(50000, a[0], byte.Parse(a[1]));
+                        if (e.Class >= 11) throw e;
+                        W.Error(e.Number, e.Class, e.Message, true); return;
                     }
                 case "GRANT": case "DENY": case "REVOKE": throw Lacks("logins and permissions (" + f + ")");
                 case "BACKUP": case "RESTORE": case "DBCC": case "RECONFIGURE": case "KILL": case "SHUTDOWN": case "CHECKPOINT": throw Lacks(f);
@@ -239,18 +230,12 @@ namespace SqlServerStandIn
                 if (!t[2].Is("=")) throw new SqlErr(102, "Incorrect syntax near '" + t[2].S + "'.");
                 Assign(n, Eval(t, 3, t.Count)); return;
             }
-            var opt = t[1].U; bool off = t[t.Count - 1].Is("OFF");
-            switch (opt)
-            {
-                case "NOCOUNT": nocount = !off; return;
-                case "ANSI_NULLS": case "QUOTED_IDENTIFIER": case "ANSI_PADDING": case "ANSI_WARNINGS": case "ARITHABORT": case "CONCAT_NULL_YIELDS_NULL":
-                case "NUMERIC_ROUNDABORT": case "XACT_ABORT": case "DATEFORMAT": case "DATEFIRST": case "LANGUAGE": case "TRANSACTION": case "LOCK_TIMEOUT":
-                case "DEADLOCK_PRIORITY": case "IDENTITY_INSERT": case "TEXTSIZE": case "ANSI_NULL_DFLT_ON": case "CURSOR_CLOSE_ON_COMMIT": case "NO_BROWSETABLE":
-                case "ANSI_DEFAULTS": case "IMPLICIT_TRANSACTIONS": case "FMTONLY": case "NOEXEC": case "PARSEONLY": case "STATISTICS": case "ROWCOUNT":
-                    if (off || (opt != "IMPLICIT_TRANSACTIONS" && opt != "FMTONLY" && opt != "NOEXEC" && opt != "PARSEONLY" && opt != "STATISTICS" && opt != "ROWCOUNT")
-                        || (opt == "ROWCOUNT" && t[2].S == "0")) return;
-                    break;
-            }
+            var opt = t[1].U; bool off = t[t.Count - 1].Is("OFF") || (opt == "ROWCOUNT" && t[2].S == "0");
+            if (opt == "NOCOUNT") { nocount = !off; return; }
+            // options that change nothing SQLite does; those that would (FMTONLY ON, ROWCOUNT n, …) are refused
+            if (Regex.IsMatch(opt, "^(ANSI_NULLS|QUOTED_IDENTIFIER|ANSI_PADDING|ANSI_WARNINGS|ARITHABORT|CONCAT_NULL_YIELDS_NULL|NUMERIC_ROUNDABORT|XACT_ABORT|"
+                + "DATEFORMAT|DATEFIRST|LANGUAGE|TRANSACTION|LOCK_TIMEOUT|DEADLOCK_PRIORITY|IDENTITY_INSERT|TEXTSIZE|ANSI_NULL_DFLT_ON|CURSOR_CLOSE_ON_COMMIT|"
+                + "NO_BROWSETABLE|ANSI_DEFAULTS)$") || (off && Regex.IsMatch(opt, "^(IMPLICIT_TRANSACTIONS|FMTONLY|NOEXEC|PARSEONLY|STATISTICS|ROWCOUNT)$"))) return;
             throw Unsupported("SET " + string.Join(" ", t.Skip(1).Select(k => k.S)));
         }
 
@@ -288,22 +273,8 @@ namespace SqlServerStandIn
         }
 
         /// <summary>The value as SQLite stores it: datetimes as ISO text, booleans as 0/1.</summary>
-        static object Bind(object v)
-        {
-            switch (v)
-            {
-                case null: return DBNull.Value;
-                case DateTime d: return Iso(d);
-                case bool b: return b ? 1L : 0L;
-                case decimal m: return (double)m;
-                case float f: return (double)f;
-                case Guid g: return g.ToString().ToUpperInvariant();
-                case int i: return (long)i;
-                case short s: return (long)s;
-                case byte y: return (long)y;
-            }
-            return v;
-        }
+        static object Bind(object v) => v == null ? DBNull.Value : v is DateTime d ? Iso(d) : v is bool b ? (b ? 1L : 0L) : v is decimal || v is float ? Convert.ToDouble(v)
+            : v is Guid g ? g.ToString().ToUpperInvariant() : v is int || v is short || v is byte ? Convert.ToInt64(v) : v;
 
         object Eval(List<Tok> t, int a, int b) => EvalSql(Sql(t, a, b));
 
