@@ -1,0 +1,440 @@
+-- Creates the Colposcopy database at the current schema version (12.0: text columns nvarchar,
+-- pictures varbinary(max)). Run with sqlcmd -i Colposcopy.sql, or give it to the stand-in.
+CREATE DATABASE Colposcopy COLLATE Thai_CI_AS
+GO
+USE Colposcopy
+GO
+
+CREATE TABLE Physician (
+    Physician_ID int IDENTITY(1,1) NOT NULL CONSTRAINT PK_Physician PRIMARY KEY,
+    Initial nvarchar(30) NULL,
+    FirstName nvarchar(100) NULL,
+    LastName nvarchar(100) NULL,
+    PositionDes nvarchar(100) NULL,
+    Login nvarchar(50) NULL,
+    Password nvarchar(50) NULL,
+    AuthorizeCode nvarchar(50) NULL,
+    HomeAddr nvarchar(255) NULL,
+    HomeTel nvarchar(50) NULL,
+    MobileTel nvarchar(50) NULL,
+    OfficeTel nvarchar(50) NULL,
+    Email nvarchar(100) NULL,
+    bAdmin bit NOT NULL DEFAULT 0,
+    bHideProcess bit NOT NULL DEFAULT 0,
+    bHideList bit NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE Patient (
+    Patient_ID int IDENTITY(1,1) NOT NULL CONSTRAINT PK_Patient PRIMARY KEY,
+    Initial nvarchar(30) NULL,
+    FirstName nvarchar(100) NOT NULL,
+    LastName nvarchar(100) NOT NULL,
+    Sex nvarchar(20) NULL,
+    BirthDate datetime NULL,
+    HN nvarchar(20) NULL,
+    IdCard nvarchar(20) NULL
+)
+GO
+CREATE UNIQUE INDEX IX_Patient ON Patient (FirstName, LastName)
+GO
+
+-- A patient in a physician's account.
+CREATE TABLE PatientLog (
+    PatientLog_ID int IDENTITY(1,1) NOT NULL CONSTRAINT PK_PatientLog PRIMARY KEY,
+    Physician_ID int NOT NULL CONSTRAINT FK_PatientLog_Physician REFERENCES Physician (Physician_ID),
+    Patient_ID int NOT NULL CONSTRAINT FK_PatientLog_Patient REFERENCES Patient (Patient_ID),
+    bEnableAuthCode bit NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE Status (
+    Status_id int IDENTITY(1,1) NOT NULL CONSTRAINT PK_Status PRIMARY KEY,
+    StatusDes nvarchar(50) NULL
+)
+GO
+INSERT INTO Status (StatusDes) VALUES (N'Waiting')
+INSERT INTO Status (StatusDes) VALUES (N'Contacted')
+INSERT INTO Status (StatusDes) VALUES (N'Done')
+INSERT INTO Status (StatusDes) VALUES (N'Cancelled')
+GO
+
+CREATE TABLE ReminderLog (
+    ReminderLog_ID int IDENTITY(1,1) NOT NULL CONSTRAINT PK_ReminderLog PRIMARY KEY,
+    Patient_ID int NOT NULL CONSTRAINT FK_ReminderLog_Patient REFERENCES Patient (Patient_ID),
+    Physician_ID int NULL,
+    Note nvarchar(255) NULL,
+    NoteDateTime datetime NULL,
+    DueDateTime datetime NULL,
+    Status_ID int NULL CONSTRAINT FK_ReminderLog_Status REFERENCES Status (Status_id)
+)
+GO
+
+-- Station: organisation (hospital), site (branch) and unit.
+CREATE TABLE InstallOrganize (
+    InstallOrganize_id int IDENTITY(1,1) NOT NULL CONSTRAINT PK_InstallOrganize PRIMARY KEY,
+    OrganizeName nvarchar(255) NULL,
+    Addr nvarchar(255) NULL,
+    ReportLine1 nvarchar(255) NULL,
+    ReportLine2 nvarchar(255) NULL,
+    Logo varbinary(max) NULL,
+    Version nvarchar(50) NULL
+)
+GO
+CREATE TABLE InstallSite (
+    InstallSite_id int IDENTITY(1,1) NOT NULL CONSTRAINT PK_InstallSite PRIMARY KEY,
+    SiteName nvarchar(255) NULL,
+    SiteAddr nvarchar(255) NULL
+)
+GO
+CREATE TABLE InstallUnit (
+    InstallUnit_id int IDENTITY(1,1) NOT NULL CONSTRAINT PK_InstallUnit PRIMARY KEY,
+    UnitName nvarchar(100) NULL,
+    Location nvarchar(255) NULL,
+    InstallOrganize_id int NULL CONSTRAINT FK_InstallUnit_InstallOrganize REFERENCES InstallOrganize (InstallOrganize_id),
+    InstallSite_id int NULL CONSTRAINT FK_InstallUnit_InstallSite REFERENCES InstallSite (InstallSite_id)
+)
+GO
+INSERT INTO InstallOrganize (OrganizeName, Addr, ReportLine1, ReportLine2) VALUES (N'Hospital', N'', N'', N'')
+INSERT INTO InstallSite (SiteName, SiteAddr) VALUES (N'Main site', N'')
+INSERT INTO InstallUnit (UnitName, Location, InstallOrganize_id, InstallSite_id) VALUES (N'Colposcopy 1', N'', 1, 1)
+GO
+
+-- Master lists.
+CREATE TABLE Margin (Margin_id int IDENTITY(1,1) NOT NULL CONSTRAINT PK_Margin PRIMARY KEY, Des nvarchar(255) NULL)
+CREATE TABLE Colour (Colour_id int IDENTITY(1,1) NOT NULL CONSTRAINT PK_Colour PRIMARY KEY, Des nvarchar(255) NULL)
+CREATE TABLE Vessels (Vessels_id int IDENTITY(1,1) NOT NULL CONSTRAINT PK_Vessels PRIMARY KEY, Des nvarchar(255) NULL)
+CREATE TABLE Iodine (Iodine_id int IDENTITY(1,1) NOT NULL CONSTRAINT PK_Iodine PRIMARY KEY, Des nvarchar(255) NULL)
+CREATE TABLE Anatomy (Anatomy_id int IDENTITY(1,1) NOT NULL CONSTRAINT PK_Anatomy PRIMARY KEY, AnatomyName nvarchar(100) NULL)
+CREATE TABLE tZoneType (tZoneType_id int IDENTITY(1,1) NOT NULL CONSTRAINT PK_tZoneType PRIMARY KEY, Des nvarchar(max) NULL)
+CREATE TABLE Cytology (Cytology_id int IDENTITY(1,1) NOT NULL CONSTRAINT PK_Cytology PRIMARY KEY, CytologyItems nvarchar(255) NULL)
+CREATE TABLE Contraception (Contraception_Id int IDENTITY(1,1) NOT NULL CONSTRAINT PK_Contraception PRIMARY KEY, ContraceptionItems nvarchar(255) NULL)
+CREATE TABLE Gynecologic (Gynecologic_Id int IDENTITY(1,1) NOT NULL CONSTRAINT PK_Gynecologic PRIMARY KEY, GynecologicItems nvarchar(255) NULL)
+CREATE TABLE Histology (Histology_Id int IDENTITY(1,1) NOT NULL CONSTRAINT PK_Histology PRIMARY KEY, HistologyItems nvarchar(255) NULL)
+CREATE TABLE Initial (InitialID int IDENTITY(1,1) NOT NULL CONSTRAINT PK_Initial PRIMARY KEY, Initial nvarchar(30) NULL)
+CREATE TABLE InitialPatient (InitialID int IDENTITY(1,1) NOT NULL CONSTRAINT PK_InitialPatient PRIMARY KEY, Initial nvarchar(30) NULL)
+CREATE TABLE SexPatient (SexId int IDENTITY(1,1) NOT NULL CONSTRAINT PK_SexPatient PRIMARY KEY, Sex nvarchar(20) NULL)
+GO
+-- Reid colposcopic index scores.
+INSERT INTO Margin (Des) VALUES (N'0: Condylomatous or micropapillary contour, indistinct, feathered margins, satellite lesions')
+INSERT INTO Margin (Des) VALUES (N'1: Regular-shaped, symmetrical lesions with smooth, straight outlines')
+INSERT INTO Margin (Des) VALUES (N'2: Rolled, peeling edges, internal demarcation between areas of differing appearance')
+INSERT INTO Colour (Des) VALUES (N'0: Shiny, snow-white, indistinct or transparent acetowhitening')
+INSERT INTO Colour (Des) VALUES (N'1: Intermediate shade, shiny grey-white')
+INSERT INTO Colour (Des) VALUES (N'2: Dull, oyster-white, grey')
+INSERT INTO Vessels (Des) VALUES (N'0: Fine calibre, closely spaced, uniform vessels')
+INSERT INTO Vessels (Des) VALUES (N'1: Absent surface vessels')
+INSERT INTO Vessels (Des) VALUES (N'2: Well-defined coarse punctation or mosaic, sharply demarcated')
+INSERT INTO Iodine (Des) VALUES (N'0: Positive iodine uptake, mahogany brown')
+INSERT INTO Iodine (Des) VALUES (N'1: Partial iodine uptake, variegated')
+INSERT INTO Iodine (Des) VALUES (N'2: Negative iodine uptake of a significant lesion, mustard yellow')
+INSERT INTO Anatomy (AnatomyName) VALUES (N'Cervix')
+INSERT INTO Anatomy (AnatomyName) VALUES (N'Vagina')
+INSERT INTO Anatomy (AnatomyName) VALUES (N'Vulva')
+INSERT INTO tZoneType (Des) VALUES (N'1:Completely ectocervical, fully visible, small or large.')
+INSERT INTO tZoneType (Des) VALUES (N'2:Has endocervical component, fully visible, may have ectocervical component which may be small or large.')
+INSERT INTO tZoneType (Des) VALUES (N'3:Has endocervical component, is not fully visible, may have ectocervical component which may be small or large.')
+INSERT INTO Cytology (CytologyItems) VALUES (N'NILM')
+INSERT INTO Cytology (CytologyItems) VALUES (N'ASC-US')
+INSERT INTO Cytology (CytologyItems) VALUES (N'ASC-H')
+INSERT INTO Cytology (CytologyItems) VALUES (N'LSIL')
+INSERT INTO Cytology (CytologyItems) VALUES (N'HSIL')
+INSERT INTO Cytology (CytologyItems) VALUES (N'AGC')
+INSERT INTO Contraception (ContraceptionItems) VALUES (N'None')
+INSERT INTO Contraception (ContraceptionItems) VALUES (N'Pill')
+INSERT INTO Contraception (ContraceptionItems) VALUES (N'Injection')
+INSERT INTO Contraception (ContraceptionItems) VALUES (N'IUD')
+INSERT INTO Contraception (ContraceptionItems) VALUES (N'Condom')
+INSERT INTO Contraception (ContraceptionItems) VALUES (N'Tubal sterilization')
+INSERT INTO Gynecologic (GynecologicItems) VALUES (N'None')
+INSERT INTO Gynecologic (GynecologicItems) VALUES (N'LEEP')
+INSERT INTO Gynecologic (GynecologicItems) VALUES (N'Cone biopsy')
+INSERT INTO Gynecologic (GynecologicItems) VALUES (N'Cryotherapy')
+INSERT INTO Gynecologic (GynecologicItems) VALUES (N'Hysterectomy')
+INSERT INTO Histology (HistologyItems) VALUES (N'Normal')
+INSERT INTO Histology (HistologyItems) VALUES (N'Cervicitis')
+INSERT INTO Histology (HistologyItems) VALUES (N'CIN 1')
+INSERT INTO Histology (HistologyItems) VALUES (N'CIN 2')
+INSERT INTO Histology (HistologyItems) VALUES (N'CIN 3')
+INSERT INTO Histology (HistologyItems) VALUES (N'Carcinoma')
+INSERT INTO Initial (Initial) VALUES (N'Dr.')
+INSERT INTO Initial (Initial) VALUES (N'Prof.')
+INSERT INTO InitialPatient (Initial) VALUES (N'Mrs.')
+INSERT INTO InitialPatient (Initial) VALUES (N'Miss')
+INSERT INTO InitialPatient (Initial) VALUES (N'Ms.')
+INSERT INTO SexPatient (Sex) VALUES (N'Female')
+INSERT INTO SexPatient (Sex) VALUES (N'Male')
+GO
+
+-- One row per visit (examination).
+CREATE TABLE PatientLogDetail (
+    PatientLogDetail_ID int IDENTITY(1,1) NOT NULL CONSTRAINT PK_PatientLogDetail PRIMARY KEY,
+    Patient_ID int NOT NULL CONSTRAINT FK_PatientLogDetail_Patient REFERENCES Patient (Patient_ID),
+    PatientLog_ID int NULL,
+    Physician_ID int NULL,
+    InstallUnit_id int NULL,
+    VisitDateTime datetime NULL,
+    ReferBy nvarchar(255) NULL,
+    ReasonForVisit nvarchar(255) NULL,
+    ProblemArea nvarchar(255) NULL,
+    Cytology_id int NULL,
+    Contraception_Id int NULL,
+    Gynecologic_Id int NULL,
+    Histology_Id int NULL,
+    PartnerSmoker tinyint NULL,
+    UnknowMenDate tinyint NULL,
+    Menopause tinyint NULL,
+    CesareanSection tinyint NULL,
+    BiopsyTakenPcs tinyint NULL,
+    PhysicianAssistID int NULL
+)
+GO
+
+CREATE TABLE ColpoAssessment (
+    ColpoAssessment_ID int IDENTITY(1,1) NOT NULL CONSTRAINT PK_ColpoAssessment PRIMARY KEY,
+    PatientLogDetail_ID int NOT NULL CONSTRAINT FK_ColpoAssessment_PatientLogDetail REFERENCES PatientLogDetail (PatientLogDetail_ID),
+    Anatomy_id int NULL CONSTRAINT FK_ColpoAssessment_Anatomy REFERENCES Anatomy (Anatomy_id),
+    Margin_id int NULL CONSTRAINT FK_ColpoAssessment_Margin REFERENCES Margin (Margin_id),
+    Colour_id int NULL CONSTRAINT FK_ColpoAssessment_Colour REFERENCES Colour (Colour_id),
+    Vessels_id int NULL CONSTRAINT FK_ColpoAssessment_Vessels REFERENCES Vessels (Vessels_id),
+    Iodine_id int NULL CONSTRAINT FK_ColpoAssessment_Iodine REFERENCES Iodine (Iodine_id),
+    tZoneType_id int NULL CONSTRAINT FK_ColpoAssessment_TzoneType REFERENCES tZoneType (tZoneType_id),
+    Pic1 varbinary(max) NULL,
+    Pic2 varbinary(max) NULL
+)
+GO
+
+CREATE TABLE ImageList (
+    ImageList_ID int IDENTITY(1,1) NOT NULL CONSTRAINT PK_ImageList PRIMARY KEY,
+    PatientLogDetail_ID int NOT NULL CONSTRAINT FK_ImageList_PatientLogDetail REFERENCES PatientLogDetail (PatientLogDetail_ID),
+    Picture varbinary(max) NULL
+)
+GO
+
+-- Video clip files referenced by a visit.
+CREATE TABLE ClipLog (
+    ClipLog_ID int IDENTITY(1,1) NOT NULL CONSTRAINT PK_ClipLog PRIMARY KEY,
+    PatientLogDetail_ID int NOT NULL CONSTRAINT FK_ClipLog_PatientLogDetail REFERENCES PatientLogDetail (PatientLogDetail_ID),
+    ClipFileName nvarchar(260) NULL
+)
+GO
+
+CREATE TABLE PhysicianLog (
+    PhysicianLog_ID int IDENTITY(1,1) NOT NULL CONSTRAINT PK_PhysicianLog PRIMARY KEY,
+    Physician_ID int NULL,
+    LoginDateTime datetime NULL,
+    LogoutDateTime datetime NULL
+)
+GO
+CREATE TABLE PhysicianLogDetail (
+    PhysicianLogDetail_ID int IDENTITY(1,1) NOT NULL CONSTRAINT PK_PhysicianLogDetail PRIMARY KEY,
+    PhysicianLog_ID int NULL,
+    Patient_ID int NULL,
+    PatientLogDetail_ID int NULL,
+    ActionDes nvarchar(100) NULL,
+    ActionTime nvarchar(8) NULL
+)
+GO
+
+-- Views.
+CREATE VIEW ViewPatientLog AS
+SELECT l.Physician_ID AS Physician_id, l.PatientLog_ID, p.Patient_ID, p.Initial, p.FirstName, p.LastName,
+       p.BirthDate, p.Sex, p.HN, p.IdCard,
+       (SELECT COUNT(*) FROM PatientLogDetail d WHERE d.Patient_ID = p.Patient_ID) AS NumVisit,
+       (SELECT MAX(d.VisitDateTime) FROM PatientLogDetail d WHERE d.Patient_ID = p.Patient_ID) AS LastVisit,
+       l.bEnableAuthCode
+FROM PatientLog l INNER JOIN Patient p ON p.Patient_ID = l.Patient_ID
+GO
+
+CREATE VIEW ViewAllPatientLog AS
+SELECT p.Patient_ID, l.Physician_ID AS Physician_id, d.FirstName AS DFirstName, d.LastName AS DLastName,
+       p.FirstName, p.LastName, p.HN, p.IdCard, p.Initial, p.BirthDate, p.Sex
+FROM Patient p
+LEFT JOIN PatientLog l ON l.Patient_ID = p.Patient_ID
+LEFT JOIN Physician d ON d.Physician_ID = l.Physician_ID
+GO
+
+CREATE VIEW View_PatientLogDetail AS
+SELECT d.*, p.Initial, p.FirstName, p.LastName, p.Sex, p.BirthDate, p.HN, p.IdCard
+FROM PatientLogDetail d INNER JOIN Patient p ON p.Patient_ID = d.Patient_ID
+GO
+
+CREATE VIEW ViewClipList AS
+SELECT c.ClipLog_ID, c.PatientLogDetail_ID, c.ClipFileName, d.VisitDateTime, d.Patient_ID
+FROM ClipLog c INNER JOIN PatientLogDetail d ON d.PatientLogDetail_ID = c.PatientLogDetail_ID
+GO
+
+-- The two export views start with the same five columns (FormExportDb mirrors their ticks).
+CREATE VIEW View_ExcelPatientLogDetail AS
+SELECT p.HN, p.FirstName, p.LastName, p.BirthDate, d.VisitDateTime,
+       d.ReferBy, d.ReasonForVisit, d.ProblemArea,
+       c.CytologyItems AS Cytology, n.ContraceptionItems AS Contraception,
+       g.GynecologicItems AS Gynecologic, h.HistologyItems AS Histology,
+       d.PartnerSmoker, d.UnknowMenDate, d.Menopause, d.CesareanSection, d.BiopsyTakenPcs
+FROM PatientLogDetail d
+INNER JOIN Patient p ON p.Patient_ID = d.Patient_ID
+LEFT JOIN Cytology c ON c.Cytology_id = d.Cytology_id
+LEFT JOIN Contraception n ON n.Contraception_Id = d.Contraception_Id
+LEFT JOIN Gynecologic g ON g.Gynecologic_Id = d.Gynecologic_Id
+LEFT JOIN Histology h ON h.Histology_Id = d.Histology_Id
+GO
+
+CREATE VIEW View_ExcelColpoAssessment AS
+SELECT p.HN, p.FirstName, p.LastName, p.BirthDate, d.VisitDateTime,
+       an.AnatomyName, m.Des AS Margin, co.Des AS Colour, v.Des AS Vessels, i.Des AS Iodine, t.Des AS TzoneType
+FROM ColpoAssessment a
+INNER JOIN PatientLogDetail d ON d.PatientLogDetail_ID = a.PatientLogDetail_ID
+INNER JOIN Patient p ON p.Patient_ID = d.Patient_ID
+LEFT JOIN Anatomy an ON an.Anatomy_id = a.Anatomy_id
+LEFT JOIN Margin m ON m.Margin_id = a.Margin_id
+LEFT JOIN Colour co ON co.Colour_id = a.Colour_id
+LEFT JOIN Vessels v ON v.Vessels_id = a.Vessels_id
+LEFT JOIN Iodine i ON i.Iodine_id = a.Iodine_id
+LEFT JOIN tZoneType t ON t.tZoneType_id = a.tZoneType_id
+GO
+
+-- Stored procedures.
+CREATE PROCEDURE AddNewPatientAccount @Physician_ID int, @FirstName nvarchar(100), @LastName nvarchar(100),
+    @Initial nvarchar(30), @Sex nvarchar(20), @BirthDate datetime, @HN nvarchar(20), @IdCard nvarchar(20)
+AS
+INSERT INTO Patient (Initial, FirstName, LastName, Sex, BirthDate, HN, IdCard)
+VALUES (@Initial, @FirstName, @LastName, @Sex, @BirthDate, @HN, @IdCard)
+INSERT INTO PatientLog (Physician_ID, Patient_ID)
+SELECT @Physician_ID, Patient_ID FROM Patient WHERE FirstName = @FirstName AND LastName = @LastName
+GO
+
+CREATE PROCEDURE Update_Patient @Patient_ID int, @FirstName nvarchar(100), @LastName nvarchar(100),
+    @Initial nvarchar(30), @Sex nvarchar(20), @BirthDate datetime, @HN nvarchar(20), @IdCard nvarchar(20)
+AS
+UPDATE Patient SET Initial = @Initial, FirstName = @FirstName, LastName = @LastName, Sex = @Sex,
+    BirthDate = @BirthDate, HN = @HN, IdCard = @IdCard
+WHERE Patient_ID = @Patient_ID
+GO
+
+CREATE PROCEDURE GetPatientClipList @Patient_ID int
+AS
+SELECT ClipFileName, VisitDateTime FROM ViewClipList WHERE Patient_ID = @Patient_ID
+GO
+
+CREATE PROCEDURE Add_Physician @Initial nvarchar(30), @FirstName nvarchar(100), @LastName nvarchar(100),
+    @PositionDes nvarchar(100), @Login nvarchar(50), @Password nvarchar(50), @AuthorizeCode nvarchar(50),
+    @HomeAddr nvarchar(255), @HomeTel nvarchar(50), @MobileTel nvarchar(50), @OfficeTel nvarchar(50),
+    @Email nvarchar(100), @bAdmin bit, @bHideProcess bit, @bHideList bit
+AS
+INSERT INTO Physician (Initial, FirstName, LastName, PositionDes, Login, Password, AuthorizeCode, HomeAddr,
+    HomeTel, MobileTel, OfficeTel, Email, bAdmin, bHideProcess, bHideList)
+VALUES (@Initial, @FirstName, @LastName, @PositionDes, @Login, @Password, @AuthorizeCode, @HomeAddr,
+    @HomeTel, @MobileTel, @OfficeTel, @Email, @bAdmin, @bHideProcess, @bHideList)
+GO
+
+CREATE PROCEDURE Update_Physician @Physician_ID int, @Initial nvarchar(30), @FirstName nvarchar(100),
+    @LastName nvarchar(100), @PositionDes nvarchar(100), @Login nvarchar(50), @Password nvarchar(50),
+    @AuthorizeCode nvarchar(50), @HomeAddr nvarchar(255), @HomeTel nvarchar(50), @MobileTel nvarchar(50),
+    @OfficeTel nvarchar(50), @Email nvarchar(100), @bAdmin bit, @bHideProcess bit, @bHideList bit
+AS
+UPDATE Physician SET Initial = @Initial, FirstName = @FirstName, LastName = @LastName, PositionDes = @PositionDes,
+    Login = @Login, Password = @Password, AuthorizeCode = @AuthorizeCode, HomeAddr = @HomeAddr,
+    HomeTel = @HomeTel, MobileTel = @MobileTel, OfficeTel = @OfficeTel, Email = @Email,
+    bAdmin = @bAdmin, bHideProcess = @bHideProcess, bHideList = @bHideList
+WHERE Physician_ID = @Physician_ID
+GO
+
+CREATE PROCEDURE Add_PatientLogDetail @Patient_ID int, @PatientLog_ID int, @Physician_ID int, @InstallUnit_id int,
+    @VisitDateTime datetime, @ReferBy nvarchar(255), @ReasonForVisit nvarchar(255), @ProblemArea nvarchar(255),
+    @Cytology_id int, @Contraception_Id int, @Gynecologic_Id int, @Histology_Id int, @PartnerSmoker tinyint,
+    @UnknowMenDate tinyint, @Menopause tinyint, @CesareanSection tinyint, @BiopsyTakenPcs tinyint,
+    @PhysicianAssistID int
+AS
+INSERT INTO PatientLogDetail (Patient_ID, PatientLog_ID, Physician_ID, InstallUnit_id, VisitDateTime, ReferBy,
+    ReasonForVisit, ProblemArea, Cytology_id, Contraception_Id, Gynecologic_Id, Histology_Id, PartnerSmoker,
+    UnknowMenDate, Menopause, CesareanSection, BiopsyTakenPcs, PhysicianAssistID)
+VALUES (@Patient_ID, @PatientLog_ID, @Physician_ID, @InstallUnit_id, @VisitDateTime, @ReferBy,
+    @ReasonForVisit, @ProblemArea, @Cytology_id, @Contraception_Id, @Gynecologic_Id, @Histology_Id, @PartnerSmoker,
+    @UnknowMenDate, @Menopause, @CesareanSection, @BiopsyTakenPcs, @PhysicianAssistID)
+SELECT SCOPE_IDENTITY() AS PatientLogDetail_ID
+GO
+
+CREATE PROCEDURE Update_PatientLogDetail @PatientLogDetail_ID int, @VisitDateTime datetime, @ReferBy nvarchar(255),
+    @ReasonForVisit nvarchar(255), @ProblemArea nvarchar(255), @Cytology_id int, @Contraception_Id int,
+    @Gynecologic_Id int, @Histology_Id int, @PartnerSmoker tinyint, @UnknowMenDate tinyint, @Menopause tinyint,
+    @CesareanSection tinyint, @BiopsyTakenPcs tinyint, @PhysicianAssistID int
+AS
+UPDATE PatientLogDetail SET VisitDateTime = @VisitDateTime, ReferBy = @ReferBy, ReasonForVisit = @ReasonForVisit,
+    ProblemArea = @ProblemArea, Cytology_id = @Cytology_id, Contraception_Id = @Contraception_Id,
+    Gynecologic_Id = @Gynecologic_Id, Histology_Id = @Histology_Id, PartnerSmoker = @PartnerSmoker,
+    UnknowMenDate = @UnknowMenDate, Menopause = @Menopause, CesareanSection = @CesareanSection,
+    BiopsyTakenPcs = @BiopsyTakenPcs, PhysicianAssistID = @PhysicianAssistID
+WHERE PatientLogDetail_ID = @PatientLogDetail_ID
+GO
+
+CREATE PROCEDURE Add_ColpoAssessment @PatientLogDetail_ID int, @Anatomy_id int, @Margin_id int, @Colour_id int,
+    @Vessels_id int, @Iodine_id int, @tZoneType_id int, @Pic1 varbinary(max), @Pic2 varbinary(max)
+AS
+INSERT INTO ColpoAssessment (PatientLogDetail_ID, Anatomy_id, Margin_id, Colour_id, Vessels_id, Iodine_id,
+    tZoneType_id, Pic1, Pic2)
+VALUES (@PatientLogDetail_ID, @Anatomy_id, @Margin_id, @Colour_id, @Vessels_id, @Iodine_id,
+    @tZoneType_id, @Pic1, @Pic2)
+GO
+
+CREATE PROCEDURE Update_ColpoAssessment @ColpoAssessment_ID int, @Anatomy_id int, @Margin_id int, @Colour_id int,
+    @Vessels_id int, @Iodine_id int, @tZoneType_id int, @Pic1 varbinary(max), @Pic2 varbinary(max)
+AS
+UPDATE ColpoAssessment SET Anatomy_id = @Anatomy_id, Margin_id = @Margin_id, Colour_id = @Colour_id,
+    Vessels_id = @Vessels_id, Iodine_id = @Iodine_id, tZoneType_id = @tZoneType_id, Pic1 = @Pic1, Pic2 = @Pic2
+WHERE ColpoAssessment_ID = @ColpoAssessment_ID
+GO
+
+CREATE PROCEDURE Add_Image @PatientLogDetail_ID int, @Picture varbinary(max)
+AS
+INSERT INTO ImageList (PatientLogDetail_ID, Picture) VALUES (@PatientLogDetail_ID, @Picture)
+GO
+
+CREATE PROCEDURE Update_Image @ImageList_ID int, @Picture varbinary(max)
+AS
+UPDATE ImageList SET Picture = @Picture WHERE ImageList_ID = @ImageList_ID
+GO
+
+CREATE PROCEDURE Get_tZoneType AS SELECT tZoneType_id, Des FROM tZoneType
+GO
+CREATE PROCEDURE Add_tZoneType @Des nvarchar(max) AS INSERT INTO tZoneType (Des) VALUES (@Des)
+GO
+CREATE PROCEDURE Update_tZoneType @tZoneType_id int, @Des nvarchar(max) AS UPDATE tZoneType SET Des = @Des WHERE tZoneType_id = @tZoneType_id
+GO
+CREATE PROCEDURE Delete_tZoneType @tZoneType_id int AS DELETE FROM tZoneType WHERE tZoneType_id = @tZoneType_id
+GO
+
+CREATE PROCEDURE Get_Cytology AS SELECT Cytology_id, CytologyItems FROM Cytology
+GO
+CREATE PROCEDURE Add_Cytology @CytologyItems nvarchar(255) AS INSERT INTO Cytology (CytologyItems) VALUES (@CytologyItems)
+GO
+CREATE PROCEDURE Update_Cytology @Cytology_id int, @CytologyItems nvarchar(255) AS UPDATE Cytology SET CytologyItems = @CytologyItems WHERE Cytology_id = @Cytology_id
+GO
+CREATE PROCEDURE Delete_Cytology @Cytology_id int AS DELETE FROM Cytology WHERE Cytology_id = @Cytology_id
+GO
+
+CREATE PROCEDURE Get_Contraception AS SELECT Contraception_Id, ContraceptionItems FROM Contraception
+GO
+CREATE PROCEDURE Add_Contraception @ContraceptionItems nvarchar(255) AS INSERT INTO Contraception (ContraceptionItems) VALUES (@ContraceptionItems)
+GO
+CREATE PROCEDURE Update_Contraception @Contraception_Id int, @ContraceptionItems nvarchar(255) AS UPDATE Contraception SET ContraceptionItems = @ContraceptionItems WHERE Contraception_Id = @Contraception_Id
+GO
+CREATE PROCEDURE Delete_Contraception @Contraception_Id int AS DELETE FROM Contraception WHERE Contraception_Id = @Contraception_Id
+GO
+
+CREATE PROCEDURE Get_Gynecologic AS SELECT Gynecologic_Id, GynecologicItems FROM Gynecologic
+GO
+CREATE PROCEDURE Add_Gynecologic @GynecologicItems nvarchar(255) AS INSERT INTO Gynecologic (GynecologicItems) VALUES (@GynecologicItems)
+GO
+CREATE PROCEDURE Update_Gynecologic @Gynecologic_Id int, @GynecologicItems nvarchar(255) AS UPDATE Gynecologic SET GynecologicItems = @GynecologicItems WHERE Gynecologic_Id = @Gynecologic_Id
+GO
+CREATE PROCEDURE Delete_Gynecologic @Gynecologic_Id int AS DELETE FROM Gynecologic WHERE Gynecologic_Id = @Gynecologic_Id
+GO
+
+CREATE PROCEDURE Get_Histology AS SELECT Histology_Id, HistologyItems FROM Histology
+GO
+CREATE PROCEDURE Add_Histology @HistologyItems nvarchar(255) AS INSERT INTO Histology (HistologyItems) VALUES (@HistologyItems)
+GO
+CREATE PROCEDURE Update_Histology @Histology_Id int, @HistologyItems nvarchar(255) AS UPDATE Histology SET HistologyItems = @HistologyItems WHERE Histology_Id = @Histology_Id
+GO
+CREATE PROCEDURE Delete_Histology @Histology_Id int AS DELETE FROM Histology WHERE Histology_Id = @Histology_Id
+GO
