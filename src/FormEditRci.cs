@@ -345,7 +345,7 @@ namespace Colposcopy
                     }
                     foreach (DataGridViewColumn col in this.dgvSexPatient.Columns)
                     {
-                        if (col.Name == "SexPatientID")
+                        if (col.Name == "SexId")
                         {
                             col.Visible = false;
                             break;

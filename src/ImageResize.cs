@@ -1,14 +1,29 @@
 using System;
-using System.Data;
 using System.Drawing;
-using System.Windows.Forms;
-using DbAgent;
+using System.Drawing.Drawing2D;
 
 namespace DrawTools
 {
-    // SKELETON: to be written
     public class ImageResize
     {
-        public Image FixedSize(Image imgPhoto, int width, int height) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Scales the picture to fit width x height keeping its aspect ratio, centred on a white
+        /// background of exactly that size.
+        /// </summary>
+        public Image FixedSize(Image imgPhoto, int width, int height)
+        {
+            float percent = Math.Min((float)width / imgPhoto.Width, (float)height / imgPhoto.Height);
+            int w = (int)(imgPhoto.Width * percent);
+            int h = (int)(imgPhoto.Height * percent);
+            Bitmap bmPhoto = new Bitmap(width, height);
+            using (Graphics g = Graphics.FromImage(bmPhoto))
+            {
+                g.Clear(Color.White);
+                g.InterpolationMode = InterpolationMode.HighQualityBicubic;
+                g.DrawImage(imgPhoto, new Rectangle((width - w) / 2, (height - h) / 2, w, h),
+                    new Rectangle(0, 0, imgPhoto.Width, imgPhoto.Height), GraphicsUnit.Pixel);
+            }
+            return bmPhoto;
+        }
     }
 }
