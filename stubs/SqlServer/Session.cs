@@ -33,8 +33,8 @@ namespace SqlServerStandIn
 
         void Open(string db)
         {
-            var path = srv.DbPath(db) ?? throw new SqlErr(911, "Database '" + db + "' does not exist. Make sure that the name is entered correctly.");
-            var name = srv.DbName(db); var c = Server.Connect(path, name);
+            var name = srv.Databases().Keys.FirstOrDefault(k => k.Equals(db, IC)) ?? throw new SqlErr(911, "Database '" + db + "' does not exist. Make sure that the name is entered correctly.");
+            var c = Server.Connect(srv.Databases()[name], name);
             cn?.Dispose(); cn = c; Db = name; strCols = null;
         }
 
@@ -310,7 +310,12 @@ namespace SqlServerStandIn
         {
             int i = 1; string ret = null;
             if (t[i].K == K.Var && t[i + 1].Is("=")) { ret = VarName(t[i].S); i += 2; }
-            if (t[i].Is("(") || t[i].K == K.Str || t[i].K == K.Var) throw Unsupported("dynamic SQL (EXEC of a string)");
+            if (t[i].Is("("))
+            {   // EXEC ('statements'): a batch of its own
+                var text = Convert.ToString(Eval(t, i + 1, Close(t, i, t.Count)));
+                Nested(new Dictionary<string, Var>(), text, () => { foreach (var n in Parser.Parse(Lex(text))) Run(n); });
+                return;
+            }
             int s = i; var name = ObjName(t, ref i);
             if (t[s].S.Equals("msdb", IC) || t[s].S.Equals("master", IC) && name.StartsWith("sp_", IC)) throw Lacks(string.Join("", t.Skip(s).Take(i - s).Select(k => k.S)));
             var args = new List<Arg>();
@@ -485,7 +490,7 @@ namespace SqlServerStandIn
         void CreateDb(List<Tok> t, int i)
         {
             var name = t[i].S;
-            if (srv.DbPath(name) != null) throw new SqlErr(1801, "Database '" + name + "' already exists. Choose a different database name.");
+            if (srv.Databases().ContainsKey(name)) throw new SqlErr(1801, "Database '" + name + "' already exists. Choose a different database name.");
             if (!t.Any(k => k.Is("FOR"))) { srv.CreateDb(name); return; }
             int f = t.FindIndex(k => k.Is("FILENAME"));
             if (f < 0 || !t.Any(k => k.Is("ATTACH") || k.Is("ATTACH_REBUILD_LOG"))) throw Unsupported("this form of CREATE DATABASE");
@@ -722,7 +727,7 @@ namespace SqlServerStandIn
         {
             Exec("DELETE FROM temp.\"sys.databases\"");
             int id = 1;
-            foreach (var n in srv.DbNames()) Q("INSERT INTO temp.\"sys.databases\" VALUES (@p0, @p1) RETURNING name", n, id++);
+            foreach (var n in srv.Databases().Keys) Q("INSERT INTO temp.\"sys.databases\" VALUES (@p0, @p1) RETURNING name", n, id++);
         }
 
         // ---- errors as SQL Server words them ----
@@ -734,6 +739,8 @@ namespace SqlServerStandIn
             var m = Last(e.Message); Match x;
             if (Failed != null && Failed.Message == m) { var f = Failed; Failed = null; return f; }
             if ((x = Regex.Match(m, @"^no such table: (?:main\.|temp\.)?(.+)$")).Success) return new SqlErr(208, "Invalid object name '" + x.Groups[1].Value + "'.");
+            if ((x = Regex.Match(m, @"^no such (index|view): (.+)$")).Success)
+                return new SqlErr(3701, "Cannot drop the " + x.Groups[1].Value + " '" + x.Groups[2].Value + "', because it does not exist or you do not have permission.");
             if ((x = Regex.Match(m, @"^no such column: (?:.*\.)?(.+)$")).Success) return new SqlErr(207, "Invalid column name '" + x.Groups[1].Value + "'.");
             if ((x = Regex.Match(m, "^near \"(.*)\": syntax error$")).Success) return new SqlErr(102, "Incorrect syntax near '" + x.Groups[1].Value + "'.");
             if ((x = Regex.Match(m, @"^no such function: (.+)$")).Success) return new SqlErr(195, "'" + x.Groups[1].Value + "' is not a recognized built-in function name.");

@@ -26,7 +26,7 @@ namespace SqlServerStandIn
         public Server(string dataFolder)
         {
             Dir = Path.GetFullPath(dataFolder); Directory.CreateDirectory(Dir);
-            if (DbPath("master") == null) CreateDb("master");
+            if (!Databases().ContainsKey("master")) CreateDb("master");
         }
 
         public static int Main(string[] args)
@@ -75,23 +75,14 @@ namespace SqlServerStandIn
 
         // ---- databases: <name>.db files, or <name>.link naming a file attached with CREATE DATABASE … FOR ATTACH ----
 
-        public string DbPath(string name)
+        /// <summary>Name → file of each database, master first.</summary>
+        public Dictionary<string, string> Databases()
         {
-            foreach (var f in Directory.GetFiles(Dir))
-            {
-                if (!Path.GetFileNameWithoutExtension(f).Equals(name, StringComparison.OrdinalIgnoreCase)) continue;
-                if (f.EndsWith(".db")) return f;
-                if (f.EndsWith(".link")) return File.ReadAllText(f).Trim();
-            }
-            return null;
+            var r = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (var f in Directory.GetFiles(Dir).OrderBy(f => !f.EndsWith("/master.db")))
+                if (f.EndsWith(".db") || f.EndsWith(".link")) r[Path.GetFileNameWithoutExtension(f)] = f.EndsWith(".db") ? f : File.ReadAllText(f).Trim();
+            return r;
         }
-
-        public string DbName(string name) =>
-            Directory.GetFiles(Dir).Where(f => f.EndsWith(".db") || f.EndsWith(".link")).Select(Path.GetFileNameWithoutExtension)
-                .FirstOrDefault(n => n.Equals(name, StringComparison.OrdinalIgnoreCase)) ?? name;
-
-        public IEnumerable<string> DbNames() =>
-            Directory.GetFiles(Dir).Where(f => f.EndsWith(".db") || f.EndsWith(".link")).Select(Path.GetFileNameWithoutExtension).OrderBy(n => n != "master");
 
         public void CreateDb(string name) => Connect(Path.Combine(Dir, name + ".db"), name).Dispose();
 
@@ -119,7 +110,7 @@ CREATE TEMP VIEW ""sys.tables"" AS SELECT * FROM ""sys.objects"" WHERE type = 'U
 CREATE TEMP VIEW ""sys.views"" AS SELECT * FROM ""sys.objects"" WHERE type = 'V';
 CREATE TEMP VIEW ""sys.procedures"" AS SELECT * FROM ""sys.objects"" WHERE type = 'P';
 CREATE TEMP VIEW ""sys.indexes"" AS SELECT (SELECT object_id FROM ""sys.objects"" o WHERE o.name = m.tbl_name) AS object_id, m.name COLLATE NOCASE AS name,
-  CASE WHEN m.sql LIKE 'CREATE UNIQUE%' THEN 1 ELSE 0 END AS is_unique FROM main.sqlite_master m WHERE m.type = 'index';
+  CASE WHEN m.sql LIKE 'CREATE UNIQUE%' THEN 1 ELSE 0 END AS is_unique FROM main.sqlite_master m WHERE m.type = 'index' AND m.name NOT LIKE 'sqlite!_%' ESCAPE '!';
 CREATE TEMP VIEW ""colinfo"" AS SELECT o.object_id, o.name AS tn, o.type AS ot, p.cid, p.name AS cn, p.type AS ty, p.""notnull"" AS nn, p.dflt_value AS dv,
   CASE lower(trim(CASE WHEN instr(p.type, '(') THEN substr(p.type, 1, instr(p.type, '(') - 1) ELSE p.type END)) WHEN 'integer' THEN 'int'
     ELSE lower(trim(CASE WHEN instr(p.type, '(') THEN substr(p.type, 1, instr(p.type, '(') - 1) ELSE p.type END)) END AS b,
@@ -421,8 +412,8 @@ CREATE TEMP VIEW ""INFORMATION_SCHEMA.ROUTINES"" AS SELECT '$db' AS ROUTINE_CATA
                     default: return v is Guid ? v : Guid.Parse(Convert.ToString(v, inv));
                 }
             }
-            catch (FormatException) { throw new SqlErr(245, "Conversion failed when converting the value '" + v + "' to the column's data type."); }
-            catch (InvalidCastException) { throw new SqlErr(245, "Conversion failed when converting the value '" + v + "' to the column's data type."); }
+            catch (Exception e) when (e is FormatException || e is InvalidCastException)
+            { throw new SqlErr(245, "Conversion failed when converting the value '" + v + "' to the column's data type."); }
         }
     }
 
