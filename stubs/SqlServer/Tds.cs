@@ -259,7 +259,8 @@ CREATE TEMP VIEW ""INFORMATION_SCHEMA.ROUTINES"" AS SELECT '$db' AS ROUTINE_CATA
                     int n = d[p++]; var a = new Arg { Given = n == 0 ? null : Encoding.Unicode.GetString(d, p, 2 * n) }; p += 2 * n;
                     a.Name = a.Given?.ToLowerInvariant();
                     a.Out = (d[p++] & 1) != 0;
-                    a.V = Param(d, ref p, out a.Type);
+                    try { a.V = Param(d, ref p, out a.Type); }
+                    catch (SqlErr e) { ses.W.Error(e.Number, e.Class, e.Message); ses.W.Done(0xFE, 2, 0, 0); return; }
                     args.Add(a);
                 }
                 ses.Rpc(name, procId, args);
