@@ -403,21 +403,16 @@ namespace SqlServerStandIn
             foreach (var a in args)
                 if (a.Name != null && !ps.Any(p => p.Name == a.Name)) throw new SqlErr(8145, a.Name + " is not a parameter for procedure " + name + ".");
             var scope = new Dictionary<string, Var>();
+            var given = ps.Select((p, k) => args.FirstOrDefault(x => x.Name == p.Name) ?? (k < args.Count && args[k].Name == null ? args[k] : null)).ToList();
             for (int k = 0; k < ps.Count; k++)
             {
-                var p = ps[k]; var a = args.FirstOrDefault(x => x.Name == p.Name) ?? (k < args.Count && args[k].Name == null ? args[k] : null);
-                object v;
-                if (a != null && !a.Default) v = a.V;
-                else if (p.Def != null) v = Eval(p.Def, 0, p.Def.Count);
-                else throw new SqlErr(201, "Procedure or function '" + name + "' expects parameter '" + p.Name + "', which was not supplied.");
-                scope[p.Name] = new Var { Type = p.Type, V = Coerce(v, p.Type) };
+                var p = ps[k]; var a = given[k];
+                if ((a == null || a.Default) && p.Def == null) throw new SqlErr(201, "Procedure or function '" + name + "' expects parameter '" + p.Name + "', which was not supplied.");
+                scope[p.Name] = new Var { Type = p.Type, V = Coerce(a != null && !a.Default ? a.V : Eval(p.Def, 0, p.Def.Count), p.Type) };
             }
             int st = Nested(scope, def, () => { foreach (var n in body) Run(n); });
             for (int k = 0; k < ps.Count; k++)
-            {
-                var a = args.FirstOrDefault(x => x.Name == ps[k].Name) ?? (k < args.Count && args[k].Name == null ? args[k] : null);
-                if (a != null && a.Out) { a.V = scope[ps[k].Name].V; a.Type = ps[k].Type; if (a.Name == null) a.Name = ps[k].Name; }
-            }
+                if (given[k] != null && given[k].Out) { given[k].V = scope[ps[k].Name].V; given[k].Type = ps[k].Type; given[k].Name = given[k].Name ?? ps[k].Name; }
             return st;
         }
 
