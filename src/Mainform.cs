@@ -714,7 +714,9 @@ namespace Colposcopy
         private void appExit()
         {
             // Application.Exit raises the closing events of open forms, so the layout is still
-            // saved.
+            // saved. Mono's also raises Closing, whose handler logs out instead of closing, so it
+            // is detached first, as Application.Exit skips it on .NET.
+            this.Closing -= new System.ComponentModel.CancelEventHandler(this.Mainform_Closing);
             System.Windows.Forms.Application.Exit();
         }
         #endregion        
