@@ -1,14 +1,17 @@
 using System;
-using System.Data;
-using System.Drawing;
-using System.Windows.Forms;
-using DbAgent;
+using System.IO;
 
 namespace Colposcopy
 {
-    // SKELETON: to be written
     public static class ClassLogManager
     {
-        public static void Write(string logFile, string text) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Appends a timestamped line to the log file, creating its folder and the file if needed.
+        /// </summary>
+        public static void Write(string logFile, string text)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(logFile));
+            File.AppendAllText(logFile, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + text + Environment.NewLine);
+        }
     }
 }
