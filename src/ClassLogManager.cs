@@ -6,7 +6,7 @@ namespace Colposcopy
     public static class ClassLogManager
     {
         /// <summary>
-        /// Appends a timestamped line to the log file, creating its folder and the file if needed.
+        /// Appends a timestamped entry, creating the folder and file when missing.
         /// </summary>
         public static void Write(string logFile, string text)
         {
