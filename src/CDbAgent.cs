@@ -1,6 +1,9 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
 
 namespace DbAgent
 {
@@ -114,99 +117,309 @@ namespace DbAgent
         public int Update_SexPatient(DataSet ds) { throw new NotImplementedException(); }
 
         // ---- schema checks and migrations (issue 9) ----
-        public bool CheckVersion7schema() { throw new NotImplementedException(); }
-        public bool CheckVersion720schema() { throw new NotImplementedException(); }
-        public bool CheckVersion9014schema() { throw new NotImplementedException(); }
-        public bool CheckVersion1006schema() { throw new NotImplementedException(); }
-        public bool CheckVersion101schema() { throw new NotImplementedException(); }
-        public bool CheckVersion1104schema() { throw new NotImplementedException(); }
+        private static string s_schema;
+
+        // The tables, views and procedures that the steps make are read from the schema script
+        // (data/Colposcopy.sql, embedded), so a step gives the same object a new database has.
+        private static string Schema
+        {
+            get
+            {
+                if (s_schema == null)
+                    using (StreamReader r = new StreamReader(typeof(CDbAgent).Assembly.GetManifestResourceStream("Colposcopy.Colposcopy.sql")))
+                        s_schema = r.ReadToEnd();
+                return s_schema;
+            }
+        }
+
+        // The script's CREATE statement of a table (up to its closing parenthesis) or of a view
+        // or procedure (its whole batch).
+        private static string SchemaCreate(string kind, string name)
+        {
+            Match m = Regex.Match(Schema, @"^CREATE " + kind + " " + name + @"\b.*?(?=^GO\s*$)", RegexOptions.Multiline | RegexOptions.Singleline);
+            if (kind != "TABLE")
+                return m.Value.Trim();
+            int depth = 0, i = m.Value.IndexOf('(');
+            do { depth += m.Value[i] == '(' ? 1 : m.Value[i] == ')' ? -1 : 0; i++; } while (depth > 0);
+            return m.Value.Substring(0, i);
+        }
+
+        // The server's own text of a failure (Mono's SqlException.Message repeats it).
+        private static string ErrorText(Exception ex)
+        {
+            SqlException sqlEx = ex as SqlException;
+            return sqlEx != null && sqlEx.Errors.Count > 0 ? sqlEx.Errors[0].Message : ex.Message;
+        }
+
+        // Runs the statements in order and returns the step's result text, or the server's error
+        // text at the first failure.
+        private string Step(string done, params string[] statements)
+        {
+            try
+            {
+                foreach (string sql in statements)
+                    Execute(sql);
+                return done;
+            }
+            catch (Exception ex)
+            {
+                return ErrorText(ex);
+            }
+        }
+
+        private string CreateTable(string table)
+        {
+            return Step("Table " + table + " created", SchemaCreate("TABLE", table));
+        }
+
+        // Creates the view or procedure, or revises an existing one to the current version.
+        private string CreateOrRevise(string kind, string name)
+        {
+            return Step(kind.ToLower() + " " + name + " created at the current version",
+                "IF OBJECT_ID('" + name + "') IS NOT NULL DROP " + kind + " " + name, SchemaCreate(kind, name));
+        }
+
+        // The first rows of a list, as the schema script seeds them, into a list that has none.
+        private string AddDefaults(string table)
+        {
+            try
+            {
+                if (Convert.ToInt32(Scalar("SELECT COUNT(*) FROM " + table)) > 0)
+                    return table + " already has its items";
+                MatchCollection rows = Regex.Matches(Schema, "^INSERT INTO " + table + @" \(.*$", RegexOptions.Multiline);
+                foreach (Match row in rows)
+                    Execute(row.Value.Trim());
+                return rows.Count + " default items added to " + table;
+            }
+            catch (Exception ex)
+            {
+                return ErrorText(ex);
+            }
+        }
+
+        // Gives a column a wider type where it is narrower than the given bytes (0: in any case): a new column takes the values, the old
+        // one is dropped and the new one takes its name.
+        private string WidenColumn(string table, string column, string type, int bytes)
+        {
+            try
+            {
+                int now = Convert.ToInt32(Scalar("SELECT COL_LENGTH('" + table + "', '" + column + "')"));
+                if (bytes > 0 && (now == -1 || now >= bytes))
+                    return table + "." + column + " is already " + type;
+            }
+            catch (Exception ex)
+            {
+                return ErrorText(ex);
+            }
+            return Step(table + "." + column + " changed to " + type,
+                "ALTER TABLE " + table + " ADD " + column + "_New " + type + " NULL",
+                "UPDATE " + table + " SET " + column + "_New = " + column,
+                "ALTER TABLE " + table + " DROP COLUMN " + column,
+                "EXEC sp_rename '" + table + "." + column + "_New', '" + column + "', 'COLUMN'");
+        }
+
+        // A check never throws: a failed probe counts as a missing object.
+        private bool SchemaHas(string condition)
+        {
+            try { return Convert.ToInt32(Scalar("SELECT CASE WHEN " + condition + " THEN 1 ELSE 0 END")) == 1; }
+            catch { return false; }
+        }
+
+        public bool CheckVersion7schema()
+        {
+            return SchemaHas("OBJECT_ID('Cytology') IS NOT NULL AND OBJECT_ID('Contraception') IS NOT NULL AND OBJECT_ID('Gynecologic') IS NOT NULL" +
+                " AND OBJECT_ID('Histology') IS NOT NULL AND OBJECT_ID('View_ExcelColpoAssessment') IS NOT NULL AND OBJECT_ID('View_ExcelPatientLogDetail') IS NOT NULL" +
+                " AND COL_LENGTH('PatientLogDetail', 'Cytology_id') IS NOT NULL AND COL_LENGTH('ColpoAssessment', 'Pic1') IS NOT NULL");
+        }
+        public bool CheckVersion720schema() { return SchemaHas("COL_LENGTH('PatientLogDetail', 'PartnerSmoker') IS NOT NULL"); }
+        public bool CheckVersion9014schema()
+        {
+            return SchemaHas("COL_LENGTH('PatientLogDetail', 'UnknowMenDate') IS NOT NULL AND COL_LENGTH('PatientLogDetail', 'Menopause') IS NOT NULL" +
+                " AND COL_LENGTH('PatientLogDetail', 'CesareanSection') IS NOT NULL");
+        }
+        public bool CheckVersion1006schema() { return SchemaHas("COL_LENGTH('Physician', 'bHideList') IS NOT NULL"); }
+        public bool CheckVersion101schema() { return SchemaHas("OBJECT_ID('Initial') IS NOT NULL AND COL_LENGTH('PatientLogDetail', 'PhysicianAssistID') IS NOT NULL"); }
+        public bool CheckVersion1104schema()
+        {
+            return SchemaHas("OBJECT_ID('InitialPatient') IS NOT NULL AND OBJECT_ID('SexPatient') IS NOT NULL AND OBJECT_ID('PhysicianLog') IS NOT NULL" +
+                " AND OBJECT_ID('PhysicianLogDetail') IS NOT NULL");
+        }
         public void Update_version(string version) { throw new NotImplementedException(); }
-        public string Add_VersionCollum_InstallOrganize() { throw new NotImplementedException(); }
-        public string Change_VersionCollumSize_InstallOrganize() { throw new NotImplementedException(); }
-        public string Create_tZoneTypeTable() { throw new NotImplementedException(); }
-        public string Add_SeenColumnToAssessment() { throw new NotImplementedException(); }
-        public string Add_tZoneTypeConstain1() { throw new NotImplementedException(); }
-        public string Add_tZoneTypeConstain2() { throw new NotImplementedException(); }
-        public string Add_tZoneTypeAddStoreProcedure() { throw new NotImplementedException(); }
-        public string Add_tZoneTypeDeleteStoreProcedure() { throw new NotImplementedException(); }
-        public string Add_tZoneTypeGetStoreProcedure() { throw new NotImplementedException(); }
-        public string Add_tZoneTypeUpdateStoreProcedure() { throw new NotImplementedException(); }
-        public string Alter_Add_ColpoAssessment() { throw new NotImplementedException(); }
-        public string Alter_Update_ColpoAssessment() { throw new NotImplementedException(); }
-        public string Add_IdCard_patient() { throw new NotImplementedException(); }
-        public string Add_IdCard_ViewPatientLog() { throw new NotImplementedException(); }
-        public string Add_IdCard_UpdatePatient() { throw new NotImplementedException(); }
-        public string Add_IdCard_ViewAllPatientLog() { throw new NotImplementedException(); }
-        public string Add_IdCard_AddNewPatientAccount() { throw new NotImplementedException(); }
-        public string CreatViewClipList() { throw new NotImplementedException(); }
-        public string CreatGetPatientClipList() { throw new NotImplementedException(); }
-        public string Add_new12CollumnToPatientLogDetail() { throw new NotImplementedException(); }
-        public string Add_tableCytology() { throw new NotImplementedException(); }
-        public string Add_tableContraception() { throw new NotImplementedException(); }
-        public string Add_tableGynecologic() { throw new NotImplementedException(); }
-        public string Add_tableHistrology() { throw new NotImplementedException(); }
-        public string Add_StoreGet_Cytology() { throw new NotImplementedException(); }
-        public string Add_StoreGet_Contraception() { throw new NotImplementedException(); }
-        public string Add_StoreGet_Gynecologic() { throw new NotImplementedException(); }
-        public string Add_StoreGet_Histology() { throw new NotImplementedException(); }
-        public string Add_StoreUpdate_Cytology() { throw new NotImplementedException(); }
-        public string Add_StoreUpdate_Contraception() { throw new NotImplementedException(); }
-        public string Add_StoreUpdate_Genecologic() { throw new NotImplementedException(); }
-        public string Add_StoreUpdate_Histology() { throw new NotImplementedException(); }
-        public string Add_StoreDelete_Cytology() { throw new NotImplementedException(); }
-        public string Add_StoreDelete_Contraception() { throw new NotImplementedException(); }
-        public string Add_StoreDelete_Gynecologic() { throw new NotImplementedException(); }
-        public string Add_StoreDelete_Histology() { throw new NotImplementedException(); }
-        public string Add_StoreAdd_Contraception() { throw new NotImplementedException(); }
-        public string Add_StoreAdd_Cytology() { throw new NotImplementedException(); }
-        public string Add_StoreAdd_Gynecologic() { throw new NotImplementedException(); }
-        public string Add_StoreAdd_Histology() { throw new NotImplementedException(); }
-        public string Add_Default_Cytology() { throw new NotImplementedException(); }
-        public string Add_Default_Contraception() { throw new NotImplementedException(); }
-        public string Add_Default_Gynecologic() { throw new NotImplementedException(); }
-        public string Add_Default_Histology() { throw new NotImplementedException(); }
-        public string RevisedV7_Add_PatientLogDetail() { throw new NotImplementedException(); }
-        public string RevisedV7_UpdatePatientLogDetail() { throw new NotImplementedException(); }
-        public string Refresh_AlterView_PatientLogDetail() { throw new NotImplementedException(); }
-        public string Add_new2CollumnToColpoAssessment() { throw new NotImplementedException(); }
-        public string RevisedV7_Add_ColpoAssessment() { throw new NotImplementedException(); }
-        public string RevisedV7_Update_ColpoAssessment() { throw new NotImplementedException(); }
-        public string Add_View_ExcelColpoAssessment() { throw new NotImplementedException(); }
-        public string Add_View_ExcelPatientLogDetail() { throw new NotImplementedException(); }
-        public string Update_NewRemove2FieldFromPatientLogDetail() { throw new NotImplementedException(); }
-        public string Add_PartnerSmokerCollumnToPatientLogDetail() { throw new NotImplementedException(); }
-        public string RevisedV720_Add_PatientLogDetail() { throw new NotImplementedException(); }
-        public string RevisedV720_UpdatePatientLogDetail() { throw new NotImplementedException(); }
-        public string Add_V9014FieldToPatientLogDetail() { throw new NotImplementedException(); }
-        public string RevisedV9014_Add_PatientLogDetail() { throw new NotImplementedException(); }
-        public string RevisedV9014_UpdatePatientLogDetail() { throw new NotImplementedException(); }
-        public string Alter_TablePhysicianAddBhideList() { throw new NotImplementedException(); }
-        public string Alter_Add_Physician1006() { throw new NotImplementedException(); }
-        public string Alter_Update_Physician1006() { throw new NotImplementedException(); }
-        public string RevisedV101_CreatInitialTable() { throw new NotImplementedException(); }
-        public string RevisedV101_AlterInitialSize() { throw new NotImplementedException(); }
-        public string Add_PhysicianAssistID_PatientLogDetail() { throw new NotImplementedException(); }
-        public string RevisedV1010_Add_PatientLogDetail() { throw new NotImplementedException(); }
-        public string RevisedV1010_UpdatePatientLogDetail() { throw new NotImplementedException(); }
-        public string RevisedV1104_CreatInitialPatientTable() { throw new NotImplementedException(); }
-        public string RevisedV1104_CreatSexPatientTable() { throw new NotImplementedException(); }
-        public string RevisedV1104_CreatePhysicianLogAndLogDetailTable() { throw new NotImplementedException(); }
-        public string FullCharToNvarcharMigration() { throw new NotImplementedException(); }
+        public string Add_VersionCollum_InstallOrganize() { return Step("Column Version added to InstallOrganize", "ALTER TABLE InstallOrganize ADD Version nvarchar(50) NULL"); }
+        public string Change_VersionCollumSize_InstallOrganize() { return WidenColumn("InstallOrganize", "Version", "nvarchar(50)", 100); }
+        public string Create_tZoneTypeTable() { return CreateTable("tZoneType"); }
+        public string Add_SeenColumnToAssessment() { return Step("Column tZoneType_id added to ColpoAssessment", "ALTER TABLE ColpoAssessment ADD tZoneType_id int NULL CONSTRAINT FK_ColpoAssessment_TzoneType REFERENCES tZoneType (tZoneType_id)"); }
+        public string Add_tZoneTypeConstain1() { return Step("Constraint PK_tZoneType added", "IF OBJECT_ID('PK_tZoneType') IS NULL ALTER TABLE tZoneType ADD CONSTRAINT PK_tZoneType PRIMARY KEY (tZoneType_id)"); }
+        public string Add_tZoneTypeConstain2() { return Step("Constraint FK_ColpoAssessment_TzoneType added", "IF OBJECT_ID('FK_ColpoAssessment_TzoneType') IS NULL ALTER TABLE ColpoAssessment ADD CONSTRAINT FK_ColpoAssessment_TzoneType FOREIGN KEY (tZoneType_id) REFERENCES tZoneType (tZoneType_id)"); }
+        public string Add_tZoneTypeAddStoreProcedure() { return CreateOrRevise("PROCEDURE", "Add_tZoneType"); }
+        public string Add_tZoneTypeDeleteStoreProcedure() { return CreateOrRevise("PROCEDURE", "Delete_tZoneType"); }
+        public string Add_tZoneTypeGetStoreProcedure() { return CreateOrRevise("PROCEDURE", "Get_tZoneType"); }
+        public string Add_tZoneTypeUpdateStoreProcedure() { return CreateOrRevise("PROCEDURE", "Update_tZoneType"); }
+        public string Alter_Add_ColpoAssessment() { return CreateOrRevise("PROCEDURE", "Add_ColpoAssessment"); }
+        public string Alter_Update_ColpoAssessment() { return CreateOrRevise("PROCEDURE", "Update_ColpoAssessment"); }
+        public string Add_IdCard_patient() { return Step("Column IdCard added to Patient", "ALTER TABLE Patient ADD IdCard nvarchar(20) NULL"); }
+        public string Add_IdCard_ViewPatientLog() { return CreateOrRevise("VIEW", "ViewPatientLog"); }
+        public string Add_IdCard_UpdatePatient() { return CreateOrRevise("PROCEDURE", "Update_Patient"); }
+        public string Add_IdCard_ViewAllPatientLog() { return CreateOrRevise("VIEW", "ViewAllPatientLog"); }
+        public string Add_IdCard_AddNewPatientAccount() { return CreateOrRevise("PROCEDURE", "AddNewPatientAccount"); }
+        public string CreatViewClipList() { return CreateOrRevise("VIEW", "ViewClipList"); }
+        public string CreatGetPatientClipList() { return CreateOrRevise("PROCEDURE", "GetPatientClipList"); }
+        public string Add_new12CollumnToPatientLogDetail() { return Step("Columns Cytology_id, Contraception_Id, Gynecologic_Id, Histology_Id, BiopsyTakenPcs added to PatientLogDetail", "ALTER TABLE PatientLogDetail ADD Cytology_id int NULL", "ALTER TABLE PatientLogDetail ADD Contraception_Id int NULL", "ALTER TABLE PatientLogDetail ADD Gynecologic_Id int NULL", "ALTER TABLE PatientLogDetail ADD Histology_Id int NULL", "ALTER TABLE PatientLogDetail ADD BiopsyTakenPcs tinyint NULL"); }
+        public string Add_tableCytology() { return CreateTable("Cytology"); }
+        public string Add_tableContraception() { return CreateTable("Contraception"); }
+        public string Add_tableGynecologic() { return CreateTable("Gynecologic"); }
+        public string Add_tableHistrology() { return CreateTable("Histology"); }
+        public string Add_StoreGet_Cytology() { return CreateOrRevise("PROCEDURE", "Get_Cytology"); }
+        public string Add_StoreGet_Contraception() { return CreateOrRevise("PROCEDURE", "Get_Contraception"); }
+        public string Add_StoreGet_Gynecologic() { return CreateOrRevise("PROCEDURE", "Get_Gynecologic"); }
+        public string Add_StoreGet_Histology() { return CreateOrRevise("PROCEDURE", "Get_Histology"); }
+        public string Add_StoreUpdate_Cytology() { return CreateOrRevise("PROCEDURE", "Update_Cytology"); }
+        public string Add_StoreUpdate_Contraception() { return CreateOrRevise("PROCEDURE", "Update_Contraception"); }
+        public string Add_StoreUpdate_Genecologic() { return CreateOrRevise("PROCEDURE", "Update_Gynecologic"); }
+        public string Add_StoreUpdate_Histology() { return CreateOrRevise("PROCEDURE", "Update_Histology"); }
+        public string Add_StoreDelete_Cytology() { return CreateOrRevise("PROCEDURE", "Delete_Cytology"); }
+        public string Add_StoreDelete_Contraception() { return CreateOrRevise("PROCEDURE", "Delete_Contraception"); }
+        public string Add_StoreDelete_Gynecologic() { return CreateOrRevise("PROCEDURE", "Delete_Gynecologic"); }
+        public string Add_StoreDelete_Histology() { return CreateOrRevise("PROCEDURE", "Delete_Histology"); }
+        public string Add_StoreAdd_Contraception() { return CreateOrRevise("PROCEDURE", "Add_Contraception"); }
+        public string Add_StoreAdd_Cytology() { return CreateOrRevise("PROCEDURE", "Add_Cytology"); }
+        public string Add_StoreAdd_Gynecologic() { return CreateOrRevise("PROCEDURE", "Add_Gynecologic"); }
+        public string Add_StoreAdd_Histology() { return CreateOrRevise("PROCEDURE", "Add_Histology"); }
+        public string Add_Default_Cytology() { return AddDefaults("Cytology"); }
+        public string Add_Default_Contraception() { return AddDefaults("Contraception"); }
+        public string Add_Default_Gynecologic() { return AddDefaults("Gynecologic"); }
+        public string Add_Default_Histology() { return AddDefaults("Histology"); }
+        public string RevisedV7_Add_PatientLogDetail() { return CreateOrRevise("PROCEDURE", "Add_PatientLogDetail"); }
+        public string RevisedV7_UpdatePatientLogDetail() { return CreateOrRevise("PROCEDURE", "Update_PatientLogDetail"); }
+        public string Refresh_AlterView_PatientLogDetail() { return CreateOrRevise("VIEW", "View_PatientLogDetail"); }
+        public string Add_new2CollumnToColpoAssessment() { return Step("Columns Pic1, Pic2 added to ColpoAssessment", "ALTER TABLE ColpoAssessment ADD Pic1 varbinary(max) NULL", "ALTER TABLE ColpoAssessment ADD Pic2 varbinary(max) NULL"); }
+        public string RevisedV7_Add_ColpoAssessment() { return CreateOrRevise("PROCEDURE", "Add_ColpoAssessment"); }
+        public string RevisedV7_Update_ColpoAssessment() { return CreateOrRevise("PROCEDURE", "Update_ColpoAssessment"); }
+        public string Add_View_ExcelColpoAssessment() { return CreateOrRevise("VIEW", "View_ExcelColpoAssessment"); }
+        public string Add_View_ExcelPatientLogDetail() { return CreateOrRevise("VIEW", "View_ExcelPatientLogDetail"); }
+        public string Update_NewRemove2FieldFromPatientLogDetail() { return CreateOrRevise("PROCEDURE", "Update_PatientLogDetail"); }
+        public string Add_PartnerSmokerCollumnToPatientLogDetail() { return Step("Column PartnerSmoker added to PatientLogDetail", "ALTER TABLE PatientLogDetail ADD PartnerSmoker tinyint NULL"); }
+        public string RevisedV720_Add_PatientLogDetail() { return CreateOrRevise("PROCEDURE", "Add_PatientLogDetail"); }
+        public string RevisedV720_UpdatePatientLogDetail() { return CreateOrRevise("PROCEDURE", "Update_PatientLogDetail"); }
+        public string Add_V9014FieldToPatientLogDetail() { return Step("Columns UnknowMenDate, Menopause, CesareanSection added to PatientLogDetail", "ALTER TABLE PatientLogDetail ADD UnknowMenDate tinyint NULL", "ALTER TABLE PatientLogDetail ADD Menopause tinyint NULL", "ALTER TABLE PatientLogDetail ADD CesareanSection tinyint NULL"); }
+        public string RevisedV9014_Add_PatientLogDetail() { return CreateOrRevise("PROCEDURE", "Add_PatientLogDetail"); }
+        public string RevisedV9014_UpdatePatientLogDetail() { return CreateOrRevise("PROCEDURE", "Update_PatientLogDetail"); }
+        public string Alter_TablePhysicianAddBhideList() { return Step("Column bHideList added to Physician", "ALTER TABLE Physician ADD bHideList bit NOT NULL DEFAULT 0"); }
+        public string Alter_Add_Physician1006() { return CreateOrRevise("PROCEDURE", "Add_Physician"); }
+        public string Alter_Update_Physician1006() { return CreateOrRevise("PROCEDURE", "Update_Physician"); }
+        public string RevisedV101_CreatInitialTable() { return CreateTable("Initial") + "\n" + AddDefaults("Initial"); }
+        public string RevisedV101_AlterInitialSize()
+        {
+            string result = WidenColumn("Physician", "Initial", "nvarchar(30)", 60);
+            try
+            {
+                // Titles written without their full stop take the spelling of the Initial list.
+                int fixedRows = 0;
+                foreach (string title in new string[] { "Dr", "Prof" })
+                    fixedRows += Execute("UPDATE Physician SET Initial = @full WHERE Initial = @title",
+                        new SqlParameter("@full", title + "."), new SqlParameter("@title", title));
+                return result + "\n" + fixedRows + " physician initials corrected";
+            }
+            catch (Exception ex)
+            {
+                return result + "\n" + ErrorText(ex);
+            }
+        }
+        public string Add_PhysicianAssistID_PatientLogDetail() { return Step("Column PhysicianAssistID added to PatientLogDetail", "ALTER TABLE PatientLogDetail ADD PhysicianAssistID int NULL"); }
+        public string RevisedV1010_Add_PatientLogDetail() { return CreateOrRevise("PROCEDURE", "Add_PatientLogDetail"); }
+        public string RevisedV1010_UpdatePatientLogDetail() { return CreateOrRevise("PROCEDURE", "Update_PatientLogDetail"); }
+        public string RevisedV1104_CreatInitialPatientTable() { return CreateTable("InitialPatient") + "\n" + AddDefaults("InitialPatient"); }
+        public string RevisedV1104_CreatSexPatientTable() { return CreateTable("SexPatient") + "\n" + AddDefaults("SexPatient"); }
+        public string RevisedV1104_CreatePhysicianLogAndLogDetailTable() { return CreateTable("PhysicianLog") + "\n" + CreateTable("PhysicianLogDetail"); }
+        public string FullCharToNvarcharMigration()
+        {
+            StringBuilder report = new StringBuilder();
+            try
+            {
+                DataTable columns = Fill("SELECT c.TABLE_NAME, c.COLUMN_NAME, c.DATA_TYPE, c.CHARACTER_MAXIMUM_LENGTH FROM INFORMATION_SCHEMA.COLUMNS c" +
+                    " INNER JOIN INFORMATION_SCHEMA.TABLES t ON t.TABLE_NAME = c.TABLE_NAME WHERE t.TABLE_TYPE = 'BASE TABLE'" +
+                    " AND c.DATA_TYPE IN ('char', 'varchar', 'nchar', 'text', 'ntext')", "Columns").Tables[0];
+                foreach (DataRow r in columns.Rows)
+                {
+                    int length = (r["CHARACTER_MAXIMUM_LENGTH"] as int?) ?? -1;
+                    string type = length > 0 && length <= 4000 ? "nvarchar(" + length + ")" : "nvarchar(max)";
+                    report.AppendLine(r["TABLE_NAME"] + "." + r["COLUMN_NAME"] + " " + r["DATA_TYPE"] + " -> " + type + ": " +
+                        WidenColumn(r["TABLE_NAME"].ToString(), r["COLUMN_NAME"].ToString(), type, 0));
+                }
+                if (columns.Rows.Count == 0)
+                    report.AppendLine("Every text column is nvarchar already: nothing to migrate.");
+            }
+            catch (Exception ex)
+            {
+                report.AppendLine(ErrorText(ex));
+            }
+            return report.ToString();
+        }
 
         // ---- image VarBinary migration (issue 9) ----
-        public bool IsUsingVarBinary { get { throw new NotImplementedException(); } }
-        public bool HasVarBinColumns() { throw new NotImplementedException(); }
-        public bool HasOldImageColumns() { throw new NotImplementedException(); }
-        public string Add_VarBinIntoImage() { throw new NotImplementedException(); }
-        public string Copy_ImageIntoVariableBinary() { throw new NotImplementedException(); }
-        public DataTable Recheck_ImageVsVarBinForImagelistAndColoAsses() { throw new NotImplementedException(); }
-        public void RenameColumnsToVarBin() { throw new NotImplementedException(); }
-        public void RenameColumnsToImage() { throw new NotImplementedException(); }
-        public string DeleteOldImageColumns() { throw new NotImplementedException(); }
-        public string Alter_Add_ImageUseVarBin() { throw new NotImplementedException(); }
-        public string Alter_Update_ImageUseVarBin() { throw new NotImplementedException(); }
-        public string Alter_Add_ColpoAssessmentUseVarBin() { throw new NotImplementedException(); }
-        public string Alter_Update_ColpoAssessmentUseVarBin() { throw new NotImplementedException(); }
+        // Read at each call: the Migration menu renames the columns in between.
+        public bool IsUsingVarBinary
+        {
+            get { return SchemaHas("(SELECT DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'ImageList' AND COLUMN_NAME = 'Picture') = 'varbinary'"); }
+        }
+        public bool HasVarBinColumns() { return SchemaHas("COL_LENGTH('ImageList', 'PicBin') IS NOT NULL"); }
+        public bool HasOldImageColumns() { return SchemaHas("COL_LENGTH('ImageList', 'Picture_Old') IS NOT NULL"); }
+        public string Add_VarBinIntoImage()
+        {
+            return Step("Columns PicBin (ImageList), Pic1Bin and Pic2Bin (ColpoAssessment) varbinary(max) added",
+                "ALTER TABLE ImageList ADD PicBin varbinary(max) NULL", "ALTER TABLE ColpoAssessment ADD Pic1Bin varbinary(max) NULL",
+                "ALTER TABLE ColpoAssessment ADD Pic2Bin varbinary(max) NULL");
+        }
+        // Copies the pictures not copied yet, so a second run completes an interrupted one.
+        public string Copy_ImageIntoVariableBinary()
+        {
+            try
+            {
+                return "Copied to VarBinary: " +
+                    Execute("UPDATE ImageList SET PicBin = Picture WHERE PicBin IS NULL AND Picture IS NOT NULL") + " ImageList pictures, " +
+                    Execute("UPDATE ColpoAssessment SET Pic1Bin = Pic1 WHERE Pic1Bin IS NULL AND Pic1 IS NOT NULL") + " Pic1, " +
+                    Execute("UPDATE ColpoAssessment SET Pic2Bin = Pic2 WHERE Pic2Bin IS NULL AND Pic2 IS NOT NULL") + " Pic2";
+            }
+            catch (Exception ex)
+            {
+                return ErrorText(ex);
+            }
+        }
+        // One row: pictures of ImageList, Pic1 and Pic2 that have no VarBinary copy yet.
+        public DataTable Recheck_ImageVsVarBinForImagelistAndColoAsses()
+        {
+            return Fill("SELECT (SELECT COUNT(*) FROM ImageList WHERE Picture IS NOT NULL AND PicBin IS NULL) AS MissingImageList," +
+                " (SELECT COUNT(*) FROM ColpoAssessment WHERE Pic1 IS NOT NULL AND Pic1Bin IS NULL) AS MissingPic1," +
+                " (SELECT COUNT(*) FROM ColpoAssessment WHERE Pic2 IS NOT NULL AND Pic2Bin IS NULL) AS MissingPic2", "Recheck").Tables[0];
+        }
+
+        private static string RenameColumns(string table, params string[] oldNew)
+        {
+            string sql = "";
+            for (int i = 0; i < oldNew.Length; i += 2)
+                sql += "EXEC sp_rename '" + table + "." + oldNew[i] + "', '" + oldNew[i + 1] + "', 'COLUMN'; ";
+            return sql;
+        }
+        public void RenameColumnsToVarBin()
+        {
+            Execute(RenameColumns("ImageList", "Picture", "Picture_Old", "PicBin", "Picture") +
+                RenameColumns("ColpoAssessment", "Pic1", "Pic1_Old", "Pic1Bin", "Pic1", "Pic2", "Pic2_Old", "Pic2Bin", "Pic2"));
+        }
+        public void RenameColumnsToImage()
+        {
+            Execute(RenameColumns("ImageList", "Picture", "PicBin", "Picture_Old", "Picture") +
+                RenameColumns("ColpoAssessment", "Pic1", "Pic1Bin", "Pic1_Old", "Pic1", "Pic2", "Pic2Bin", "Pic2_Old", "Pic2"));
+        }
+        public string DeleteOldImageColumns()
+        {
+            return Step("Old image columns Picture_Old (ImageList), Pic1_Old and Pic2_Old (ColpoAssessment) dropped",
+                "ALTER TABLE ImageList DROP COLUMN Picture_Old", "ALTER TABLE ColpoAssessment DROP COLUMN Pic1_Old",
+                "ALTER TABLE ColpoAssessment DROP COLUMN Pic2_Old");
+        }
+        public string Alter_Add_ImageUseVarBin() { return CreateOrRevise("PROCEDURE", "Add_Image"); }
+        public string Alter_Update_ImageUseVarBin() { return CreateOrRevise("PROCEDURE", "Update_Image"); }
+        public string Alter_Add_ColpoAssessmentUseVarBin() { return CreateOrRevise("PROCEDURE", "Add_ColpoAssessment"); }
+        public string Alter_Update_ColpoAssessmentUseVarBin() { return CreateOrRevise("PROCEDURE", "Update_ColpoAssessment"); }
 
         // ---- reports (issue 5) ----
         public DataSet Get_VisitStatisticReportByPhysician(int physicianId) { throw new NotImplementedException(); }
