@@ -404,8 +404,8 @@ namespace DbAgent
             }
         }
 
-        // Gives a column a wider type where it is narrower than the given bytes (0: in any case): a new column takes the values, the old
-        // one is dropped and the new one takes its name.
+        // Gives a column a wider type where it is narrower than the given bytes (0: in any case):
+        // a new column takes the values, the old one is dropped and the new one takes its name.
         private string WidenColumn(string table, string column, string type, int bytes)
         {
             try
@@ -457,8 +457,8 @@ namespace DbAgent
         public string Change_VersionCollumSize_InstallOrganize() { return WidenColumn("InstallOrganize", "Version", "nvarchar(50)", 100); }
         public string Create_tZoneTypeTable() { return CreateTable("tZoneType"); }
         public string Add_SeenColumnToAssessment() { return Step("Column tZoneType_id added to ColpoAssessment", "ALTER TABLE ColpoAssessment ADD tZoneType_id int NULL CONSTRAINT FK_ColpoAssessment_TzoneType REFERENCES tZoneType (tZoneType_id)"); }
-        public string Add_tZoneTypeConstain1() { return Step("Constraint PK_tZoneType added", "IF OBJECT_ID('PK_tZoneType') IS NULL ALTER TABLE tZoneType ADD CONSTRAINT PK_tZoneType PRIMARY KEY (tZoneType_id)"); }
-        public string Add_tZoneTypeConstain2() { return Step("Constraint FK_ColpoAssessment_TzoneType added", "IF OBJECT_ID('FK_ColpoAssessment_TzoneType') IS NULL ALTER TABLE ColpoAssessment ADD CONSTRAINT FK_ColpoAssessment_TzoneType FOREIGN KEY (tZoneType_id) REFERENCES tZoneType (tZoneType_id)"); }
+        public string Add_tZoneTypeConstain1() { return Step("Constraint PK_tZoneType in place", "IF OBJECT_ID('PK_tZoneType') IS NULL ALTER TABLE tZoneType ADD CONSTRAINT PK_tZoneType PRIMARY KEY (tZoneType_id)"); }
+        public string Add_tZoneTypeConstain2() { return Step("Constraint FK_ColpoAssessment_TzoneType in place", "IF OBJECT_ID('FK_ColpoAssessment_TzoneType') IS NULL ALTER TABLE ColpoAssessment ADD CONSTRAINT FK_ColpoAssessment_TzoneType FOREIGN KEY (tZoneType_id) REFERENCES tZoneType (tZoneType_id)"); }
         public string Add_tZoneTypeAddStoreProcedure() { return CreateOrRevise("PROCEDURE", "Add_tZoneType"); }
         public string Add_tZoneTypeDeleteStoreProcedure() { return CreateOrRevise("PROCEDURE", "Delete_tZoneType"); }
         public string Add_tZoneTypeGetStoreProcedure() { return CreateOrRevise("PROCEDURE", "Get_tZoneType"); }
@@ -568,7 +568,11 @@ namespace DbAgent
         // Read at each call: the Migration menu renames the columns in between.
         public bool IsUsingVarBinary
         {
-            get { return SchemaHas("(SELECT DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'ImageList' AND COLUMN_NAME = 'Picture') = 'varbinary'"); }
+            get
+            {
+                try { return Scalar("SELECT DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'ImageList' AND COLUMN_NAME = 'Picture'") as string == "varbinary"; }
+                catch { return false; }
+            }
         }
         public bool HasVarBinColumns() { return SchemaHas("COL_LENGTH('ImageList', 'PicBin') IS NOT NULL"); }
         public bool HasOldImageColumns() { return SchemaHas("COL_LENGTH('ImageList', 'Picture_Old') IS NOT NULL"); }
