@@ -157,23 +157,23 @@ namespace Colposcopy
 			this.cbAssist.Location = new System.Drawing.Point(110, 130);
 			this.cbAssist.Size = new System.Drawing.Size(260, 23);
 			this.lNote.ForeColor = System.Drawing.Color.Red;
-			this.lNote.Location = new System.Drawing.Point(16, 162);
-			this.lNote.Size = new System.Drawing.Size(360, 36);
+			this.lNote.Location = new System.Drawing.Point(16, 160);
+			this.lNote.Size = new System.Drawing.Size(360, 32);
 			this.bOK.DialogResult = System.Windows.Forms.DialogResult.OK;
-			this.bOK.Location = new System.Drawing.Point(190, 206);
+			this.bOK.Location = new System.Drawing.Point(190, 194);
 			this.bOK.Size = new System.Drawing.Size(86, 28);
 			this.bOK.Text = "Login";
 			this.bExit.DialogResult = System.Windows.Forms.DialogResult.Abort;
-			this.bExit.Location = new System.Drawing.Point(284, 206);
+			this.bExit.Location = new System.Drawing.Point(284, 194);
 			this.bExit.Size = new System.Drawing.Size(86, 28);
 			this.bExit.Text = "Exit";
 			this.AcceptButton = this.bOK;
-			this.ClientSize = new System.Drawing.Size(390, 246);
 			this.ControlBox = false;
 			this.Controls.AddRange(new System.Windows.Forms.Control[] {
 				this.lStation, this.lVersion, this.label1, this.cbLogin, this.tLogin, this.label2,
 				this.tPassword, this.label3, this.cbAssist, this.lNote, this.bOK, this.bExit});
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+			this.ClientSize = new System.Drawing.Size(390, 246);
 			this.Name = "FormLogin";
 			this.Text = "Login";
 			this.ResumeLayout(false);
