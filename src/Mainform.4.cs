@@ -632,9 +632,9 @@ namespace Colposcopy
                     dgPatientList.Columns["BirthDate"].HeaderText = "Birth Date";
                     dgPatientList.Columns["NumVisit"].HeaderText = "Total Visit";
                     dgPatientList.Columns["LastVisit"].HeaderText = "Last Visit";
-                    dgPatientList.Columns["Patient_id"].Visible = false;
+                    dgPatientList.Columns["Patient_ID"].Visible = false;
                     dgPatientList.Columns["bEnableAuthCode"].Visible = false;
-                    dgPatientList.Columns["PatientLog_id"].Visible = false;
+                    dgPatientList.Columns["PatientLog_ID"].Visible = false;
                     // A missing HN column shows up as an exception here. The user is only warned,
                     // and loading continues.
                     try

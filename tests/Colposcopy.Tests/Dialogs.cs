@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 /// <summary>
 /// Answers the program's modal windows: every 200 ms each open form is handed to answer on its
-/// own thread (a thread-pool timer, because the program also blocks its UI thread and shows
+/// own thread if it is shown (a thread-pool timer, because the program also blocks its UI thread and shows
 /// boxes from worker threads); a result other than None closes the form with it.
 /// </summary>
 static class Dialogs
@@ -21,8 +21,9 @@ static class Dialogs
                 if (f.IsHandleCreated && !f.IsDisposed)
                     f.BeginInvoke((Action)(() =>
                     {
+                        if (!f.Visible) return;
                         DialogResult r = answer(f);
-                        if (r != DialogResult.None && f.Visible) f.DialogResult = r;
+                        if (r != DialogResult.None) f.DialogResult = r;
                     }));
         }, null, 200, 200);
     }
