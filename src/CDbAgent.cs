@@ -215,5 +215,11 @@ namespace DbAgent
         public DataSet Get_PatientLogDetail(string fromMonth, string fromYear, string toMonth, string toYear) { throw new NotImplementedException(); }
         public DateTime Get_minDateVisit() { throw new NotImplementedException(); }
         public DateTime Get_maxDateVisit() { throw new NotImplementedException(); }
+        // ---- visit record (FormPatientDetail) ----
+        public DataSet Get_PatientVisit(int patientLogId) { throw new NotImplementedException(); }
+        public int Save_PatientVisit(int patientLogId, int installUnitId, int assistPhysicianId, DataRow visit) { throw new NotImplementedException(); }
+        public int Add_ReminderLog(int patientLogId, string note, DateTime dueDate) { throw new NotImplementedException(); }
+        public DataSet Get_VisitClip(int patientLogDetailId) { throw new NotImplementedException(); }
+        public int Add_VisitClip(int patientLogDetailId, string clipFileName) { throw new NotImplementedException(); }
     }
 }
