@@ -42,6 +42,7 @@ namespace Colposcopy
 			{
 				groupMwl.Visible = value;
 				tAccNumPrefix.Enabled = !value;
+				this.ClientSize = new Size(380, value ? 390 : 250);
 				this.Text = value ? "Setup Modality Work List Server" : "Setup PACS Server";
 			}
 		}
@@ -101,9 +102,11 @@ namespace Colposcopy
 			this.bOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.bOK.Location = new System.Drawing.Point(180, 355);
 			this.bOK.Text = "OK";
+			this.bOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 			this.bCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.bCancel.Location = new System.Drawing.Point(280, 355);
 			this.bCancel.Text = "Cancel";
+			this.bCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 			this.AcceptButton = this.bOK;
 			this.CancelButton = this.bCancel;
 			this.ClientSize = new System.Drawing.Size(380, 390);
