@@ -443,10 +443,62 @@ namespace DbAgent
         public DateTime Get_maxDateVisit() { return Convert.ToDateTime(Scalar("SELECT MAX(VisitDateTime) FROM PatientLogDetail")); }
 
         // ---- visit record (FormPatientDetail) ----
-        public DataSet Get_PatientVisit(int patientLogId) { throw new NotImplementedException(); }
-        public int Save_PatientVisit(int patientLogId, int installUnitId, int assistPhysicianId, DataRow visit) { throw new NotImplementedException(); }
-        public int Add_ReminderLog(int patientLogId, string note, DateTime dueDate) { throw new NotImplementedException(); }
-        public DataSet Get_VisitClip(int patientLogDetailId) { throw new NotImplementedException(); }
-        public int Add_VisitClip(int patientLogDetailId, string clipFileName) { throw new NotImplementedException(); }
+        private const string VisitColumns = "@VisitDateTime, @ReferBy, @ReasonForVisit, @ProblemArea, @Cytology_id, @Contraception_Id, " +
+            "@Gynecologic_Id, @Histology_Id, @PartnerSmoker, @UnknowMenDate, @Menopause, @CesareanSection, @BiopsyTakenPcs, @PhysicianAssistID";
+        private const string AssessmentColumns = "@Anatomy_id, @Margin_id, @Colour_id, @Vessels_id, @Iodine_id, @tZoneType_id, @Pic1, @Pic2";
+
+        // Runs the statement with the row's values as its @parameters; returns the first value it selects.
+        private object ExecuteRow(string sql, DataRow row)
+        {
+            using (SqlConnection conn = new SqlConnection(m_connectionString))
+            {
+                SqlCommand cmd = AdapterCommand(conn, sql, row.Table);
+                foreach (SqlParameter p in cmd.Parameters) p.Value = row[p.SourceColumn];
+                conn.Open();
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        // Table "Visit": the patient's visits, each with its colposcopic assessment.
+        public DataSet Get_PatientVisit(int patientId)
+        {
+            return Fill("SELECT d.*, a.ColpoAssessment_ID, a.Anatomy_id, a.Margin_id, a.Colour_id, a.Vessels_id, a.Iodine_id, a.tZoneType_id, a.Pic1, a.Pic2 " +
+                "FROM PatientLogDetail d LEFT JOIN ColpoAssessment a ON a.PatientLogDetail_ID = d.PatientLogDetail_ID " +
+                "WHERE d.Patient_ID = @Patient_ID ORDER BY d.VisitDateTime", "Visit", P("@Patient_ID", patientId));
+        }
+
+        // Adds the visit (a row of Get_PatientVisit without PatientLogDetail_ID) or updates it, with its assessment.
+        public int Save_PatientVisit(DataRow visit)
+        {
+            if (visit["PatientLogDetail_ID"] == DBNull.Value)
+            {
+                visit["Physician_ID"] = Scalar("SELECT Physician_ID FROM PatientLog WHERE PatientLog_ID = @PatientLog_ID", P("@PatientLog_ID", visit["PatientLog_ID"]));
+                visit["PatientLogDetail_ID"] = ExecuteRow("EXEC Add_PatientLogDetail @Patient_ID, @PatientLog_ID, @Physician_ID, @InstallUnit_id, " + VisitColumns, visit);
+            }
+            else
+                ExecuteRow("EXEC Update_PatientLogDetail @PatientLogDetail_ID, " + VisitColumns, visit);
+            ExecuteRow(visit["ColpoAssessment_ID"] == DBNull.Value ? "EXEC Add_ColpoAssessment @PatientLogDetail_ID, " + AssessmentColumns
+                : "EXEC Update_ColpoAssessment @ColpoAssessment_ID, " + AssessmentColumns, visit);
+            return Convert.ToInt32(visit["PatientLogDetail_ID"]);
+        }
+
+        // A reminder for the patient of this account, with the first status.
+        public int Add_ReminderLog(int patientLogId, string note, DateTime dueDate)
+        {
+            return Execute("INSERT INTO ReminderLog (Patient_ID, Physician_ID, Note, NoteDateTime, DueDateTime, Status_ID) " +
+                "SELECT Patient_ID, Physician_ID, @Note, @NoteDateTime, @DueDateTime, (SELECT MIN(Status_id) FROM Status) FROM PatientLog WHERE PatientLog_ID = @PatientLog_ID",
+                P("@Note", note), P("@NoteDateTime", DateTime.Now), P("@DueDateTime", dueDate), P("@PatientLog_ID", patientLogId));
+        }
+
+        public DataSet Get_VisitClip(int patientLogDetailId)
+        {
+            return Fill("SELECT ClipFileName FROM ClipLog WHERE PatientLogDetail_ID = @PatientLogDetail_ID", "ClipLog", P("@PatientLogDetail_ID", patientLogDetailId));
+        }
+
+        public int Add_VisitClip(int patientLogDetailId, string clipFileName)
+        {
+            return Execute("INSERT INTO ClipLog (PatientLogDetail_ID, ClipFileName) VALUES (@PatientLogDetail_ID, @ClipFileName)",
+                P("@PatientLogDetail_ID", patientLogDetailId), P("@ClipFileName", clipFileName));
+        }
     }
 }

@@ -108,7 +108,7 @@ namespace Colposcopy
 						if (ds.Tables[0].Columns[0].ColumnName.Equals(c.ColumnName, StringComparison.OrdinalIgnoreCase))
 							editor = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, DataSource = ds.Tables[0],
 								ValueMember = ds.Tables[0].Columns[0].ColumnName, DisplayMember = ds.Tables[0].Columns[1].ColumnName };
-					if (editor == null && (c.ColumnName.EndsWith("_id", StringComparison.OrdinalIgnoreCase) || c.DataType == typeof(byte[])))
+					if (editor == null && (c.ColumnName.EndsWith("_id", StringComparison.OrdinalIgnoreCase) || c.ColumnName == "PhysicianAssistID" || c.DataType == typeof(byte[])))
 						continue;
 					if (editor == null)
 						editor = c.DataType == typeof(bool) ? new CheckBox() :
@@ -130,7 +130,7 @@ namespace Colposcopy
 
 		private void loadVisits()
 		{
-			dsVisit = m_dbAgent.Get_PatientVisit(patientLog_id);
+			dsVisit = m_dbAgent.Get_PatientVisit(patient_id);
 			dgvVisit.DataSource = dsVisit.Tables["Visit"];
 			foreach (DataGridViewColumn col in dgvVisit.Columns)
 				col.Visible = col.Name == "VisitDateTime";
@@ -141,6 +141,10 @@ namespace Colposcopy
 		{
 			dgvVisit.ClearSelection();
 			visit = dsVisit.Tables["Visit"].NewRow();
+			visit["Patient_ID"] = patient_id;
+			visit["PatientLog_ID"] = patientLog_id;
+			visit["InstallUnit_id"] = installUnit_id;
+			if (assistPhysician_id >= 0) visit["PhysicianAssistID"] = assistPhysician_id;
 			visit["VisitDateTime"] = DateTime.Now;
 			showVisit();
 		}
@@ -183,9 +187,9 @@ namespace Colposcopy
 					else if (p.Value is CheckBox) v = ((CheckBox)p.Value).Checked;
 					else if (p.Value is DateTimePicker) v = ((DateTimePicker)p.Value).Value;
 					else if (p.Value is NumericUpDown) v = ((NumericUpDown)p.Value).Value;
-					visit[p.Key] = v;
+					visit[p.Key] = v == DBNull.Value ? v : Convert.ChangeType(v, visit.Table.Columns[p.Key].DataType);
 				}
-				int id = m_dbAgent.Save_PatientVisit(patientLog_id, installUnit_id, assistPhysician_id, visit);
+				int id = m_dbAgent.Save_PatientVisit(visit);
 				loadVisits();
 				foreach (DataGridViewRow row in dgvVisit.Rows)
 					if (Convert.ToInt32(row.Cells["PatientLogDetail_ID"].Value) == id)

@@ -32,7 +32,7 @@ namespace Colposcopy.RSIP.ClassMigration
 			{
 				dgvLog.DataSource = m_dbAgent.QueryString("select l.PhysicianLog_ID, p.Initial, p.FirstName, p.LastName, l.LoginDateTime, l.LogoutDateTime " +
 					"from PhysicianLog l left join Physician p on p.Physician_ID = l.Physician_ID order by l.PhysicianLog_ID desc").Tables[0];
-				dvDetail = new DataView(m_dbAgent.QueryString("select d.PhysicianLog_ID, d.ActionTime, t.Initial, t.FirstName, t.LastName, t.HN, d.Action " +
+				dvDetail = new DataView(m_dbAgent.QueryString("select d.PhysicianLog_ID, d.ActionTime, t.Initial, t.FirstName, t.LastName, t.HN, d.ActionDes " +
 					"from PhysicianLogDetail d left join Patient t on t.Patient_ID = d.Patient_ID order by d.PhysicianLogDetail_ID").Tables[0]);
 				dgvDetail.DataSource = dvDetail;
 				dgvLog_SelectionChanged(this, EventArgs.Empty);
