@@ -209,7 +209,6 @@ namespace Colposcopy
 			try
 			{
 				m_dbAgent.Add_ReminderLog(patientLog_id, tNote.Text, dtDue.Value);
-				MessageBox.Show("Reminder was added");
 				tNote.Text = "";
 			}
 			catch (Exception ex)
