@@ -115,8 +115,8 @@ namespace Colposcopy
 							c.DataType == typeof(DateTime) ? new DateTimePicker { Format = DateTimePickerFormat.Custom, CustomFormat = "dd/MM/yyyy HH:mm" } :
 							c.DataType == typeof(string) ? new TextBox() :
 							(Control)new NumericUpDown { Maximum = 255 };
-					editor.Width = 170;
-					panelFields.Controls.Add(new Label { Text = c.ColumnName, Width = 150, TextAlign = ContentAlignment.MiddleRight });
+					editor.Width = 220;
+					panelFields.Controls.Add(new Label { Text = c.ColumnName.Replace("_id", "").Replace("_Id", ""), Width = 130, TextAlign = ContentAlignment.MiddleRight });
 					panelFields.Controls.Add(editor);
 					editors[c.ColumnName] = editor;
 				}
@@ -132,8 +132,6 @@ namespace Colposcopy
 		{
 			dsVisit = m_dbAgent.Get_PatientVisit(patient_id);
 			dgvVisit.DataSource = dsVisit.Tables["Visit"];
-			foreach (DataGridViewColumn col in dgvVisit.Columns)
-				col.Visible = col.Name == "VisitDateTime";
 			dgvVisit.ClearSelection();
 		}
 
@@ -162,12 +160,16 @@ namespace Colposcopy
 			foreach (KeyValuePair<string, Control> p in editors)
 			{
 				object v = visit[p.Key];
-				if (p.Value is ComboBox) ((ComboBox)p.Value).SelectedIndex = -1;
-				if (v == DBNull.Value) continue;
-				if (p.Value is ComboBox) ((ComboBox)p.Value).SelectedValue = v;
-				else if (p.Value is CheckBox) ((CheckBox)p.Value).Checked = (bool)v;
-				else if (p.Value is DateTimePicker) ((DateTimePicker)p.Value).Value = (DateTime)v;
-				else if (p.Value is NumericUpDown) ((NumericUpDown)p.Value).Value = Convert.ToDecimal(v);
+				if (p.Value is ComboBox)
+				{
+					// A bound ComboBox goes back to its first item after the first -1; the second clears it.
+					((ComboBox)p.Value).SelectedIndex = -1;
+					((ComboBox)p.Value).SelectedIndex = -1;
+					if (v != DBNull.Value) ((ComboBox)p.Value).SelectedValue = v;
+				}
+				else if (p.Value is CheckBox) ((CheckBox)p.Value).Checked = v != DBNull.Value && (bool)v;
+				else if (p.Value is DateTimePicker) ((DateTimePicker)p.Value).Value = v == DBNull.Value ? DateTime.Now : (DateTime)v;
+				else if (p.Value is NumericUpDown) ((NumericUpDown)p.Value).Value = v == DBNull.Value ? 0 : Convert.ToDecimal(v);
 				else p.Value.Text = v.ToString().Trim();
 			}
 			lbClip.Items.Clear();
@@ -192,7 +194,7 @@ namespace Colposcopy
 				int id = m_dbAgent.Save_PatientVisit(visit);
 				loadVisits();
 				foreach (DataGridViewRow row in dgvVisit.Rows)
-					if (Convert.ToInt32(row.Cells["PatientLogDetail_ID"].Value) == id)
+					if (Convert.ToInt32(((DataRowView)row.DataBoundItem)["PatientLogDetail_ID"]) == id)
 					{
 						row.Selected = true;
 						dgvVisit_CellClick(this, new DataGridViewCellEventArgs(0, row.Index));
@@ -265,6 +267,8 @@ namespace Colposcopy
 			this.lPatient.Font = new System.Drawing.Font("Arial", 11F, System.Drawing.FontStyle.Bold);
 			this.lPatient.Location = new System.Drawing.Point(8, 8);
 			this.lPatient.Size = new System.Drawing.Size(984, 48);
+			this.dgvVisit.AutoGenerateColumns = false;
+			this.dgvVisit.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "VisitDateTime", HeaderText = "Visits" });
 			this.dgvVisit.Location = new System.Drawing.Point(8, 64);
 			this.dgvVisit.Size = new System.Drawing.Size(220, 470);
 			this.dgvVisit.ReadOnly = true;
@@ -290,8 +294,9 @@ namespace Colposcopy
 			this.bClip.Size = new System.Drawing.Size(160, 30);
 			this.bClip.Text = "Video clip browser";
 			this.bClip.Click += new System.EventHandler(this.bClip_Click);
-			this.lbClip.Location = new System.Drawing.Point(404, 542);
-			this.lbClip.Size = new System.Drawing.Size(250, 108);
+			this.lbClip.Location = new System.Drawing.Point(404, 558);
+			this.lbClip.Size = new System.Drawing.Size(250, 95);
+			this.Controls.Add(new Label { Text = "V.Clip reference list of the visit:", Location = new Point(404, 540), Size = new Size(250, 18) });
 			this.groupReminder.Controls.AddRange(new Control[] { this.tNote, this.dtDue, this.bAddReminder });
 			this.groupReminder.Location = new System.Drawing.Point(662, 536);
 			this.groupReminder.Size = new System.Drawing.Size(330, 80);
