@@ -268,7 +268,8 @@ namespace Colposcopy
 			this.lPatient.Location = new System.Drawing.Point(8, 8);
 			this.lPatient.Size = new System.Drawing.Size(984, 48);
 			this.dgvVisit.AutoGenerateColumns = false;
-			this.dgvVisit.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "VisitDateTime", HeaderText = "Visits" });
+			this.dgvVisit.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "VisitDateTime", HeaderText = "Visits", Width = 200,
+				DefaultCellStyle = new DataGridViewCellStyle { Format = "dd/MM/yyyy HH:mm" } });
 			this.dgvVisit.Location = new System.Drawing.Point(8, 64);
 			this.dgvVisit.Size = new System.Drawing.Size(220, 470);
 			this.dgvVisit.ReadOnly = true;
@@ -276,7 +277,6 @@ namespace Colposcopy
 			this.dgvVisit.RowHeadersVisible = false;
 			this.dgvVisit.MultiSelect = false;
 			this.dgvVisit.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
-			this.dgvVisit.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.Fill;
 			this.dgvVisit.CellClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgvVisit_CellClick);
 			this.bNewVisit.Location = new System.Drawing.Point(8, 542);
 			this.bNewVisit.Size = new System.Drawing.Size(220, 30);
