@@ -33,8 +33,8 @@ namespace SqlServerStandIn
 
         void Open(string db)
         {
-            var path = srv.DbPath(db) ?? throw new SqlErr(911, "Database '" + db + "' does not exist. Make sure that the name is entered correctly.");
-            var name = srv.DbName(db); var c = Server.Connect(path, name);
+            var name = srv.Databases().Keys.FirstOrDefault(k => k.Equals(db, IC)) ?? throw new SqlErr(911, "Database '" + db + "' does not exist. Make sure that the name is entered correctly.");
+            var c = Server.Connect(srv.Databases()[name], name);
             cn?.Dispose(); cn = c; Db = name; strCols = null;
         }
 
@@ -76,7 +76,7 @@ namespace SqlServerStandIn
             catch (Return) { return true; }
             catch (Exception e)
             {
-                var x = e as SqlErr ?? (e is SqliteException s ? Map(s) : new SqlErr(50000, e.Message));
+                var x = e as SqlErr ?? (e is SqliteException s ? Map(s) : new SqlErr(e is OverflowException ? 8115 : e is FormatException || e is InvalidCastException ? 245 : 50000, e.Message));
                 W.Error(x.Number, x.Class, x.Message);
                 W.Done(doneToken, 2, 0, 0);
                 return false;
@@ -94,11 +94,7 @@ namespace SqlServerStandIn
                 else if (n.Else != null) Run(n.Else);
                 return;
             }
-            try { Stmt(n.T); }
-            catch (SqliteException e) { throw Map(e); }
-            catch (FormatException e) { throw new SqlErr(245, "Conversion failed: " + e.Message); }
-            catch (InvalidCastException e) { throw new SqlErr(245, "Conversion failed: " + e.Message); }
-            catch (OverflowException e) { throw new SqlErr(8115, "Arithmetic overflow error: " + e.Message); }
+            Stmt(n.T);
         }
 
         void Stmt(List<Tok> t)
@@ -122,19 +118,14 @@ namespace SqlServerStandIn
                 case "ROLLBACK": Tran(8); Done(0, 0, 0); return;
                 case "RETURN": throw new Return(t.Count > 1 ? (int)Convert.ToInt64(Eval(t, 1, t.Count)) : 0);
                 case "PRINT": W.Error(0, 0, Convert.ToString(Eval(t, 1, t.Count), CultureInfo.InvariantCulture), true); return;
-                case "RAISERROR":
-                    {
-                        var g = Split(t, 2, Close(t, 1, t.Count));
-                        var msg = Convert.ToString(Eval(t, g[0][0], g[0][1]), CultureInfo.InvariantCulture);
-                        var cls = g.Count > 1 ? (byte)Convert.ToInt32(Eval(t, g[1][0], g[1][1])) : (byte)16;
-                        if (cls < 11) { W.Error(50000, cls, msg, true); return; }
-                        throw new SqlErr(50000, msg, cls);
-                    }
-                case "THROW":
-                    {
-                        var g = Split(t, 1, t.Count);
-                        if (g.Count < 2) throw Unsupported("THROW without arguments");
-                        throw new SqlErr((int)Convert.ToInt64(Eval(t, g[0][0], g[0][1])), Convert.ToString(Eval(t, g[1][0], g[1][1])));
+                case "RAISERROR": case "THROW":
+                    {   // RAISERROR (msg, severity, state) | THROW number, msg, state
+                        var g = f == "THROW" ? Split(t, 1, t.Count) : Split(t, 2, Close(t, 1, t.Count));
+                        if (g.Count < 2) throw Unsupported(f + " without arguments");
+                        var a = g.Select(x => Convert.ToString(Eval(t, x[0], x[1]), CultureInfo.InvariantCulture)).ToList();
+                        var e = f == "THROW" ? new SqlErr(int.Parse(a[0]), a[1]) : new SqlErr(50000, a[0], byte.Parse(a[1]));
+                        if (e.Class >= 11) throw e;
+                        W.Error(e.Number, e.Class, e.Message, true); return;
                     }
                 case "GRANT": case "DENY": case "REVOKE": throw Lacks("logins and permissions (" + f + ")");
                 case "BACKUP": case "RESTORE": case "DBCC": case "RECONFIGURE": case "KILL": case "SHUTDOWN": case "CHECKPOINT": throw Lacks(f);
@@ -239,18 +230,12 @@ namespace SqlServerStandIn
                 if (!t[2].Is("=")) throw new SqlErr(102, "Incorrect syntax near '" + t[2].S + "'.");
                 Assign(n, Eval(t, 3, t.Count)); return;
             }
-            var opt = t[1].U; bool off = t[t.Count - 1].Is("OFF");
-            switch (opt)
-            {
-                case "NOCOUNT": nocount = !off; return;
-                case "ANSI_NULLS": case "QUOTED_IDENTIFIER": case "ANSI_PADDING": case "ANSI_WARNINGS": case "ARITHABORT": case "CONCAT_NULL_YIELDS_NULL":
-                case "NUMERIC_ROUNDABORT": case "XACT_ABORT": case "DATEFORMAT": case "DATEFIRST": case "LANGUAGE": case "TRANSACTION": case "LOCK_TIMEOUT":
-                case "DEADLOCK_PRIORITY": case "IDENTITY_INSERT": case "TEXTSIZE": case "ANSI_NULL_DFLT_ON": case "CURSOR_CLOSE_ON_COMMIT": case "NO_BROWSETABLE":
-                case "ANSI_DEFAULTS": case "IMPLICIT_TRANSACTIONS": case "FMTONLY": case "NOEXEC": case "PARSEONLY": case "STATISTICS": case "ROWCOUNT":
-                    if (off || (opt != "IMPLICIT_TRANSACTIONS" && opt != "FMTONLY" && opt != "NOEXEC" && opt != "PARSEONLY" && opt != "STATISTICS" && opt != "ROWCOUNT")
-                        || (opt == "ROWCOUNT" && t[2].S == "0")) return;
-                    break;
-            }
+            var opt = t[1].U; bool off = t[t.Count - 1].Is("OFF") || (opt == "ROWCOUNT" && t[2].S == "0");
+            if (opt == "NOCOUNT") { nocount = !off; return; }
+            // options that change nothing SQLite does; those that would (FMTONLY ON, ROWCOUNT n, …) are refused
+            if (Regex.IsMatch(opt, "^(ANSI_NULLS|QUOTED_IDENTIFIER|ANSI_PADDING|ANSI_WARNINGS|ARITHABORT|CONCAT_NULL_YIELDS_NULL|NUMERIC_ROUNDABORT|XACT_ABORT|"
+                + "DATEFORMAT|DATEFIRST|LANGUAGE|TRANSACTION|LOCK_TIMEOUT|DEADLOCK_PRIORITY|IDENTITY_INSERT|TEXTSIZE|ANSI_NULL_DFLT_ON|CURSOR_CLOSE_ON_COMMIT|"
+                + "NO_BROWSETABLE|ANSI_DEFAULTS)$") || (off && Regex.IsMatch(opt, "^(IMPLICIT_TRANSACTIONS|FMTONLY|NOEXEC|PARSEONLY|STATISTICS|ROWCOUNT)$"))) return;
             throw Unsupported("SET " + string.Join(" ", t.Skip(1).Select(k => k.S)));
         }
 
@@ -288,22 +273,8 @@ namespace SqlServerStandIn
         }
 
         /// <summary>The value as SQLite stores it: datetimes as ISO text, booleans as 0/1.</summary>
-        static object Bind(object v)
-        {
-            switch (v)
-            {
-                case null: return DBNull.Value;
-                case DateTime d: return Iso(d);
-                case bool b: return b ? 1L : 0L;
-                case decimal m: return (double)m;
-                case float f: return (double)f;
-                case Guid g: return g.ToString().ToUpperInvariant();
-                case int i: return (long)i;
-                case short s: return (long)s;
-                case byte y: return (long)y;
-            }
-            return v;
-        }
+        static object Bind(object v) => v == null ? DBNull.Value : v is DateTime d ? Iso(d) : v is bool b ? (b ? 1L : 0L) : v is decimal || v is float ? Convert.ToDouble(v)
+            : v is Guid g ? g.ToString().ToUpperInvariant() : v is int || v is short || v is byte ? Convert.ToInt64(v) : v;
 
         object Eval(List<Tok> t, int a, int b) => EvalSql(Sql(t, a, b));
 
@@ -339,7 +310,12 @@ namespace SqlServerStandIn
         {
             int i = 1; string ret = null;
             if (t[i].K == K.Var && t[i + 1].Is("=")) { ret = VarName(t[i].S); i += 2; }
-            if (t[i].Is("(") || t[i].K == K.Str || t[i].K == K.Var) throw Unsupported("dynamic SQL (EXEC of a string)");
+            if (t[i].Is("("))
+            {   // EXEC ('statements'): a batch of its own
+                var text = Convert.ToString(Eval(t, i + 1, Close(t, i, t.Count)));
+                Nested(new Dictionary<string, Var>(), text, () => { foreach (var n in Parser.Parse(Lex(text))) Run(n); });
+                return;
+            }
             int s = i; var name = ObjName(t, ref i);
             if (t[s].S.Equals("msdb", IC) || t[s].S.Equals("master", IC) && name.StartsWith("sp_", IC)) throw Lacks(string.Join("", t.Skip(s).Take(i - s).Select(k => k.S)));
             var args = new List<Arg>();
@@ -427,21 +403,16 @@ namespace SqlServerStandIn
             foreach (var a in args)
                 if (a.Name != null && !ps.Any(p => p.Name == a.Name)) throw new SqlErr(8145, a.Name + " is not a parameter for procedure " + name + ".");
             var scope = new Dictionary<string, Var>();
+            var given = ps.Select((p, k) => args.FirstOrDefault(x => x.Name == p.Name) ?? (k < args.Count && args[k].Name == null ? args[k] : null)).ToList();
             for (int k = 0; k < ps.Count; k++)
             {
-                var p = ps[k]; var a = args.FirstOrDefault(x => x.Name == p.Name) ?? (k < args.Count && args[k].Name == null ? args[k] : null);
-                object v;
-                if (a != null && !a.Default) v = a.V;
-                else if (p.Def != null) v = Eval(p.Def, 0, p.Def.Count);
-                else throw new SqlErr(201, "Procedure or function '" + name + "' expects parameter '" + p.Name + "', which was not supplied.");
-                scope[p.Name] = new Var { Type = p.Type, V = Coerce(v, p.Type) };
+                var p = ps[k]; var a = given[k];
+                if ((a == null || a.Default) && p.Def == null) throw new SqlErr(201, "Procedure or function '" + name + "' expects parameter '" + p.Name + "', which was not supplied.");
+                scope[p.Name] = new Var { Type = p.Type, V = Coerce(a != null && !a.Default ? a.V : Eval(p.Def, 0, p.Def.Count), p.Type) };
             }
             int st = Nested(scope, def, () => { foreach (var n in body) Run(n); });
             for (int k = 0; k < ps.Count; k++)
-            {
-                var a = args.FirstOrDefault(x => x.Name == ps[k].Name) ?? (k < args.Count && args[k].Name == null ? args[k] : null);
-                if (a != null && a.Out) { a.V = scope[ps[k].Name].V; a.Type = ps[k].Type; if (a.Name == null) a.Name = ps[k].Name; }
-            }
+                if (given[k] != null && given[k].Out) { given[k].V = scope[ps[k].Name].V; given[k].Type = ps[k].Type; given[k].Name = given[k].Name ?? ps[k].Name; }
             return st;
         }
 
@@ -449,11 +420,12 @@ namespace SqlServerStandIn
         {
             var obj = Lex(Convert.ToString(args[0].V)).Where(k => k.Name).Select(k => k.S).ToList();
             var nw = Convert.ToString(args[1].V); var ty = args.Count > 2 ? Convert.ToString(args[2].V).ToUpperInvariant() : "OBJECT";
-            if (ty == "COLUMN" && obj.Count >= 2)
-                Exec("ALTER TABLE " + Quote(obj[obj.Count - 2]) + " RENAME COLUMN " + Quote(obj[obj.Count - 1]) + " TO " + Quote(nw));
-            else if (ty == "OBJECT" && Q("SELECT 1 FROM sqlite_master WHERE type='table' AND name=@p0 COLLATE NOCASE", obj.Last()).Count > 0)
-                Exec("ALTER TABLE " + Quote(obj.Last()) + " RENAME TO " + Quote(nw));
-            else throw Unsupported("sp_rename of '" + args[0].V + "' as " + ty);
+            var table = obj.Count >= 2 && ty == "COLUMN" ? obj[obj.Count - 2] : obj.Last();
+            if ((ty != "COLUMN" || obj.Count < 2) && (ty != "OBJECT" || Q("SELECT 1 FROM sqlite_master WHERE type='table' AND name=@p0 COLLATE NOCASE", table).Count == 0))
+                throw Unsupported("sp_rename of '" + args[0].V + "' as " + ty);
+            Triggers(table, false);
+            try { Exec("ALTER TABLE " + Quote(table) + (ty == "COLUMN" ? " RENAME COLUMN " + Quote(obj.Last()) + " TO " : " RENAME TO ") + Quote(nw)); if (ty == "OBJECT") table = nw; }
+            finally { Triggers(table, true); }
         }
 
         // ---- DDL ----
@@ -479,7 +451,10 @@ namespace SqlServerStandIn
         {
             switch (t[1].U)
             {
-                case "TABLE": AlterTable(t, 2); return;
+                case "TABLE":
+                    int i = 2; var name = ObjName(t, ref i); Triggers(name, false);
+                    try { AlterTable(t, i, name); } finally { Triggers(name, true); }
+                    return;
                 case "VIEW": View(t, 2, 1); return;
                 case "PROC": case "PROCEDURE": Proc(t, 2, 1); return;
                 case "DATABASE": case "LOGIN": case "SERVER": case "INDEX": case "USER": case "ROLE": throw Lacks("ALTER " + t[1].U);
@@ -510,7 +485,7 @@ namespace SqlServerStandIn
         void CreateDb(List<Tok> t, int i)
         {
             var name = t[i].S;
-            if (srv.DbPath(name) != null) throw new SqlErr(1801, "Database '" + name + "' already exists. Choose a different database name.");
+            if (srv.Databases().ContainsKey(name)) throw new SqlErr(1801, "Database '" + name + "' already exists. Choose a different database name.");
             if (!t.Any(k => k.Is("FOR"))) { srv.CreateDb(name); return; }
             int f = t.FindIndex(k => k.Is("FILENAME"));
             if (f < 0 || !t.Any(k => k.Is("ATTACH") || k.Is("ATTACH_REBUILD_LOG"))) throw Unsupported("this form of CREATE DATABASE");
@@ -547,6 +522,7 @@ namespace SqlServerStandIn
             }
             used.Clear();
             Exec("CREATE TABLE " + Quote(name) + " (" + string.Join(", ", defs) + ")");
+            Triggers(name, true);
         }
 
         static bool IsConStart(Tok k) => k.Is("CONSTRAINT") || k.Is("PRIMARY") || k.Is("UNIQUE") || k.Is("FOREIGN") || k.Is("CHECK");
@@ -615,9 +591,8 @@ namespace SqlServerStandIn
 
         static int ProcDefBody(string def) { ProcDef(Lex(def), out int at); return at; }
 
-        void AlterTable(List<Tok> t, int i)
+        void AlterTable(List<Tok> t, int i, string name)
         {
-            var name = ObjName(t, ref i);
             if (t[i].Is("WITH")) i += 2;   // WITH CHECK | NOCHECK
             var k = t[i];
             if (((k.Is("CHECK") || k.Is("NOCHECK")) && t[i + 1].Is("CONSTRAINT")) || k.Is("SET")) return;
@@ -731,11 +706,23 @@ namespace SqlServerStandIn
             finally { Exec("PRAGMA legacy_alter_table=OFF"); Exec("PRAGMA foreign_keys=ON"); }
         }
 
+        /// <summary>Triggers that store whatever goes into a datetime column as ISO text, as SQL Server converts it on the way in.</summary>
+        void Triggers(string table, bool make)
+        {
+            foreach (var k in new[] { "i", "u" }) Exec("DROP TRIGGER IF EXISTS " + Quote("__dt_" + k + "_" + table));
+            var cols = make ? Q("SELECT name, type FROM pragma_table_info(@p0)", table).Where(r => Col.For("", (string)r[1], null).T == 'd').ToList() : null;
+            if (cols == null || cols.Count == 0) return;
+            var body = " ON " + Quote(table) + " BEGIN UPDATE " + Quote(table) + " SET " + string.Join(", ", cols.Select(r => Quote((string)r[0])
+                + " = tsql_todate(" + Quote((string)r[0]) + ", NULL, " + (Base((string)r[1]) == "date" ? 1 : 0) + ")")) + " WHERE rowid = NEW.rowid; END";
+            Exec("CREATE TRIGGER " + Quote("__dt_i_" + table) + " AFTER INSERT" + body);
+            Exec("CREATE TRIGGER " + Quote("__dt_u_" + table) + " AFTER UPDATE OF " + string.Join(", ", cols.Select(r => Quote((string)r[0]))) + body);
+        }
+
         void Databases()
         {
             Exec("DELETE FROM temp.\"sys.databases\"");
             int id = 1;
-            foreach (var n in srv.DbNames()) Q("INSERT INTO temp.\"sys.databases\" VALUES (@p0, @p1) RETURNING name", n, id++);
+            foreach (var n in srv.Databases().Keys) Q("INSERT INTO temp.\"sys.databases\" VALUES (@p0, @p1) RETURNING name", n, id++);
         }
 
         // ---- errors as SQL Server words them ----
@@ -745,7 +732,10 @@ namespace SqlServerStandIn
         static SqlErr Map(SqliteException e)
         {
             var m = Last(e.Message); Match x;
+            if (Failed != null && Failed.Message == m) { var f = Failed; Failed = null; return f; }
             if ((x = Regex.Match(m, @"^no such table: (?:main\.|temp\.)?(.+)$")).Success) return new SqlErr(208, "Invalid object name '" + x.Groups[1].Value + "'.");
+            if ((x = Regex.Match(m, @"^no such (index|view): (.+)$")).Success)
+                return new SqlErr(3701, "Cannot drop the " + x.Groups[1].Value + " '" + x.Groups[2].Value + "', because it does not exist or you do not have permission.");
             if ((x = Regex.Match(m, @"^no such column: (?:.*\.)?(.+)$")).Success) return new SqlErr(207, "Invalid column name '" + x.Groups[1].Value + "'.");
             if ((x = Regex.Match(m, "^near \"(.*)\": syntax error$")).Success) return new SqlErr(102, "Incorrect syntax near '" + x.Groups[1].Value + "'.");
             if ((x = Regex.Match(m, @"^no such function: (.+)$")).Success) return new SqlErr(195, "'" + x.Groups[1].Value + "' is not a recognized built-in function name.");
@@ -765,7 +755,7 @@ namespace SqlServerStandIn
                 return new SqlErr(515, "Cannot insert the value NULL into column '" + tc[1] + "', table '" + Db + ".dbo." + tc[0] + "'; column does not allow nulls. " + verb + " fails.");
             }
             if (m.StartsWith("CHECK constraint failed: "))
-                return new SqlErr(547, "The " + verb + " statement conflicted with the CHECK constraint \"" + m.Substring(25) + "\". The conflict occurred in database \"" + Db + "\", table \"dbo." + target + "\".");
+                return new SqlErr(547, "The " + verb + " statement conflicted with the CHECK constraint \"" + (m.Substring(25).Contains(" ") ? "CK__" + target : m.Substring(25)) + "\". The conflict occurred in database \"" + Db + "\", table \"dbo." + target + "\".");
             return Map(e);
         }
 
@@ -786,7 +776,7 @@ namespace SqlServerStandIn
             if (table == null) return new SqlErr(547, "The " + verb + " statement conflicted with a FOREIGN KEY constraint.");
             var fk = Q("SELECT \"from\", \"to\" FROM pragma_foreign_key_list(@p0) WHERE id = @p1", table, id);
             string from = (string)fk[0][0], to = fk[0][1] as string ?? (string)Q("SELECT name FROM pragma_table_info(@p0) WHERE pk = 1", parent)[0][0];
-            var name = Cons(table).FirstOrDefault(k => k.Kind == "FK" && k.Cols.Contains(from, StringComparer.OrdinalIgnoreCase) && k.Ref.Equals(parent, IC))?.Name;
+            var name = Cons(table).OrderBy(k => k.Name.StartsWith("FK__")).FirstOrDefault(k => k.Kind == "FK" && k.Cols.Contains(from, StringComparer.OrdinalIgnoreCase) && k.Ref.Equals(parent, IC))?.Name;
             if (verb != "DELETE" && table.Equals(target, IC))
                 return new SqlErr(547, "The " + verb + " statement conflicted with the FOREIGN KEY constraint \"" + name + "\". The conflict occurred in database \"" + Db + "\", table \"dbo." + parent + "\", column '" + to + "'.");
             return new SqlErr(547, "The " + verb + " statement conflicted with the REFERENCE constraint \"" + name + "\". The conflict occurred in database \"" + Db + "\", table \"dbo." + table + "\", column '" + from + "'.");
