@@ -99,7 +99,7 @@ public class PatientDetailTests
             SaveVisit(f, new DateTime(2024, 5, 6, 9, 30, 0), 0);
             f.GetType().GetMethod("clipBrowser_OnAddRefListEvent", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(f, new object[] { null, new FormClipBrowser.AddRefListEventArgs(new[] { "ClipLog" + pid + "_2024-05-01-09-30-00.avi" }) });
-            Assert.Equal(1, Ui.Field<ListBox>(f, "lbClip").Items.Count);
+            Assert.Single(Ui.Field<ListBox>(f, "lbClip").Items);
         }
         using (var player = new FormMediaPlay())
         using (var browser = new FormClipBrowser(pid.ToString(), "Pat Clip", player, db.Agent, folder, ".avi"))
@@ -110,5 +110,22 @@ public class PatientDetailTests
             Assert.Equal("No Reference", items[1].SubItems[2].Text);
         }
         Directory.Delete(folder, true);
+    }
+
+    [Fact]
+    public void LogInHistoryListsThePatientsOpened()
+    {
+        int phy = Data.NewPhysician(db, "pd5"), pid = Data.NewPatient(db, phy, "Pat", "History");
+        int log = db.Agent.Add_PhysicianLog(phy, DateTime.Now);
+        db.Agent.Add_PhysicianLogDetail(log, pid, 0, "First Page as Last Visit", "10:11:12");
+        using (var f = new Colposcopy.RSIP.ClassMigration.FormPhysicianLogHistory(db.Agent, new System.Drawing.Point(0, 0)))
+        {
+            f.Show();
+            var logs = Ui.Field<DataGridView>(f, "dgvLog");
+            logs.CurrentCell = logs.Rows.Cast<DataGridViewRow>().Single(r => Convert.ToInt32(r.Cells["PhysicianLog_ID"].Value) == log).Cells[0];
+            DataGridViewRow d = Ui.Field<DataGridView>(f, "dgvDetail").Rows.Cast<DataGridViewRow>().Single();
+            Assert.Equal("History", d.Cells["LastName"].Value);
+            Assert.Equal("10:11:12", d.Cells["ActionTime"].Value);
+        }
     }
 }
