@@ -9,10 +9,9 @@ using DbAgent;
 namespace Colposcopy
 {
 	/// <summary>
-	/// The patient record: shows the patient, lists the visits of this patient in the physician's
-	/// account, records a new or the selected visit with its colposcopic assessment (choices from the
-	/// master lists), adds a reminder and takes video clips from FormClipBrowser as references of the
-	/// selected visit. The capture, image and PACS parts of a full exam window are not written here;
+	/// The patient record: shows the patient, lists the patient's visits, records a new or the
+	/// selected visit with its colposcopic assessment (choices from the master lists), adds a
+	/// reminder and takes video clips from FormClipBrowser as references of the selected visit. The capture, image and PACS parts of a full exam window are not written here;
 	/// the properties that only they would use are kept as plain stored values.
 	/// </summary>
 	public class FormPatientDetail : System.Windows.Forms.Form
@@ -111,8 +110,7 @@ namespace Colposcopy
 					if (editor == null && (c.ColumnName.EndsWith("_id", StringComparison.OrdinalIgnoreCase) || c.ColumnName == "PhysicianAssistID" || c.DataType == typeof(byte[])))
 						continue;
 					if (editor == null)
-						editor = c.DataType == typeof(bool) ? new CheckBox() :
-							c.DataType == typeof(DateTime) ? new DateTimePicker { Format = DateTimePickerFormat.Custom, CustomFormat = "dd/MM/yyyy HH:mm" } :
+						editor = c.DataType == typeof(DateTime) ? new DateTimePicker { Format = DateTimePickerFormat.Custom, CustomFormat = "dd/MM/yyyy HH:mm" } :
 							c.DataType == typeof(string) ? new TextBox() :
 							(Control)new NumericUpDown { Maximum = 255 };
 					editor.Width = 220;
@@ -120,12 +118,12 @@ namespace Colposcopy
 					panelFields.Controls.Add(editor);
 					editors[c.ColumnName] = editor;
 				}
+				bNewVisit_Click(this, EventArgs.Empty);
 			}
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.Message);
 			}
-			bNewVisit_Click(this, EventArgs.Empty);
 		}
 
 		private void loadVisits()
@@ -167,7 +165,6 @@ namespace Colposcopy
 					((ComboBox)p.Value).SelectedIndex = -1;
 					if (v != DBNull.Value) ((ComboBox)p.Value).SelectedValue = v;
 				}
-				else if (p.Value is CheckBox) ((CheckBox)p.Value).Checked = v != DBNull.Value && (bool)v;
 				else if (p.Value is DateTimePicker) ((DateTimePicker)p.Value).Value = v == DBNull.Value ? DateTime.Now : (DateTime)v;
 				else if (p.Value is NumericUpDown) ((NumericUpDown)p.Value).Value = v == DBNull.Value ? 0 : Convert.ToDecimal(v);
 				else p.Value.Text = v.ToString().Trim();
@@ -186,7 +183,6 @@ namespace Colposcopy
 				{
 					object v = p.Value.Text;
 					if (p.Value is ComboBox) v = ((ComboBox)p.Value).SelectedValue ?? DBNull.Value;
-					else if (p.Value is CheckBox) v = ((CheckBox)p.Value).Checked;
 					else if (p.Value is DateTimePicker) v = ((DateTimePicker)p.Value).Value;
 					else if (p.Value is NumericUpDown) v = ((NumericUpDown)p.Value).Value;
 					visit[p.Key] = v == DBNull.Value ? v : Convert.ChangeType(v, visit.Table.Columns[p.Key].DataType);
