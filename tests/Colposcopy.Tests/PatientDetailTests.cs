@@ -33,7 +33,7 @@ public class PatientDetailTests
         Ui.Call(f, "bNewVisit_Click");
         ((DateTimePicker)editors["VisitDateTime"]).Value = when;
         ((ComboBox)editors["Cytology_id"]).SelectedIndex = cytology;
-        Ui.Call(f, "bSaveVisit_Click");
+        Assert.Empty(Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bSaveVisit_Click")));
     }
 
     [Fact]
@@ -63,7 +63,7 @@ public class PatientDetailTests
         {
             SaveVisit(f, new DateTime(2024, 5, 6, 9, 30, 0), 0);
             ((TextBox)Ui.Field<Dictionary<string, Control>>(f, "editors")["ReferBy"]).Text = "Dr Who";
-            Ui.Call(f, "bSaveVisit_Click");
+            Assert.Empty(Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bSaveVisit_Click")));
         }
         DataTable t = Data.Query(db, "SELECT ReferBy FROM PatientLogDetail WHERE Patient_ID = @p0", pid);
         Assert.Equal("Dr Who", t.Rows.Cast<DataRow>().Single()[0]);
@@ -77,7 +77,7 @@ public class PatientDetailTests
         {
             Ui.Field<TextBox>(f, "tNote").Text = "Repeat colposcopy";
             Ui.Field<DateTimePicker>(f, "dtDue").Value = new DateTime(2025, 1, 2);
-            Ui.Call(f, "bAddReminder_Click");
+            Assert.Empty(Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bAddReminder_Click")));
         }
         DataSet ds = new DataSet();
         db.Agent.Get_ReminderLog(phy, ref ds);
@@ -97,14 +97,14 @@ public class PatientDetailTests
         {
             foreach (string n in new[] { "1", "2" }) File.WriteAllText(Path.Combine(folder, "ClipLog" + pid + "_2024-05-0" + n + "-09-30-00.avi"), "");
             SaveVisit(f, new DateTime(2024, 5, 6, 9, 30, 0), 0);
-            f.GetType().GetMethod("clipBrowser_OnAddRefListEvent", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(f, new object[] { null, new FormClipBrowser.AddRefListEventArgs(new[] { "ClipLog" + pid + "_2024-05-01-09-30-00.avi" }) });
+            Assert.Empty(Ui.Answer(DialogResult.OK, () => f.GetType().GetMethod("clipBrowser_OnAddRefListEvent", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(f, new object[] { null, new FormClipBrowser.AddRefListEventArgs(new[] { "ClipLog" + pid + "_2024-05-01-09-30-00.avi" }) })));
             Assert.Single(Ui.Field<ListBox>(f, "lbClip").Items);
         }
         using (var player = new FormMediaPlay())
         using (var browser = new FormClipBrowser(pid.ToString(), "Pat Clip", player, db.Agent, folder, ".avi"))
         {
-            browser.Show();
+            Assert.Empty(Ui.Answer(DialogResult.OK, browser.Show));
             var items = Ui.Field<ListView>(browser, "listViewClip").Items.Cast<ListViewItem>().OrderBy(i => i.Text).ToList();
             Assert.Equal(new DateTime(2024, 5, 6, 9, 30, 0).ToString(), items[0].SubItems[2].Text);
             Assert.Equal("No Reference", items[1].SubItems[2].Text);
