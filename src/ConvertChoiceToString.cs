@@ -1,14 +1,19 @@
-using System;
-using System.Data;
-using System.Drawing;
-using System.Windows.Forms;
-using DbAgent;
-
 namespace Colposcopy
 {
-    // SKELETON: to be written
+    /// <summary>
+    /// Text for the tinyint choices of View_ExcelPatientLogDetail (PartnerSmoker, UnknowMenDate, Menopause,
+    /// CesareanSection), which are yes/no flags; any other value is returned as it is.
+    /// </summary>
     public static class ConvertChoiceToString
     {
-        public static string ChoiceString(string choice) { throw new NotImplementedException(); }
+        public static string ChoiceString(string choice)
+        {
+            switch (choice)
+            {
+                case "0": return "No";
+                case "1": return "Yes";
+                default: return choice;
+            }
+        }
     }
 }
