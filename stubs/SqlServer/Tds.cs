@@ -26,7 +26,7 @@ namespace SqlServerStandIn
         public Server(string dataFolder)
         {
             Dir = Path.GetFullPath(dataFolder); Directory.CreateDirectory(Dir);
-            if (DbPath("master") == null) CreateDb("master");
+            if (!Databases().ContainsKey("master")) CreateDb("master");
         }
 
         public static int Main(string[] args)
@@ -75,23 +75,14 @@ namespace SqlServerStandIn
 
         // ---- databases: <name>.db files, or <name>.link naming a file attached with CREATE DATABASE … FOR ATTACH ----
 
-        public string DbPath(string name)
+        /// <summary>Name → file of each database, master first.</summary>
+        public Dictionary<string, string> Databases()
         {
-            foreach (var f in Directory.GetFiles(Dir))
-            {
-                if (!Path.GetFileNameWithoutExtension(f).Equals(name, StringComparison.OrdinalIgnoreCase)) continue;
-                if (f.EndsWith(".db")) return f;
-                if (f.EndsWith(".link")) return File.ReadAllText(f).Trim();
-            }
-            return null;
+            var r = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (var f in Directory.GetFiles(Dir).OrderBy(f => !f.EndsWith("/master.db")))
+                if (f.EndsWith(".db") || f.EndsWith(".link")) r[Path.GetFileNameWithoutExtension(f)] = f.EndsWith(".db") ? f : File.ReadAllText(f).Trim();
+            return r;
         }
-
-        public string DbName(string name) =>
-            Directory.GetFiles(Dir).Where(f => f.EndsWith(".db") || f.EndsWith(".link")).Select(Path.GetFileNameWithoutExtension)
-                .FirstOrDefault(n => n.Equals(name, StringComparison.OrdinalIgnoreCase)) ?? name;
-
-        public IEnumerable<string> DbNames() =>
-            Directory.GetFiles(Dir).Where(f => f.EndsWith(".db") || f.EndsWith(".link")).Select(Path.GetFileNameWithoutExtension).OrderBy(n => n != "master");
 
         public void CreateDb(string name) => Connect(Path.Combine(Dir, name + ".db"), name).Dispose();
 
@@ -119,7 +110,7 @@ CREATE TEMP VIEW ""sys.tables"" AS SELECT * FROM ""sys.objects"" WHERE type = 'U
 CREATE TEMP VIEW ""sys.views"" AS SELECT * FROM ""sys.objects"" WHERE type = 'V';
 CREATE TEMP VIEW ""sys.procedures"" AS SELECT * FROM ""sys.objects"" WHERE type = 'P';
 CREATE TEMP VIEW ""sys.indexes"" AS SELECT (SELECT object_id FROM ""sys.objects"" o WHERE o.name = m.tbl_name) AS object_id, m.name COLLATE NOCASE AS name,
-  CASE WHEN m.sql LIKE 'CREATE UNIQUE%' THEN 1 ELSE 0 END AS is_unique FROM main.sqlite_master m WHERE m.type = 'index';
+  CASE WHEN m.sql LIKE 'CREATE UNIQUE%' THEN 1 ELSE 0 END AS is_unique FROM main.sqlite_master m WHERE m.type = 'index' AND m.name NOT LIKE 'sqlite!_%' ESCAPE '!';
 CREATE TEMP VIEW ""colinfo"" AS SELECT o.object_id, o.name AS tn, o.type AS ot, p.cid, p.name AS cn, p.type AS ty, p.""notnull"" AS nn, p.dflt_value AS dv,
   CASE lower(trim(CASE WHEN instr(p.type, '(') THEN substr(p.type, 1, instr(p.type, '(') - 1) ELSE p.type END)) WHEN 'integer' THEN 'int'
     ELSE lower(trim(CASE WHEN instr(p.type, '(') THEN substr(p.type, 1, instr(p.type, '(') - 1) ELSE p.type END)) END AS b,
@@ -268,7 +259,8 @@ CREATE TEMP VIEW ""INFORMATION_SCHEMA.ROUTINES"" AS SELECT '$db' AS ROUTINE_CATA
                     int n = d[p++]; var a = new Arg { Given = n == 0 ? null : Encoding.Unicode.GetString(d, p, 2 * n) }; p += 2 * n;
                     a.Name = a.Given?.ToLowerInvariant();
                     a.Out = (d[p++] & 1) != 0;
-                    a.V = Param(d, ref p, out a.Type);
+                    try { a.V = Param(d, ref p, out a.Type); }
+                    catch (SqlErr e) { ses.W.Error(e.Number, e.Class, e.Message); ses.W.Done(0xFE, 2, 0, 0); return; }
                     args.Add(a);
                 }
                 ses.Rpc(name, procId, args);
@@ -282,14 +274,6 @@ CREATE TEMP VIEW ""INFORMATION_SCHEMA.ROUTINES"" AS SELECT '$db' AS ROUTINE_CATA
             byte t = d[p++]; int len;
             switch (t)
             {
-                case 0x30: type = "tinyint"; return d[p++];
-                case 0x34: type = "smallint"; p += 2; return BitConverter.ToInt16(d, p - 2);
-                case 0x38: type = "int"; p += 4; return BitConverter.ToInt32(d, p - 4);
-                case 0x7F: type = "bigint"; p += 8; return BitConverter.ToInt64(d, p - 8);
-                case 0x32: type = "bit"; return d[p++] != 0;
-                case 0x3E: type = "float"; p += 8; return BitConverter.ToDouble(d, p - 8);
-                case 0x3B: type = "real"; p += 4; return BitConverter.ToSingle(d, p - 4);
-                case 0x3D: type = "datetime"; p += 8; return Reply.DateTime(d, p - 8);
                 case 0x26: case 0x68: case 0x6D: case 0x6E: case 0x6F: case 0x24:
                     int ml = d[p++]; len = d[p++]; p += len;
                     type = t == 0x68 ? "bit" : t == 0x6D ? "float" : t == 0x6E ? "money" : t == 0x6F ? "datetime" : t == 0x24 ? "uniqueidentifier"
@@ -429,8 +413,8 @@ CREATE TEMP VIEW ""INFORMATION_SCHEMA.ROUTINES"" AS SELECT '$db' AS ROUTINE_CATA
                     default: return v is Guid ? v : Guid.Parse(Convert.ToString(v, inv));
                 }
             }
-            catch (FormatException) { throw new SqlErr(245, "Conversion failed when converting the value '" + v + "' to the column's data type."); }
-            catch (InvalidCastException) { throw new SqlErr(245, "Conversion failed when converting the value '" + v + "' to the column's data type."); }
+            catch (Exception e) when (e is FormatException || e is InvalidCastException)
+            { throw new SqlErr(245, "Conversion failed when converting the value '" + v + "' to the column's data type."); }
         }
     }
 
