@@ -38,11 +38,6 @@ public class ReportTests
         return c.Controls.Cast<Control>().SelectMany(x => x is DataGridView ? new[] { (DataGridView)x } : Grids(x)).ToArray();
     }
 
-    static object[] Column(DataGridView g, string name, string where, object value)
-    {
-        return g.Rows.Cast<DataGridViewRow>().Where(r => Equals(r.Cells[where].Value, value)).Select(r => r.Cells[name].Value).ToArray();
-    }
-
     [Fact]
     public void StatisticReportShowsOnlyTheChosenMonths()
     {
@@ -60,7 +55,7 @@ public class ReportTests
         WhenShown<ReportForm>(f =>
         {
             DataGridView g = Grids(f).Single();
-            shown = Column(g, "VisitDateTime", "LastName", "Months");
+            shown = g.Rows.Cast<DataGridViewRow>().Where(r => Equals(r.Cells["LastName"].Value, "Months")).Select(r => r.Cells["VisitDateTime"].Value).ToArray();
             heading = g.Rows[0].Cells["ReasonForVisit"].Value + "-" + g.Rows[0].Cells["ProblemArea"].Value;
         }, () => showReport.Invoke(main, new object[] { "rptColpoStat.rpt", db.Agent.Get_PatientLogDetail("12", "2023", "1", "2024"), "12/2023", "12/2023" }));
         main.Dispose();
@@ -96,7 +91,7 @@ public class ReportTests
             () => ((Button)form.Controls.Find("bPreview", true)[0]).PerformClick());
         form.Close();
         Assert.Equal(new[] { "LastName", "VisitDateTime", "PartnerSmoker", "Menopause", "BiopsyTakenPcs" }, shown.Columns.Cast<DataGridViewColumn>().Select(c => c.Name));
-        DataGridViewRow row = shown.Rows.Cast<DataGridViewRow>().Single(r => r.Cells["LastName"].Value.ToString().StartsWith("Older") || r.Cells["LastName"].Value.ToString().StartsWith("Younger"));
+        DataGridViewRow row = shown.Rows.Cast<DataGridViewRow>().Single(r => new object[] { "Older", "Younger" }.Contains(r.Cells["LastName"].Value));
         Assert.Equal(new object[] { "Older", new DateTime(2021, 3, 10), "Yes", "No", (byte)2 }, row.Cells.Cast<DataGridViewCell>().Select(c => c.Value));
     }
 
