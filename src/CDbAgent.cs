@@ -428,7 +428,7 @@ namespace DbAgent
         // A check never throws: a failed probe counts as a missing object.
         private bool SchemaHas(string condition)
         {
-            try { return Convert.ToInt32(Scalar("SELECT CASE WHEN " + condition + " THEN 1 ELSE 0 END")) == 1; }
+            try { return Convert.ToInt32(Scalar("SELECT COUNT(*) WHERE " + condition)) == 1; }
             catch { return false; }
         }
 
