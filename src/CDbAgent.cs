@@ -352,7 +352,7 @@ namespace DbAgent
         }
 
         // The server's own text of a failure (Mono's SqlException.Message repeats it).
-        private static string ErrorText(Exception ex)
+        internal static string ErrorText(Exception ex)
         {
             SqlException sqlEx = ex as SqlException;
             return sqlEx != null && sqlEx.Errors.Count > 0 ? sqlEx.Errors[0].Message : ex.Message;

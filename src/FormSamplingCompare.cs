@@ -95,12 +95,12 @@ namespace Colposcopy
 			// 
 			this.listSample.Location = new System.Drawing.Point(12, 12);
 			this.listSample.Name = "listSample";
-			this.listSample.Size = new System.Drawing.Size(250, 342);
+			this.listSample.Size = new System.Drawing.Size(300, 342);
 			this.listSample.SelectedIndexChanged += new System.EventHandler(this.listSample_SelectedIndexChanged);
 			// 
 			// lOriginal
 			// 
-			this.lOriginal.Location = new System.Drawing.Point(272, 12);
+			this.lOriginal.Location = new System.Drawing.Point(322, 12);
 			this.lOriginal.Name = "lOriginal";
 			this.lOriginal.Size = new System.Drawing.Size(320, 20);
 			this.lOriginal.Text = "Original";
@@ -108,14 +108,14 @@ namespace Colposcopy
 			// picOriginal
 			// 
 			this.picOriginal.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.picOriginal.Location = new System.Drawing.Point(272, 34);
+			this.picOriginal.Location = new System.Drawing.Point(322, 34);
 			this.picOriginal.Name = "picOriginal";
 			this.picOriginal.Size = new System.Drawing.Size(320, 320);
 			this.picOriginal.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
 			// 
 			// lCopy
 			// 
-			this.lCopy.Location = new System.Drawing.Point(602, 12);
+			this.lCopy.Location = new System.Drawing.Point(652, 12);
 			this.lCopy.Name = "lCopy";
 			this.lCopy.Size = new System.Drawing.Size(320, 20);
 			this.lCopy.Text = "Copy";
@@ -123,7 +123,7 @@ namespace Colposcopy
 			// picCopy
 			// 
 			this.picCopy.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.picCopy.Location = new System.Drawing.Point(602, 34);
+			this.picCopy.Location = new System.Drawing.Point(652, 34);
 			this.picCopy.Name = "picCopy";
 			this.picCopy.Size = new System.Drawing.Size(320, 320);
 			this.picCopy.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
@@ -132,11 +132,11 @@ namespace Colposcopy
 			// 
 			this.lStatus.Location = new System.Drawing.Point(12, 362);
 			this.lStatus.Name = "lStatus";
-			this.lStatus.Size = new System.Drawing.Size(910, 20);
+			this.lStatus.Size = new System.Drawing.Size(960, 20);
 			// 
 			// FormSamplingCompare
 			// 
-			this.ClientSize = new System.Drawing.Size(934, 391);
+			this.ClientSize = new System.Drawing.Size(984, 391);
 			this.Controls.Add(this.listSample);
 			this.Controls.Add(this.lOriginal);
 			this.Controls.Add(this.picOriginal);
