@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Colposcopy;
+using Colposcopy.RSIP.ClassMigration;
+using DbAgent;
+using Xunit;
+
+// The steps change the schema, so this class has a database of its own.
+public class MigrationTests : IClassFixture<DbFixture>
+{
+    private readonly CDbAgent db;
+
+    public MigrationTests(DbFixture fixture)
+    {
+        db = fixture.Agent;
+    }
+
+    // Puts the pictures back into image columns, as a database from before the VarBinary switch
+    // has them, with one picture in each.
+    private void UseImageColumns()
+    {
+        db.QueryString("ALTER TABLE ImageList DROP COLUMN Picture; ALTER TABLE ImageList ADD Picture image NULL;" +
+            " ALTER TABLE ColpoAssessment DROP COLUMN Pic1; ALTER TABLE ColpoAssessment ADD Pic1 image NULL;" +
+            " ALTER TABLE ColpoAssessment DROP COLUMN Pic2; ALTER TABLE ColpoAssessment ADD Pic2 image NULL;" +
+            " DELETE FROM ImageList; DELETE FROM ColpoAssessment; DELETE FROM PatientLogDetail; DELETE FROM Patient;" +
+            " INSERT INTO Patient (FirstName, LastName) VALUES ('Image', 'Owner');" +
+            " INSERT INTO PatientLogDetail (Patient_ID) SELECT Patient_ID FROM Patient;" +
+            " INSERT INTO ImageList (PatientLogDetail_ID, Picture) SELECT PatientLogDetail_ID, 0x0102030405 FROM PatientLogDetail;" +
+            " INSERT INTO ColpoAssessment (PatientLogDetail_ID, Pic1, Pic2) SELECT PatientLogDetail_ID, 0x0A0B, 0x0C0D FROM PatientLogDetail");
+    }
+
+    [Fact]
+    public void StartUpRestoresAMissingTZoneTypeTableWithItsThreeRows()
+    {
+        db.QueryString("DROP TABLE tZoneType");
+        Assert.ThrowsAny<Exception>(() => db.Get_tZoneType());
+        var mainform = new Mainform();
+        typeof(Mainform).GetField("m_dbAgent", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mainform, db);
+
+        List<string> texts = Ui.Answer(DialogResult.OK, () => Dialogs.Call(mainform, "updateDbSchema"));
+
+        Assert.Contains("1: Table tZoneType created", texts[1]);
+        Assert.Contains("7: procedure Get_tZoneType created", texts[1]);
+        Assert.Equal(new[] { "1:", "2:", "3:" }, db.Get_tZoneType().Tables["TzoneType"].Rows.Cast<DataRow>().Select(r => r["Des"].ToString().Substring(0, 2)));
+        Assert.Equal(2, texts.Count);
+    }
+
+    [Fact]
+    public void ColumnStepAddsTheMissingColumnItsCheckLooksFor()
+    {
+        db.QueryString("ALTER TABLE Physician DROP COLUMN bHideList");
+        Assert.False(db.CheckVersion1006schema());
+
+        Assert.Equal("Column bHideList added to Physician", db.Alter_TablePhysicianAddBhideList());
+        Assert.True(db.CheckVersion1006schema());
+    }
+
+    [Fact]
+    public void StepOnACurrentDatabaseReturnsTheServersErrorText()
+    {
+        Assert.Contains("PartnerSmoker", db.Add_PartnerSmokerCollumnToPatientLogDetail());
+        Assert.Contains("tZoneType", db.Create_tZoneTypeTable());
+        Assert.True(db.CheckVersion720schema());
+    }
+
+    [Fact]
+    public void ImageMigrationRunsInMenuOrder()
+    {
+        UseImageColumns();
+        Assert.False(db.IsUsingVarBinary);
+
+        db.Add_VarBinIntoImage();
+        Assert.True(db.HasVarBinColumns());
+        Assert.Equal("Copied to VarBinary: 1 ImageList pictures, 1 Pic1, 1 Pic2", db.Copy_ImageIntoVariableBinary());
+        Assert.Equal(new object[] { 0, 0, 0 }, db.Recheck_ImageVsVarBinForImagelistAndColoAsses().Rows[0].ItemArray);
+
+        db.RenameColumnsToVarBin();
+        Assert.True(db.IsUsingVarBinary && db.HasOldImageColumns() && !db.HasVarBinColumns());
+        db.RenameColumnsToImage();
+        Assert.True(!db.IsUsingVarBinary && !db.HasOldImageColumns() && db.HasVarBinColumns());
+        db.RenameColumnsToVarBin();
+
+        Assert.DoesNotContain("rror", db.DeleteOldImageColumns());
+        Assert.True(db.IsUsingVarBinary && !db.HasOldImageColumns());
+        Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, db.QueryString("SELECT Picture FROM ImageList").Tables[0].Rows[0][0]);
+    }
+
+    [Fact]
+    public void SamplingWindowShowsTheOriginalBesideItsCopy()
+    {
+        UseImageColumns();
+        db.Add_VarBinIntoImage();
+        db.Copy_ImageIntoVariableBinary();
+        using (var form = new FormSamplingCompare(db))
+        {
+            form.Show();
+            var list = form.Controls.OfType<ListBox>().Single();
+            Assert.Equal(3, list.Items.Count);
+            Assert.EndsWith("5 / 5 bytes, same", list.Items[0].ToString());
+        }
+        db.RenameColumnsToVarBin();
+        db.DeleteOldImageColumns();
+    }
+
+    [Fact]
+    public void CharColumnsBecomeNvarchar()
+    {
+        db.QueryString("ALTER TABLE Patient ADD Note char(10) NULL");
+        Assert.Contains("Patient.Note char -> nvarchar(10): Patient.Note changed to nvarchar(10)", db.FullCharToNvarcharMigration());
+        Assert.Equal("nvarchar", db.QueryString("SELECT DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'Patient' AND COLUMN_NAME = 'Note'").Tables[0].Rows[0][0]);
+        db.QueryString("ALTER TABLE Patient DROP COLUMN Note");
+    }
+
+    [Fact]
+    public void TuningItemsLogTheServersRefusal()
+    {
+        string log = Path.GetTempFileName();
+        new TempDbTuner(log, db).Tune();
+        new SqlServerConfigurator(db, log).AutoSetup();
+        new MasterDbTuner(log, db).Tune();
+        new MsdbTuner(log, db).Tune();
+        string[] lines = File.ReadAllLines(log);
+        Assert.Equal(4, lines.Count(l => l.Contains("refused by the server")));
+        File.Delete(log);
+    }
+}
