@@ -11,7 +11,6 @@ namespace DbAgent
 {
     public class CDbAgent
     {
-        // SKELETON: every "throw new NotImplementedException()" below is still to be written.
         private readonly string m_connectionString;
 
         public CDbAgent(string server, string login, string password, string database)
