@@ -56,7 +56,7 @@ namespace Colposcopy.RSIP.ClassMigration
             }
             catch (Exception ex)
             {
-                ClassLogManager.Write(logFile, title + ": refused by the server: " + ex.Message);
+                ClassLogManager.Write(logFile, title + ": refused by the server: " + CDbAgent.ErrorText(ex));
                 return null;
             }
         }
