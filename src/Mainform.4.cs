@@ -887,7 +887,8 @@ namespace Colposcopy
 
         /// <summary>
         /// Writes a new colposcopy.conf holding every key the program reads, with the defaults the
-        /// start-up code gives them; the server is SQL Server's default instance on this machine.
+        /// start-up code gives them; the server is SQL Server's default instance on this machine (service
+        /// MSSQLSERVER).
         /// Returns false when the file cannot be written.
         /// </summary>
         private bool createXmlConfFile(string path)
@@ -895,12 +896,12 @@ namespace Colposcopy
             string[,] keys =
             {
                 { "server", "localhost" }, { "login", "sa" }, { "password", "" },
-                { "sqlServiceName", "MSSQL$NORNEVAN" }, { "autoSqlService", "True" },
+                { "sqlServiceName", "MSSQLSERVER" }, { "autoSqlService", "True" },
                 { "unitid", "1" }, { "reclimit", "600" },
                 { "picwidth", "0" }, { "picheight", "0" }, { "p9width", "0" }, { "p9height", "0" },
                 { "pbigwidth", "0" }, { "pbigheight", "0" },
                 { "capture", "" }, { "enablefoot", "True" }, { "footname", "" }, { "videodevice", "" },
-                { "localAe", "MyAeTitle" }, { "targetAe", "NorneVanAe" }, { "pacsHost", "localhost" },
+                { "localAe", "MyAeTitle" }, { "targetAe", "TargetAe" }, { "pacsHost", "localhost" },
                 { "pacsPort", "4343" }, { "modality", "US" }, { "AccNumPrefix", "CP" },
                 { "MwlLocalAe", "DSRSVC" }, { "MwlTargetAe", "TargetAe" }, { "MwlHost", "localhost" },
                 { "MwlPort", "104" }, { "MwlModality", "US" }, { "MwlDateFormat", "yyyy-MM-dd" },

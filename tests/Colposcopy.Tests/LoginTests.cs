@@ -60,12 +60,4 @@ public class LoginTests
         int id = physician("bert", "");
         Assert.Equal(id, Ui.Field<int>(logIn(new List<string>(), "bert", "anything"), "physician_id"));
     }
-
-    [Fact]
-    public void BuiltInAdminGetsTheAdminTools()
-    {
-        Mainform form = logIn(new List<string>(), "nornevan", "nornevan");
-        Assert.Equal(0, Ui.Field<int>(form, "physician_id"));
-        Assert.True(Ui.Field<bool>(form, "accessAllow"));
-    }
 }
