@@ -105,34 +105,68 @@ public class WorklistTests : IClassFixture<WorklistServer>
         Assert.Contains("Connection refused", message);
     }
 
+    // A Mainform with one worklist row, clicked as in dgvWorklist_CellClick with the "I^N^S" format.
+    internal static Mainform ClickRow(string name)
+    {
+        var form = new Mainform();
+        Set(form, "mwlNameSeperator", "^");
+        Set(form, "mwlNameFormat", "I^N^S");
+        Dialogs.Call(form, "initializeMwlPane");
+        Ui.Field<CheckBox>(form, "cbSearchPatList").Checked = true; // as after the first search
+        DataTable rq = Ui.Field<DataTable>(form, "rq");
+        DataRow row = rq.NewRow();
+        row["Patient Name"] = name;
+        row["Patient ID"] = "HN0002";
+        row["Patient BirthDate"] = "19920630";
+        rq.Rows.Add(row);
+        var grid = Ui.Field<DataGridView>(form, "dgvWorklist");
+        grid.BindingContext = new BindingContext();
+        grid.Rows[0].Selected = true;
+        Dialogs.Call(form, "dgvWorklist_CellClick", grid, new DataGridViewCellEventArgs(0, 0));
+        return form;
+    }
+
     [Fact]
     public void ClickedRowNameSplitsByFormat()
     {
-        using (var form = new Mainform())
+        using (Mainform form = ClickRow("นาง^มาลี^สุขสันต์"))
         {
-            Set(form, "mwlNameSeperator", "^");
-            Set(form, "mwlNameFormat", "I^N^S");
-            Call(form, "initializeMwlPane");
-            ((CheckBox)Get(form, "cbSearchPatList")).Checked = true; // as after the first search
-            var rq = (DataTable)Get(form, "rq");
-            DataRow row = rq.NewRow();
-            row["Patient Name"] = "นาง^มาลี^สุขสันต์";
-            row["Patient ID"] = "HN0002";
-            row["Patient BirthDate"] = "19920630";
-            rq.Rows.Add(row);
-            var grid = (DataGridView)Get(form, "dgvWorklist");
-            grid.BindingContext = new BindingContext();
-            grid.Rows[0].Selected = true;
-            Call(form, "dgvWorklist_CellClick", grid, new DataGridViewCellEventArgs(0, 0));
             Assert.Equal(new[] { "นาง", "มาลี", "สุขสันต์", "HN0002", "19920630" },
-                         new[] { "pInitial", "pName", "pSurName", "pHn", "pBd" }.Select(f => Get(form, f)));
-            Assert.Equal("มาลี", ((TextBox)Get(form, "tSearchPatient")).Text);
+                         new[] { "pInitial", "pName", "pSurName", "pHn", "pBd" }.Select(f => Ui.Field<string>(form, f)));
+            Assert.Equal("มาลี", Ui.Field<TextBox>(form, "tSearchPatient").Text);
         }
     }
 
-    private static FieldInfo Field(string name) => typeof(Mainform).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
-    private static object Get(Mainform form, string name) => Field(name).GetValue(form);
-    private static void Set(Mainform form, string name, object value) => Field(name).SetValue(form, value);
-    private static void Call(Mainform form, string name, params object[] args) =>
-        typeof(Mainform).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
+    internal static void Set(Mainform form, string name, object value) =>
+        typeof(Mainform).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, value);
+}
+
+[Collection("Db")]
+public class WorklistAddPatientTests
+{
+    private readonly DbFixture db;
+
+    public WorklistAddPatientTests(DbFixture db) { this.db = db; }
+
+    [Fact]
+    public void AddNewPatientFromMwlOpensFormAddPatientFilledFromClickedRow()
+    {
+        using (Mainform form = WorklistTests.ClickRow("MS^MALEE^SUKSAN"))
+        {
+            WorklistTests.Set(form, "m_dbAgent", db.Agent);
+            WorklistTests.Set(form, "physician_id", Data.NewPhysician(db, "mwl"));
+            WorklistTests.Set(form, "mwlDateFormat", "yyyyMMdd");
+            WorklistTests.Set(form, "mwlCulture", "en-US");
+            string[] shown = null;
+            using (Dialogs.Answer(f =>
+            {
+                if (!(f is FormAddPatient)) return DialogResult.None;
+                shown = new[] { Ui.Field<ComboBox>(f, "comboInitial").Text, Ui.Field<TextBox>(f, "tFirstName").Text, Ui.Field<TextBox>(f, "tLastName").Text,
+                                Ui.Field<TextBox>(f, "tHN").Text, Ui.Field<DateTimePicker>(f, "dBirthDate").Value.ToString("yyyy-MM-dd") };
+                return DialogResult.Cancel;
+            }))
+                Ui.Call(form, "bNewPatientFromMwl_Click");
+            Assert.Equal(new[] { "Ms.", "MALEE", "SUKSAN", "HN0002", "1992-06-30" }, shown);
+        }
+    }
 }
