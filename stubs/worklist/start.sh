@@ -9,8 +9,8 @@ ae="$db/${2:-TargetAe}"
 mkdir "$ae"
 touch "$ae/lockfile"
 for f in "$here"/*.dump; do dump2dcm -q -g "$f" "$ae/$(basename "$f" .dump).wl"; done
-wlmscpfs -csk -dfp "$db" "$1" &
+wlmscpfs -s -csk -dfp "$db" "$1" &
 pid=$!
-trap 'kill $pid; rm -rf "$db"; exit 0' INT TERM
+trap 'kill $pid; wait $pid; rm -rf "$db"; exit 0' INT TERM
 wait $pid
 rm -rf "$db"
