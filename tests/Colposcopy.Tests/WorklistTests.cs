@@ -160,7 +160,7 @@ public class WorklistAddPatientTests
             string[] shown = null;
             using (Dialogs.Answer(f =>
             {
-                if (!(f is FormAddPatient)) return DialogResult.None;
+                if (!(f is FormAddPatient)) return Dialogs.IsMessageBox(f) ? DialogResult.OK : DialogResult.None;
                 shown = new[] { Ui.Field<ComboBox>(f, "comboInitial").Text, Ui.Field<TextBox>(f, "tFirstName").Text, Ui.Field<TextBox>(f, "tLastName").Text,
                                 Ui.Field<TextBox>(f, "tHN").Text, Ui.Field<DateTimePicker>(f, "dBirthDate").Value.ToString("yyyy-MM-dd") };
                 return DialogResult.Cancel;
