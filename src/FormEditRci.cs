@@ -1078,6 +1078,8 @@ namespace Colposcopy
 				//set trim fro ntext get the space of transaction
 				foreach (DataRow row in dsTzoneType.Tables[0].Rows)
 				{
+					// A deleted row's values cannot be read; it needs no trim.
+					if (row.RowState == DataRowState.Deleted) continue;
 					foreach(DataColumn col in dsTzoneType.Tables[0].Columns)
 					{
 						if (col.DataType == typeof(System.String))

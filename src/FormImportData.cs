@@ -299,7 +299,6 @@ namespace Colposcopy
 			// 
             dataGridViewCellStyle1.NullValue = null;
             this.dgShow.AlternatingRowsDefaultCellStyle = dataGridViewCellStyle1;
-			this.dgShow.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.AllCells;
 			this.dgShow.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
 			this.dgShow.Location = new System.Drawing.Point(0, 0);
 			this.dgShow.Name = "dgShow";

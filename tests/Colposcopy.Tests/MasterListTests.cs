@@ -1,0 +1,136 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Colposcopy;
+using DbAgent;
+using Xunit;
+
+// Master lists through FormEditRci, the clip list and the report data (issue 5).
+[Collection("Db")]
+public class MasterListTests
+{
+    readonly DbFixture db;
+    CDbAgent A => db.Agent;
+    public MasterListTests(DbFixture db) { this.db = db; }
+
+    // DataSet field, its text column, the tab's save handler and the reload.
+    static readonly (string ds, string column, string save, Func<CDbAgent, DataSet> get)[] Lists =
+    {
+        ("dsMargin", "Des", "bSave_Click", a => a.Get_Margin()),
+        ("dsColour", "Des", "bSave_Click", a => a.Get_Colour()),
+        ("dsVessels", "Des", "bSave_Click", a => a.Get_Vessels()),
+        ("dsIodine", "Des", "bSave_Click", a => a.Get_Iodine()),
+        ("dsTzoneType", "Des", "bSaveTzone_Click", a => a.Get_tZoneType()),
+        ("dsAnatomy", "AnatomyName", "bSaveExam_Click", a => a.Get_Anatomy()),
+        ("dsInitial", "Initial", "bSaveInitial_Click", a => a.Get_Initial()),
+        ("dsInitialPatient", "Initial", "bSaveInitialPatient_Click", a => a.Get_InitialPatient()),
+        ("dsSexPatient", "Sex", "bSaveSecPatient_Click", a => a.Get_SexPatient()),
+        ("dsCytology", "CytologyItems", "bSaveDropDown_Click", a => a.Get_Cytology()),
+        ("dsContraception", "ContraceptionItems", "bSaveDropDown_Click", a => a.Get_Contraception()),
+        ("dsGynecologic", "GynecologicItems", "bSaveDropDown_Click", a => a.Get_Gynecologic()),
+        ("dsHistology", "HistologyItems", "bSaveDropDown_Click", a => a.Get_Histology()),
+        ("dsStatus", "StatusDes", "bOK_Click", a => a.Get_Status()),
+    };
+
+    [Fact]
+    public void EveryTabSavesAddedChangedAndDeletedRows()
+    {
+        foreach (var l in Lists)
+        {
+            DataSet ds = l.get(A);
+            foreach (string v in new[] { "keep", "gone" })
+            {
+                DataRow r = ds.Tables[0].NewRow();
+                r[l.column] = v + l.ds;
+                ds.Tables[0].Rows.Add(r);
+            }
+            Assert.Equal(2, Update(l.ds, ds));
+        }
+        FormEditRci f = new FormEditRci(A, new Point(0, 0));
+        f.Show();
+        foreach (var l in Lists)
+        {
+            DataTable t = Ui.Field<DataSet>(f, l.ds).Tables[0];
+            t.Select(l.column + " = 'keep" + l.ds + "'")[0][l.column] = "changed" + l.ds;
+            t.Select(l.column + " = 'gone" + l.ds + "'")[0].Delete();
+            DataRow n = t.NewRow();
+            n[l.column] = "added" + l.ds;
+            t.Rows.Add(n);
+        }
+        foreach (string save in Lists.Select(l => l.save).Distinct())
+            Ui.Answer(DialogResult.OK, () => Ui.Call(f, save));
+        f.Close();
+        foreach (var l in Lists)
+        {
+            string[] items = l.get(A).Tables[0].Rows.Cast<DataRow>().Select(r => r[l.column].ToString()).ToArray();
+            Assert.Contains("changed" + l.ds, items);
+            Assert.Contains("added" + l.ds, items);
+            Assert.DoesNotContain("gone" + l.ds, items);
+            Assert.DoesNotContain("keep" + l.ds, items);
+        }
+    }
+
+    int Update(string ds, DataSet data)
+    {
+        switch (ds)
+        {
+            case "dsMargin": return A.Update_Margin(data);
+            case "dsColour": return A.Update_Colour(data);
+            case "dsVessels": return A.Update_Vessels(data);
+            case "dsIodine": return A.Update_Iodine(data);
+            case "dsTzoneType": return A.Update_tZoneType(data);
+            case "dsAnatomy": return A.Update_Anatomy(data);
+            case "dsInitial": return A.Update_Initial(data);
+            case "dsInitialPatient": return A.Update_InitialPatient(data);
+            case "dsSexPatient": return A.Update_SexPatient(data);
+            case "dsCytology": return A.Update_Cytology(data);
+            case "dsContraception": return A.Update_Contraception(data);
+            case "dsGynecologic": return A.Update_Gynecologic(data);
+            case "dsHistology": return A.Update_Histology(data);
+            default: return A.Update_status(data);
+        }
+    }
+
+    [Fact]
+    public void DeletingAMarginAVisitUsesIsRefusedWithTheFormsMessage()
+    {
+        int pid = Data.NewPatient(db, Data.NewPhysician(db, "rci"), "Mia", "Assessed");
+        int margin = (int)Data.Query(db, "SELECT MIN(Margin_id) FROM Margin").Rows[0][0];
+        Data.Query(db, "INSERT INTO ColpoAssessment (PatientLogDetail_ID, Margin_id) VALUES (@p0, @p1)", Data.NewVisit(db, pid, DateTime.Today), margin);
+        FormEditRci f = new FormEditRci(A, new Point(0, 0));
+        f.Show();
+        Ui.Field<DataSet>(f, "dsMargin").Tables[0].Select("Margin_id = " + margin)[0].Delete();
+        var shown = Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bSave_Click"));
+        Assert.Contains(shown, s => s.Contains("FK_ColpoAssessment_Margin") && s.Contains("Can not delete Margin!"));
+        Assert.Single(Ui.Field<DataSet>(f, "dsMargin").Tables[0].Select("Margin_id = " + margin));
+        f.Close();
+        Assert.Single(A.Get_Margin().Tables[0].Select("Margin_id = " + margin));
+    }
+
+    [Fact]
+    public void ClipListHoldsTheReferencedClipsWithTheirVisitDate()
+    {
+        int pid = Data.NewPatient(db, Data.NewPhysician(db, "clip"), "Nia", "Clipped");
+        DateTime visit = new DateTime(2024, 3, 5, 10, 30, 0);
+        Data.Query(db, "INSERT INTO ClipLog (PatientLogDetail_ID, ClipFileName) VALUES (@p0, @p1)", Data.NewVisit(db, pid, visit), "ClipLog" + pid + "_2024-3-5-10-30-0.avi");
+        DataView clips = new DataView(A.Get_PatientClipList(pid).Tables["PatientClipList"]);
+        clips.RowFilter = "ClipFileName = 'ClipLog" + pid + "_2024-3-5-10-30-0.avi'";
+        Assert.Equal(visit, Convert.ToDateTime(clips.Cast<DataRowView>().Single()["VisitDateTime"]));
+        clips.RowFilter = "ClipFileName = 'ClipLog" + pid + "_2024-3-6-9-0-0.avi'";
+        Assert.Equal(0, clips.Count);
+    }
+
+    [Fact]
+    public void MonthRangeReportHoldsOnlyVisitsInsideTheRange()
+    {
+        int pid = Data.NewPatient(db, Data.NewPhysician(db, "stat"), "Ola", "Counted");
+        foreach (DateTime d in new[] { new DateTime(2023, 2, 28, 23, 0, 0), new DateTime(2023, 3, 1), new DateTime(2023, 4, 30, 18, 0, 0), new DateTime(2023, 5, 1) })
+            Data.NewVisit(db, pid, d);
+        DataTable t = A.Get_PatientLogDetail("3", "2023", "5", "2023").Tables["PatientLogDetail"];
+        Assert.Equal(new[] { new DateTime(2023, 3, 1), new DateTime(2023, 4, 30, 18, 0, 0) },
+            t.Select("Patient_ID = " + pid).Select(r => Convert.ToDateTime(r["VisitDateTime"])).OrderBy(d => d));
+        Assert.Equal(typeof(string), t.Columns["ProblemArea"].DataType);
+    }
+}

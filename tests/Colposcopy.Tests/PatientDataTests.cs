@@ -1,0 +1,189 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Windows.Forms;
+using Colposcopy;
+using DbAgent;
+using Xunit;
+
+// Patients, physicians, reminders and the station through CDbAgent against the stand-in (issue 4).
+[Collection("Db")]
+public class PatientDataTests
+{
+    readonly DbFixture db;
+    CDbAgent A => db.Agent;
+    public PatientDataTests(DbFixture db) { this.db = db; }
+
+    [Fact]
+    public void NewPatientGoesIntoTheAccountList()
+    {
+        int phy = Data.NewPhysician(db, "new1");
+        Assert.Equal("OK", A.Add_NewPatientInAccount(phy, "Ann", "Newone", "Mrs.", "Female", new DateTime(1980, 1, 2), "HN-N1", "ID-N1"));
+        DataSet ds = new DataSet();
+        A.Get_PatientLog(phy, ref ds);
+        DataRow r = ds.Tables["patient_log"].Rows.Cast<DataRow>().Single();
+        Assert.Equal("Newone", r["LastName"]);
+        Assert.Equal(new DateTime(1980, 1, 2), r["BirthDate"]);
+        Assert.Equal("ID-N1", r["IdCard"]);
+        Assert.Equal(0, Convert.ToInt32(r["NumVisit"]));
+    }
+
+    [Fact]
+    public void DuplicateNameIsRefusedAndLinksNothing()
+    {
+        int phy1 = Data.NewPhysician(db, "dup1"), phy2 = Data.NewPhysician(db, "dup2");
+        A.Add_NewPatientInAccount(phy1, "Bea", "Twice", "Ms.", "Female", new DateTime(1970, 5, 6), "", "");
+        Assert.Contains("IX_Patient", A.Add_NewPatientInAccount(phy2, "Bea", "Twice", "Ms.", "Female", new DateTime(1971, 5, 6), "", ""));
+        DataSet ds = new DataSet();
+        A.Get_PatientLog(phy2, ref ds);
+        Assert.Empty(ds.Tables["patient_log"].Rows);
+    }
+
+    [Fact]
+    public void OtherPhysiciansPatientIsLinkedOnce()
+    {
+        int phy1 = Data.NewPhysician(db, "link1"), phy2 = Data.NewPhysician(db, "link2");
+        int pid = Data.NewPatient(db, phy1, "Cat", "Linked");
+        Assert.Equal(1, A.Add_PatientInAccount(phy2, pid));
+        Assert.Equal(0, A.Add_PatientInAccount(phy2, pid));
+        DataSet ds = new DataSet();
+        A.Get_RegisterPatient(ref ds);
+        var rows = ds.Tables["AllPatientLog"].Select("Patient_ID = " + pid);
+        Assert.Equal(new[] { phy1, phy2 }, rows.Select(r => (int)r["Physician_id"]).OrderBy(i => i));
+        Assert.Equal(pid, (int)rows[0][0]);
+        Assert.Single(ds.Tables["Patient"].Select("Patient_ID = " + pid));
+    }
+
+    [Fact]
+    public void DuplicateHnAndIdCardCountOnlyOtherPatients()
+    {
+        int phy = Data.NewPhysician(db, "chk");
+        A.Add_NewPatientInAccount(phy, "Dee", "Checked", "Ms.", "Female", new DateTime(1990, 1, 1), "HN-C1", "ID-C1");
+        int pid = Data.PatientId(db, "Dee", "Checked");
+        Assert.Equal(1, A.Check_Hn("HN-C1", "0"));
+        Assert.Equal(0, A.Check_Hn("HN-C1", pid.ToString()));
+        Assert.Equal(1, A.Check_IdCard("ID-C1", "0"));
+        Assert.Equal(0, A.Check_IdCard("ID-C1", pid.ToString()));
+    }
+
+    [Fact]
+    public void PatientIsUpdatedAndATakenNameIsRefused()
+    {
+        int phy = Data.NewPhysician(db, "upd");
+        int pid = Data.NewPatient(db, phy, "Eve", "Before");
+        Data.NewPatient(db, phy, "Fay", "Taken");
+        A.Update_Patient(pid, "Eve", "After", "Mrs.", "Female", new DateTime(1985, 3, 4), "HN-U1", "ID-U1");
+        DataSet ds = new DataSet();
+        A.Get_PatientLog(phy, ref ds);
+        DataRow r = ds.Tables["patient_log"].Select("Patient_ID = " + pid).Single();
+        Assert.Equal("After", r["LastName"]);
+        Assert.Equal("HN-U1", r["HN"]);
+        Assert.Contains("IX_Patient", Assert.ThrowsAny<SqlException>(() =>
+            A.Update_Patient(pid, "Fay", "Taken", "", "", DateTime.Today, "", "")).Message);
+    }
+
+    [Fact]
+    public void DeleteIsRefusedWhileAVisitOrReminderExists()
+    {
+        int phy = Data.NewPhysician(db, "del");
+        int visited = Data.NewPatient(db, phy, "Gia", "Visited"), reminded = Data.NewPatient(db, phy, "Hal", "Reminded");
+        int free = Data.NewPatient(db, phy, "Ivy", "Free");
+        Data.NewVisit(db, visited, new DateTime(2024, 1, 10));
+        Data.NewReminder(db, reminded, phy);
+        Assert.Contains("PatientLogDetail", Assert.ThrowsAny<SqlException>(() => A.Delete_Patient(visited)).Message);
+        Assert.Contains("ReminderLog", Assert.ThrowsAny<SqlException>(() => A.Delete_Patient(reminded)).Message);
+        Assert.Equal(1, A.Delete_Patient(free));
+        DataSet ds = new DataSet();
+        A.Get_PatientLog(phy, ref ds);
+        Assert.Equal(new[] { visited, reminded }, ds.Tables["patient_log"].Rows.Cast<DataRow>().Select(r => (int)r["Patient_ID"]).OrderBy(i => i));
+    }
+
+    [Fact]
+    public void ReminderStatusIsUpdated()
+    {
+        int phy = Data.NewPhysician(db, "rem");
+        int rid = Data.NewReminder(db, Data.NewPatient(db, phy, "Jo", "Reminder"), phy);
+        DataSet ds = new DataSet();
+        A.Get_ReminderLog(phy, ref ds);
+        Assert.Equal(1, Convert.ToInt32(ds.Tables["Reminder_log"].Rows[0]["Status_id"]));
+        Assert.Equal(ds.Tables["Status"].Columns["Status_id"].DataType, ds.Tables["Reminder_log"].Columns["Status_id"].DataType);
+        Assert.Equal(1, A.Update_RemiderStatus(rid, 3));
+        ds = new DataSet();
+        A.Get_ReminderLog(phy, ref ds);
+        Assert.Equal(3, Convert.ToInt32(ds.Tables["Reminder_log"].Rows[0]["Status_id"]));
+    }
+
+    [Fact]
+    public void StationIsSavedAndReadBack()
+    {
+        DataSet ds = A.Get_InstallUnit();
+        DataTable t = ds.Tables["InstallUnit"];
+        t.Rows[0]["UnitName"] = "Room 7";
+        t.Rows[0]["OrganizeName"] = "City Hospital";
+        t.Rows[0]["Logo"] = new byte[] { 1, 2, 3 };
+        DataRow added = t.NewRow();
+        added["UnitName"] = "Room 8";
+        added["InstallOrganize_id"] = t.Rows[0]["InstallOrganize_id"];
+        added["InstallSite_id"] = t.Rows[0]["InstallSite_id"];
+        t.Rows.Add(added);
+        A.Update_InstallUnit(ds);
+        DataTable back = A.Get_InstallUnit().Tables["InstallUnit"];
+        Assert.Equal("Room 7", A.Get_InstallUnitName(1));
+        Assert.Equal("City Hospital", back.Rows[0]["OrganizeName"]);
+        Assert.Equal(new byte[] { 1, 2, 3 }, (byte[])back.Rows[0]["Logo"]);
+        Assert.Single(back.Select("UnitName = 'Room 8'"));
+    }
+
+    [Fact]
+    public void PhysicianLogInAndOutAreRecorded()
+    {
+        int phy = Data.NewPhysician(db, "log");
+        DateTime login = new DateTime(2024, 2, 3, 8, 0, 0);
+        int logId = A.Add_PhysicianLog(phy, login);
+        A.Add_PhysicianLogDetail(logId, 5, 0, "First Page as Last Visit", "08:01:02");
+        A.Update_PhysicianLogOut(logId, login.AddHours(2));
+        DataTable t = Data.Query(db, "SELECT l.LoginDateTime, l.LogoutDateTime, d.ActionDes FROM PhysicianLog l " +
+            "INNER JOIN PhysicianLogDetail d ON d.PhysicianLog_ID = l.PhysicianLog_ID WHERE l.Physician_ID = " + phy);
+        Assert.Equal(login.AddHours(2), Convert.ToDateTime(t.Rows.Cast<DataRow>().Single()["LogoutDateTime"]));
+        Assert.Equal("First Page as Last Visit", t.Rows[0]["ActionDes"]);
+    }
+
+    [Fact]
+    public void PhysicianProfileIsSavedAndHiddenOnesLeaveTheLoginList()
+    {
+        int phy = Data.NewPhysician(db, "prof");
+        DataSet ds = A.Get_Physician();
+        DataRow r = ds.Tables["Physician"].Select("Physician_ID = " + phy)[0];
+        FormEditPhysician f = new FormEditPhysician(false, r, A);
+        f.Show();
+        Ui.Field<TextBox>(f, "tEmail").Text = "doc@example.org";
+        Ui.Field<CheckBox>(f, "cbHideList").Checked = true;
+        Ui.Call(f, "bOK_Click");
+        f.Close();
+        A.Update_Physician(ds);
+        Assert.Equal("doc@example.org", A.Get_Physician().Tables["Physician"].Select("Physician_ID = " + phy)[0]["Email"]);
+        Assert.Empty(A.Get_PhysicianUnHideList().Tables["Physician"].Select("Physician_ID = " + phy));
+    }
+
+    [Fact]
+    public void TwoCsvRowsAreImported()
+    {
+        DataTable csv = new DataTable();
+        foreach (string c in new[] { "FirstName", "LastName", "Initial", "Sex", "BirthDate", "HN", "IdCard" })
+            csv.Columns.Add(c, typeof(string));
+        csv.Rows.Add("Kim", "Csvone", "Ms.", "Female", "31/12/1980", "HN-I1", "");
+        csv.Rows.Add("Lea", "Csvtwo", "Mrs.", "Female", "01/02/1975", "HN-I2", "");
+        DataSet ds = new DataSet();
+        A.Get_RegisterPatient(ref ds);
+        FormImportData f = new FormImportData(csv, ref ds, "Patient", new[] { "BirthDate" }, A);
+        f.Show();
+        Ui.Call(f, "bAutoMap_Click");
+        Ui.Call(f, "bTransform_Click");
+        Assert.Contains(Ui.Answer(DialogResult.Yes, () => Ui.Call(f, "bOK_Click")), t => t.Contains(": 2 "));
+        ds = new DataSet();
+        A.Get_RegisterPatient(ref ds);
+        Assert.Equal(new DateTime(1980, 12, 31), ds.Tables["Patient"].Select("LastName = 'Csvone'").Single()["BirthDate"]);
+        Assert.Single(ds.Tables["Patient"].Select("LastName = 'Csvtwo'"));
+    }
+}
