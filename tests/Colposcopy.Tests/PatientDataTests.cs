@@ -186,4 +186,17 @@ public class PatientDataTests
         Assert.Equal(new DateTime(1980, 12, 31), ds.Tables["Patient"].Select("LastName = 'Csvone'").Single()["BirthDate"]);
         Assert.Single(ds.Tables["Patient"].Select("LastName = 'Csvtwo'"));
     }
+
+    [Fact]
+    public void EditPatientDeletesOnlyAfterConfirmation()
+    {
+        FormEditPatient f = new FormEditPatient(A) { Initial = "Miss", Sex = "Female", FirstName = "Pat" };
+        f.Show();
+        Assert.Equal("Miss", f.Initial);
+        Ui.Answer(DialogResult.No, () => Ui.Call(f, "bDelete_Click"));
+        Assert.Equal(DialogResult.None, f.DialogResult);
+        Assert.Contains(Ui.Answer(DialogResult.Yes, () => Ui.Call(f, "bDelete_Click")), t => t.Contains("Pat"));
+        Assert.Equal(DialogResult.Ignore, f.DialogResult);
+        f.Close();
+    }
 }
