@@ -708,7 +708,7 @@ namespace Colposcopy
             this.patient_id = Convert.ToInt32(this.dgPatient.SelectedRows[0].Cells["Patient_ID"].Value);
             this.tFirstName.Text = this.dgPatient.SelectedRows[0].Cells["FirstName"].Value.ToString().Trim();
             this.tLastName.Text = this.dgPatient.SelectedRows[0].Cells["LastName"].Value.ToString().Trim();
-            this.dBirthDate.Text = this.dgPatient.SelectedRows[0].Cells["BirthDate"].Value.ToString();
+            this.dBirthDate.Value = Convert.ToDateTime(this.dgPatient.SelectedRows[0].Cells["BirthDate"].Value);
             // TrimEnd with an empty array strips trailing white space only.
             this.NewPatientInitial = this.dgPatient.SelectedRows[0].Cells["Initial"].Value.ToString().TrimEnd(new char[0]);
             this.NewPatientSex = this.dgPatient.SelectedRows[0].Cells["Sex"].Value.ToString().Trim();

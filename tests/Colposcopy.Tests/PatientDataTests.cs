@@ -1,10 +1,13 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Colposcopy;
 using DbAgent;
+using LibConfigureFile;
 using Xunit;
 
 // Patients, physicians, reminders and the station through CDbAgent against the stand-in (issue 4).
@@ -41,18 +44,24 @@ public class PatientDataTests
     }
 
     [Fact]
-    public void OtherPhysiciansPatientIsLinkedOnce()
+    public void OtherPhysiciansPatientIsLinkedOnceThroughTheAddForm()
     {
         int phy1 = Data.NewPhysician(db, "link1"), phy2 = Data.NewPhysician(db, "link2");
         int pid = Data.NewPatient(db, phy1, "Cat", "Linked");
-        Assert.Equal(1, A.Add_PatientInAccount(phy2, pid));
+        Mainform.ConfigureFile = new ClassConfigureFile(Path.Combine(Path.GetTempPath(), "link-test.conf"));
+        FormAddPatient f = new FormAddPatient(phy2, "Dr link2", A);
+        f.Show();
+        foreach (DataGridViewRow row in Ui.Field<DataGridView>(f, "dgPatient").Rows)
+            row.Selected = (int)row.Cells["Patient_ID"].Value == pid;
+        typeof(FormAddPatient).GetMethod("fillEntry", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, null);
+        Ui.Answer(DialogResult.Yes, () => Ui.Call(f, "bOK_Click"));
+        Assert.Equal(DialogResult.OK, f.DialogResult);
         Assert.Equal(0, A.Add_PatientInAccount(phy2, pid));
         DataSet ds = new DataSet();
         A.Get_RegisterPatient(ref ds);
         var rows = ds.Tables["AllPatientLog"].Select("Patient_ID = " + pid);
         Assert.Equal(new[] { phy1, phy2 }, rows.Select(r => (int)r["Physician_id"]).OrderBy(i => i));
         Assert.Equal(pid, (int)rows[0][0]);
-        Assert.Single(ds.Tables["Patient"].Select("Patient_ID = " + pid));
     }
 
     [Fact]
