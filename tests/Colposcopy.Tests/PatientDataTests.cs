@@ -124,24 +124,24 @@ public class PatientDataTests
     }
 
     [Fact]
-    public void StationIsSavedAndReadBack()
+    public void StationIsSavedThroughItsFormAndReadBack()
     {
-        DataSet ds = A.Get_InstallUnit();
-        DataTable t = ds.Tables["InstallUnit"];
+        FormInstallUnit f = new FormInstallUnit(1, A);
+        f.Show();
+        Ui.Field<TextBox>(f, "tOrganizeName").Text = "City Hospital";
+        DataTable t = Ui.Field<DataSet>(f, "dsInstall").Tables["InstallUnit"];
         t.Rows[0]["UnitName"] = "Room 7";
-        t.Rows[0]["OrganizeName"] = "City Hospital";
         t.Rows[0]["Logo"] = new byte[] { 1, 2, 3 };
         DataRow added = t.NewRow();
         added["UnitName"] = "Room 8";
-        added["InstallOrganize_id"] = t.Rows[0]["InstallOrganize_id"];
-        added["InstallSite_id"] = t.Rows[0]["InstallSite_id"];
         t.Rows.Add(added);
-        A.Update_InstallUnit(ds);
+        Ui.Call(f, "bOK_Click");
+        f.Close();
         DataTable back = A.Get_InstallUnit().Tables["InstallUnit"];
         Assert.Equal("Room 7", A.Get_InstallUnitName(1));
         Assert.Equal("City Hospital", back.Rows[0]["OrganizeName"]);
         Assert.Equal(new byte[] { 1, 2, 3 }, (byte[])back.Rows[0]["Logo"]);
-        Assert.Single(back.Select("UnitName = 'Room 8'"));
+        Assert.Equal("City Hospital", back.Select("UnitName = 'Room 8'").Single()["OrganizeName"]);
     }
 
     [Fact]
