@@ -237,9 +237,8 @@ CREATE TABLE PhysicianLogDetail (
 GO
 
 -- Views.
--- Column names as the grids look them up: Mono's DataGridView finds columns by exact name.
 CREATE VIEW ViewPatientLog AS
-SELECT l.Physician_ID AS Physician_id, l.PatientLog_ID AS PatientLog_id, p.Patient_ID AS Patient_id, p.Initial, p.FirstName, p.LastName,
+SELECT l.Physician_ID AS Physician_id, l.PatientLog_ID, p.Patient_ID, p.Initial, p.FirstName, p.LastName,
        p.BirthDate, p.Sex, p.HN, p.IdCard,
        (SELECT COUNT(*) FROM PatientLogDetail d WHERE d.Patient_ID = p.Patient_ID) AS NumVisit,
        (SELECT MAX(d.VisitDateTime) FROM PatientLogDetail d WHERE d.Patient_ID = p.Patient_ID) AS LastVisit,
@@ -247,6 +246,7 @@ SELECT l.Physician_ID AS Physician_id, l.PatientLog_ID AS PatientLog_id, p.Patie
 FROM PatientLog l INNER JOIN Patient p ON p.Patient_ID = l.Patient_ID
 GO
 
+-- DfirstName as FormAddPatient's grid looks it up: Mono's DataGridView finds columns by exact name.
 CREATE VIEW ViewAllPatientLog AS
 SELECT p.Patient_ID, l.Physician_ID AS Physician_id, d.FirstName AS DfirstName, d.LastName AS DLastName,
        p.FirstName, p.LastName, p.HN, p.IdCard, p.Initial, p.BirthDate, p.Sex
