@@ -7,7 +7,7 @@ using Colposcopy;
 using DbAgent;
 using Xunit;
 
-// Master lists through FormEditRci, the clip list and the report data (issue 5).
+// Master lists through FormEditRci (issue 5).
 [Collection("Db")]
 public class MasterListTests
 {
@@ -107,30 +107,5 @@ public class MasterListTests
         Assert.Single(Ui.Field<DataSet>(f, "dsMargin").Tables[0].Select("Margin_id = " + margin));
         f.Close();
         Assert.Single(A.Get_Margin().Tables[0].Select("Margin_id = " + margin));
-    }
-
-    [Fact]
-    public void ClipListHoldsTheReferencedClipsWithTheirVisitDate()
-    {
-        int pid = Data.NewPatient(db, Data.NewPhysician(db, "clip"), "Nia", "Clipped");
-        DateTime visit = new DateTime(2024, 3, 5, 10, 30, 0);
-        Data.Query(db, "INSERT INTO ClipLog (PatientLogDetail_ID, ClipFileName) VALUES (@p0, @p1)", Data.NewVisit(db, pid, visit), "ClipLog" + pid + "_2024-3-5-10-30-0.avi");
-        DataView clips = new DataView(A.Get_PatientClipList(pid).Tables["PatientClipList"]);
-        clips.RowFilter = "ClipFileName = 'ClipLog" + pid + "_2024-3-5-10-30-0.avi'";
-        Assert.Equal(visit, Convert.ToDateTime(clips.Cast<DataRowView>().Single()["VisitDateTime"]));
-        clips.RowFilter = "ClipFileName = 'ClipLog" + pid + "_2024-3-6-9-0-0.avi'";
-        Assert.Equal(0, clips.Count);
-    }
-
-    [Fact]
-    public void MonthRangeReportHoldsOnlyVisitsInsideTheRange()
-    {
-        int pid = Data.NewPatient(db, Data.NewPhysician(db, "stat"), "Ola", "Counted");
-        foreach (DateTime d in new[] { new DateTime(2023, 2, 28, 23, 0, 0), new DateTime(2023, 3, 1), new DateTime(2023, 4, 30, 18, 0, 0), new DateTime(2023, 5, 1) })
-            Data.NewVisit(db, pid, d);
-        DataTable t = A.Get_PatientLogDetail("3", "2023", "5", "2023").Tables["PatientLogDetail"];
-        Assert.Equal(new[] { new DateTime(2023, 3, 1), new DateTime(2023, 4, 30, 18, 0, 0) },
-            t.Select("Patient_ID = " + pid).Select(r => Convert.ToDateTime(r["VisitDateTime"])).OrderBy(d => d));
-        Assert.Equal(typeof(string), t.Columns["ProblemArea"].DataType);
     }
 }

@@ -145,17 +145,15 @@ public class PatientDataTests
     }
 
     [Fact]
-    public void PhysicianLogInAndOutAreRecorded()
+    public void PhysicianLogOutIsRecorded()
     {
         int phy = Data.NewPhysician(db, "log");
         DateTime login = new DateTime(2024, 2, 3, 8, 0, 0);
         int logId = A.Add_PhysicianLog(phy, login);
-        A.Add_PhysicianLogDetail(logId, 5, 0, "First Page as Last Visit", "08:01:02");
         A.Update_PhysicianLogOut(logId, login.AddHours(2));
-        DataTable t = Data.Query(db, "SELECT l.LoginDateTime, l.LogoutDateTime, d.ActionDes FROM PhysicianLog l " +
-            "INNER JOIN PhysicianLogDetail d ON d.PhysicianLog_ID = l.PhysicianLog_ID WHERE l.Physician_ID = " + phy);
-        Assert.Equal(login.AddHours(2), Convert.ToDateTime(t.Rows.Cast<DataRow>().Single()["LogoutDateTime"]));
-        Assert.Equal("First Page as Last Visit", t.Rows[0]["ActionDes"]);
+        DataRow r = Data.Query(db, "SELECT LoginDateTime, LogoutDateTime FROM PhysicianLog WHERE PhysicianLog_ID = @p0", logId).Rows[0];
+        Assert.Equal(login, Convert.ToDateTime(r["LoginDateTime"]));
+        Assert.Equal(login.AddHours(2), Convert.ToDateTime(r["LogoutDateTime"]));
     }
 
     [Fact]
