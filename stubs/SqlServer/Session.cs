@@ -395,6 +395,7 @@ namespace SqlServerStandIn
             if (row.Count == 0)
             {
                 if (name.Equals("sp_rename", IC)) { Rename(args); DdlDone(); return 0; }
+                if (name.Equals("sp_attach_db", IC)) { Attach(args[0].V.ToString(), args[1].V.ToString()); DdlDone(); return 0; }
                 if (name.StartsWith("sp_", IC) || name.StartsWith("xp_", IC)) throw Lacks("the system procedure " + name);
                 throw new SqlErr(2812, "Could not find stored procedure '" + name + "'.");
             }
@@ -489,11 +490,17 @@ namespace SqlServerStandIn
             if (!t.Any(k => k.Is("FOR"))) { srv.CreateDb(name); return; }
             int f = t.FindIndex(k => k.Is("FILENAME"));
             if (f < 0 || !t.Any(k => k.Is("ATTACH") || k.Is("ATTACH_REBUILD_LOG"))) throw Unsupported("this form of CREATE DATABASE");
-            var path = t[f + 2].S.Replace('\\', '/'); var dir = Path.GetDirectoryName(path);
+            Attach(name, t[f + 2].S);
+        }
+
+        void Attach(string name, string file)
+        {
+            if (srv.Databases().ContainsKey(name)) throw new SqlErr(1801, "Database '" + name + "' already exists. Choose a different database name.");
+            var path = file.Replace('\\', '/'); var dir = Path.GetDirectoryName(path);
             if (!File.Exists(path) && Directory.Exists(dir))   // Windows names ignore case
                 path = Directory.GetFiles(dir).FirstOrDefault(p => p.Equals(path, IC)) ?? path;
-            if (!File.Exists(path)) throw new SqlErr(5120, "Unable to open the physical file \"" + t[f + 2].S + "\". Operating system error 2: \"2(The system cannot find the file specified.)\".");
-            if (!Server.IsStandIn(path)) throw new SqlErr(5172, "The header for file '" + t[f + 2].S + "' is not a valid database file header.");
+            if (!File.Exists(path)) throw new SqlErr(5120, "Unable to open the physical file \"" + file + "\". Operating system error 2: \"2(The system cannot find the file specified.)\".");
+            if (!Server.IsStandIn(path)) throw new SqlErr(5172, "The header for file '" + file + "' is not a valid database file header.");
             srv.Link(name, path);
         }
 

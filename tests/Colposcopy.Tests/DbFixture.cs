@@ -8,7 +8,7 @@ using Xunit;
 public class DbFixture : IDisposable
 {
     readonly SqlServerStandIn.Server server;
-    readonly string folder = Path.Combine(Path.GetTempPath(), "colposcopy-db-" + Guid.NewGuid().ToString("N"));
+    public readonly string folder = Path.Combine(Path.GetTempPath(), "colposcopy-db-" + Guid.NewGuid().ToString("N"));
 
     public string Server { get; }
     public CDbAgent Agent { get; }

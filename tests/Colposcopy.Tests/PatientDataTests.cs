@@ -19,6 +19,16 @@ public class PatientDataTests
     public PatientDataTests(DbFixture db) { this.db = db; }
 
     [Fact]
+    public void AttachedDatabaseOpens()
+    {
+        string mdf = Path.Combine(db.folder, "Attached_data.mdf");
+        File.Copy(Path.Combine(db.folder, "Colposcopy.db"), mdf);
+        new CDbAgent(db.Server, "sa", "sa", "master").AttachedDB("Attached", mdf, Path.Combine(db.folder, "Attached_Log.LDF"));
+        Assert.Equal("Colposcopy 1", new CDbAgent(db.Server, "sa", "sa", "Attached").Get_InstallUnitName(1));
+        Assert.Throws<SqlException>(() => new CDbAgent(db.Server, "sa", "sa", "master").AttachedDB("Attached", mdf, ""));
+    }
+
+    [Fact]
     public void NewPatientGoesIntoTheAccountList()
     {
         int phy = Data.NewPhysician(db, "new1");
