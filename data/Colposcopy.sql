@@ -246,8 +246,9 @@ SELECT l.Physician_ID AS Physician_id, l.PatientLog_ID, p.Patient_ID, p.Initial,
 FROM PatientLog l INNER JOIN Patient p ON p.Patient_ID = l.Patient_ID
 GO
 
+-- DfirstName as FormAddPatient's grid looks it up: Mono's DataGridView finds columns by exact name.
 CREATE VIEW ViewAllPatientLog AS
-SELECT p.Patient_ID, l.Physician_ID AS Physician_id, d.FirstName AS DFirstName, d.LastName AS DLastName,
+SELECT p.Patient_ID, l.Physician_ID AS Physician_id, d.FirstName AS DfirstName, d.LastName AS DLastName,
        p.FirstName, p.LastName, p.HN, p.IdCard, p.Initial, p.BirthDate, p.Sex
 FROM Patient p
 LEFT JOIN PatientLog l ON l.Patient_ID = p.Patient_ID
