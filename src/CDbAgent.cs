@@ -716,5 +716,25 @@ namespace DbAgent
             return Execute("INSERT INTO ClipLog (PatientLogDetail_ID, ClipFileName) VALUES (@PatientLogDetail_ID, @ClipFileName)",
                 P("@PatientLogDetail_ID", patientLogDetailId), P("@ClipFileName", clipFileName));
         }
+
+        // ---- pictures of a visit (FormPatientDetail) ----
+        public DataSet Get_Image(int patientLogDetailId)
+        {
+            return Fill("SELECT ImageList_ID, Picture FROM ImageList WHERE PatientLogDetail_ID = @PatientLogDetail_ID ORDER BY ImageList_ID",
+                "ImageList", P("@PatientLogDetail_ID", patientLogDetailId));
+        }
+
+        // The picture goes in as the type of the column in use: image ("imageType") or varbinary(max) after the migration.
+        public int Add_Image(int patientLogDetailId, byte[] picture, string dbVersion)
+        {
+            SqlParameter pic = new SqlParameter("@Picture", dbVersion == "imageType" ? SqlDbType.Image : SqlDbType.VarBinary) { Value = picture };
+            if (pic.SqlDbType == SqlDbType.VarBinary) pic.Size = -1;
+            return Execute("EXEC Add_Image @PatientLogDetail_ID, @Picture", P("@PatientLogDetail_ID", patientLogDetailId), pic);
+        }
+
+        public int Delete_Image(int imageListId)
+        {
+            return Execute("DELETE FROM ImageList WHERE ImageList_ID = @ImageList_ID", P("@ImageList_ID", imageListId));
+        }
     }
 }

@@ -1,18 +1,28 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Diagnostics;
 using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Numerics;
 using System.Windows.Forms;
 using MediaPlayer;
 using DbAgent;
+using FootSwitch;
+using rzdcxLib;
+using VideoCapture;
 
 namespace Colposcopy
 {
 	/// <summary>
 	/// The patient record: shows the patient, lists the patient's visits, records a new or the
 	/// selected visit with its colposcopic assessment (choices from the master lists), adds a
-	/// reminder and takes video clips from FormClipBrowser as references of the selected visit. The capture, image and PACS parts of a full exam window are not written here;
-	/// the properties that only they would use are kept as plain stored values.
+	/// reminder and takes video clips from FormClipBrowser as references of the selected visit.
+	/// The exam part: the visit's pictures (captured from the video device, the foot switch or an
+	/// external capture program's watched folder), Pic1/Pic2 of the assessment, recording of clips,
+	/// sending the pictures to PACS and the exam report.
 	/// </summary>
 	public class FormPatientDetail : System.Windows.Forms.Form
 	{
@@ -28,6 +38,18 @@ namespace Colposcopy
 		private System.Windows.Forms.DateTimePicker dtDue;
 		private System.Windows.Forms.Button bAddReminder;
 		private System.Windows.Forms.Button bClose;
+		private System.Windows.Forms.FlowLayoutPanel panelPictures;
+		private System.Windows.Forms.PictureBox picBig;
+		private System.Windows.Forms.PictureBox pic1;
+		private System.Windows.Forms.PictureBox pic2;
+		private System.Windows.Forms.Button bCapture;
+		private System.Windows.Forms.Button bRecord;
+		private System.Windows.Forms.Button bDeletePic;
+		private System.Windows.Forms.Button bPic1;
+		private System.Windows.Forms.Button bPic2;
+		private System.Windows.Forms.Button bSendPacs;
+		private System.Windows.Forms.Button bReport;
+		private System.Windows.Forms.Timer frameTimer;
 
 		private CDbAgent m_dbAgent;
 		private int patient_id, patientLog_id, installUnit_id, assistPhysician_id;
@@ -37,6 +59,17 @@ namespace Colposcopy
 		private FormMediaPlay playMedia;
 		/// <summary>Editor of each visit column, by column name.</summary>
 		private Dictionary<string, Control> editors = new Dictionary<string, Control>(StringComparer.OrdinalIgnoreCase);
+		private bool fixCapture, autoGenAccNum, viewOnly;
+		private string accNumPrefix, headAlign, migrationLogFile, dbVersion;
+		private int physicianLog_id;
+		private DataTable pictures;
+		private DataRow bigPicture;
+		private CaptureDevice device;
+		private Form captureFrame;
+		private PictureBox picLive;
+		private DateTime recordStart;
+		private FootSwitchDevice footSwitch;
+		private List<FileSystemWatcher> watchers = new List<FileSystemWatcher>();
 
 		public string physicianName { get; set; }
 		public string LogFilePath { get; set; }
@@ -82,8 +115,17 @@ namespace Colposcopy
 			installUnit_id = installUnitId;
 			m_dbAgent = dbA;
 			assistPhysician_id = assistPhysicianId;
+			fixCapture = fixCaptureFrame;
+			this.accNumPrefix = accNumPrefix;
+			this.autoGenAccNum = autoGenAccNum;
+			this.viewOnly = viewOnly;
+			this.headAlign = headAlign;
+			physicianLog_id = physicianLogId;
+			this.migrationLogFile = migrationLogFile;
+			this.dbVersion = dbVersion;
 			this.Load += new EventHandler(FormPatientDetail_Load);
 			this.FormClosed += (s, e) => { if (playMedia != null) playMedia.Dispose(); };
+			this.FormClosed += new FormClosedEventHandler(stopCapture);
 		}
 
 		private void FormPatientDetail_Load(object sender, EventArgs e)
@@ -123,6 +165,21 @@ namespace Colposcopy
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.Message);
+			}
+			picBig.Size = sizeOr(pBigWidth, pBigHeight, picBig.Size);
+			pic1.Size = pic2.Size = sizeOr(P2Width, P2Height, pic1.Size);
+			pic2.Left = pic1.Right + 8;
+			// m_UseInternalCapture: 1 the internal capture device, 2 an external capture program.
+			bool external = m_UseInternalCapture == 2;
+			bCapture.Enabled = bRecord.Enabled = !viewOnly && !external;
+			bSendPacs.Enabled = !viewOnly && EnableDcm;
+			if (viewOnly) return;
+			if (external) startExternalCapture(); else startInternalCapture();
+			if (EnableFootDevice && !string.IsNullOrEmpty(FootDeviceName) && !external)
+			{
+				footSwitch = new FootSwitchDevice(FootDeviceName);
+				footSwitch.Pressed += (s, ev) => BeginInvoke((Action)(() => bCapture_Click(footSwitch, EventArgs.Empty)));
+				footSwitch.Start();
 			}
 		}
 
@@ -173,6 +230,9 @@ namespace Colposcopy
 			if (visit.RowState != DataRowState.Detached)
 				foreach (DataRow r in m_dbAgent.Get_VisitClip(Convert.ToInt32(visit["PatientLogDetail_ID"])).Tables[0].Rows)
 					lbClip.Items.Add(r["ClipFileName"]);
+			pic1.Image = toImage(visit["Pic1"]);
+			pic2.Image = toImage(visit["Pic2"]);
+			loadPictures();
 		}
 
 		private void bSaveVisit_Click(object sender, EventArgs e)
@@ -188,6 +248,7 @@ namespace Colposcopy
 					visit[p.Key] = v == DBNull.Value ? v : Convert.ChangeType(v, visit.Table.Columns[p.Key].DataType);
 				}
 				int id = m_dbAgent.Save_PatientVisit(visit);
+				m_dbAgent.Add_PhysicianLogDetail(physicianLog_id, patient_id, id, "Save Visit", DateTime.Now.ToString("HH:mm:ss"));
 				loadVisits();
 				foreach (DataGridViewRow row in dgvVisit.Rows)
 					if (Convert.ToInt32(((DataRowView)row.DataBoundItem)["PatientLogDetail_ID"]) == id)
@@ -245,6 +306,297 @@ namespace Colposcopy
 			showVisit();
 		}
 
+		private static Image toImage(object picture)
+		{
+			return picture is byte[] ? Image.FromStream(new MemoryStream((byte[])picture)) : null;
+		}
+
+		// A size of 0 leaves the window's own size.
+		private static Size sizeOr(int width, int height, Size size)
+		{
+			return width > 0 && height > 0 ? new Size(width, height) : size;
+		}
+
+		/// <summary>The selected visit's pictures as thumbnails; a click enlarges one.</summary>
+		private void loadPictures()
+		{
+			panelPictures.Controls.Clear();
+			picBig.Image = null;
+			bigPicture = null;
+			pictures = null;
+			if (visit.RowState == DataRowState.Detached) return;
+			try
+			{
+				pictures = m_dbAgent.Get_Image(Convert.ToInt32(visit["PatientLogDetail_ID"])).Tables[0];
+			}
+			catch (Exception ex)
+			{
+				ClassLogManager.Write(migrationLogFile, "Reading the pictures of visit " + visit["PatientLogDetail_ID"] + " (" + dbVersion + ") failed: " + CDbAgent.ErrorText(ex));
+				MessageBox.Show(ex.Message);
+				return;
+			}
+			foreach (DataRow r in pictures.Rows)
+			{
+				PictureBox thumbnail = new PictureBox { Size = sizeOr(p9Width, p9Height, new Size(120, 90)), SizeMode = PictureBoxSizeMode.Zoom,
+					BorderStyle = BorderStyle.FixedSingle, Image = toImage(r["Picture"]), Tag = r };
+				thumbnail.Click += (s, e) => { bigPicture = (DataRow)((Control)s).Tag; picBig.Image = ((PictureBox)s).Image; };
+				panelPictures.Controls.Add(thumbnail);
+			}
+		}
+
+		/// <summary>Adds the picture to the visit, which is saved first when it is new.</summary>
+		private void addPicture(Image picture)
+		{
+			if (visit.RowState == DataRowState.Detached) bSaveVisit_Click(this, EventArgs.Empty);
+			if (visit.RowState == DataRowState.Detached) return;
+			int id = Convert.ToInt32(visit["PatientLogDetail_ID"]);
+			try
+			{
+				MemoryStream jpeg = new MemoryStream();
+				picture.Save(jpeg, ImageFormat.Jpeg);
+				m_dbAgent.Add_Image(id, jpeg.ToArray(), dbVersion);
+				m_dbAgent.Add_PhysicianLogDetail(physicianLog_id, patient_id, id, "Capture Picture", DateTime.Now.ToString("HH:mm:ss"));
+			}
+			catch (Exception ex)
+			{
+				ClassLogManager.Write(migrationLogFile, "Adding a picture to visit " + id + " (" + dbVersion + ") failed: " + CDbAgent.ErrorText(ex));
+				MessageBox.Show(ex.Message);
+			}
+			loadPictures();
+		}
+
+		private void bDeletePic_Click(object sender, EventArgs e)
+		{
+			if (bigPicture == null || MessageBox.Show("Delete the enlarged picture?", "Delete", MessageBoxButtons.YesNo) != DialogResult.Yes) return;
+			try
+			{
+				m_dbAgent.Delete_Image(Convert.ToInt32(bigPicture["ImageList_ID"]));
+			}
+			catch (Exception ex)
+			{
+				ClassLogManager.Write(migrationLogFile, "Deleting picture " + bigPicture["ImageList_ID"] + " failed: " + CDbAgent.ErrorText(ex));
+				MessageBox.Show(ex.Message);
+			}
+			loadPictures();
+		}
+
+		// Pic1 and Pic2 of the assessment take the enlarged picture; they are saved with the visit.
+		private void bPic1_Click(object sender, EventArgs e)
+		{
+			if (bigPicture == null) return;
+			visit["Pic1"] = bigPicture["Picture"];
+			pic1.Image = toImage(visit["Pic1"]);
+		}
+
+		private void bPic2_Click(object sender, EventArgs e)
+		{
+			if (bigPicture == null) return;
+			visit["Pic2"] = bigPicture["Picture"];
+			pic2.Image = toImage(visit["Pic2"]);
+		}
+
+		/// <summary>Live frames of the video device named by the videodevice setting, in their own capture frame.</summary>
+		private void startInternalCapture()
+		{
+			device = new CaptureDevice(Mainform.ConfigureFile.read("/colposcopy/config/videodevice"));
+			picLive = new PictureBox { Dock = DockStyle.Fill, SizeMode = PictureBoxSizeMode.Zoom };
+			// A fixed frame has no border or title bar, so it cannot be moved or resized.
+			captureFrame = new Form { Text = "Capture", ClientSize = new Size(640, 480), ShowInTaskbar = false, ControlBox = false,
+				FormBorderStyle = fixCapture ? FormBorderStyle.None : FormBorderStyle.SizableToolWindow };
+			captureFrame.Controls.Add(picLive);
+			captureFrame.Show(this);
+			frameTimer.Start();
+		}
+
+		private void frameTimer_Tick(object sender, EventArgs e)
+		{
+			Image old = picLive.Image;
+			picLive.Image = device.GetFrame();
+			if (old != null) old.Dispose();
+			if (device.IsRecording && DateTime.Now - recordStart >= RecordTimeLimit) bRecord_Click(this, EventArgs.Empty);
+		}
+
+		/// <summary>The current frame, stamped as the settings say, becomes a picture of the visit.</summary>
+		private void bCapture_Click(object sender, EventArgs e)
+		{
+			using (Bitmap frame = device.GetFrame())
+			{
+				LibConfigureFile.ClassConfigureFile conf = Mainform.ConfigureFile;
+				string stamp = "";
+				if (Mainform.ConvertToBoolean(conf.read("/colposcopy/config/bShowFileName"))) stamp += patientName + "\n";
+				if (Mainform.ConvertToBoolean(conf.read("/colposcopy/config/bShowHn"))) stamp += "HN: " + HN + "\n";
+				if (Mainform.ConvertToBoolean(conf.read("/colposcopy/config/bShowDateTime"))) stamp += DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
+				using (Graphics g = Graphics.FromImage(frame))
+				using (Font font = new Font(conf.read("/colposcopy/config/TextFontName") ?? "Arial", Math.Max(1, Mainform.ConvertToInt32(conf.read("/colposcopy/config/TextFontSize"))),
+					(FontStyle)Mainform.ConvertToInt32(conf.read("/colposcopy/config/TextFontStyle"))))
+				using (Brush brush = new SolidBrush(Color.FromName(conf.read("/colposcopy/config/DateColor") ?? "Red")))
+					g.DrawString(stamp, font, brush, Mainform.ConvertToInt32(conf.read("/colposcopy/config/DateLeft")), Mainform.ConvertToInt32(conf.read("/colposcopy/config/DateTop")));
+				addPicture(frame);
+			}
+		}
+
+		// A clip of this patient, named as FormClipBrowser reads them: ClipLog<patient id>_yyyy-MM-dd-HH-mm-ss<extension>.
+		private string clipPath(string extension)
+		{
+			Directory.CreateDirectory(VideoCaturePath);
+			return Path.Combine(VideoCaturePath, "ClipLog" + patient_id + "_" + DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss") + extension);
+		}
+
+		/// <summary>Record starts a clip of the device's frames; Stop, or the record time limit, ends it.</summary>
+		private void bRecord_Click(object sender, EventArgs e)
+		{
+			if (device.IsRecording)
+			{
+				device.StopRecording();
+				bRecord.Text = "Record";
+				return;
+			}
+			device.StartRecording(clipPath(".avi"));
+			recordStart = DateTime.Now;
+			bRecord.Text = "Stop";
+		}
+
+		/// <summary>Runs the external capture program and takes each new file of its watched folders.</summary>
+		private void startExternalCapture()
+		{
+			if (!string.IsNullOrEmpty(m_ExeCommand)) Process.Start(m_ExeCommand, m_ExeArguments);
+			watch(m_WatchImgFolder, m_ImageFilter, file =>
+			{
+				for (int i = 0; ; i++)
+					try
+					{
+						// The program may still be writing the file when it appears.
+						using (Image picture = Image.FromStream(new MemoryStream(File.ReadAllBytes(file))))
+							addPicture(picture);
+						return;
+					}
+					catch (Exception) when (i < 20) { System.Threading.Thread.Sleep(100); }
+			});
+			watch(m_WatchVdoFolder, m_VideoFilter, file => File.Move(file, clipPath(Path.GetExtension(file))));
+		}
+
+		private void watch(string folder, string filter, Action<string> take)
+		{
+			if (string.IsNullOrEmpty(folder) || !Directory.Exists(folder)) return;
+			string[] extensions = (filter ?? ".*").Split(',');
+			FileSystemWatcher watcher = new FileSystemWatcher(folder) { SynchronizingObject = this };
+			watcher.Created += (s, e) =>
+			{
+				if (extensions.Contains(".*") || extensions.Contains(Path.GetExtension(e.FullPath).ToLower())) take(e.FullPath);
+			};
+			watcher.EnableRaisingEvents = true;
+			watchers.Add(watcher);
+		}
+
+		private void stopCapture(object sender, FormClosedEventArgs e)
+		{
+			frameTimer.Stop();
+			if (device != null && device.IsRecording) device.StopRecording();
+			if (footSwitch != null) footSwitch.Stop();
+			foreach (FileSystemWatcher w in watchers) w.Dispose();
+			if (captureFrame != null) captureFrame.Dispose();
+		}
+
+		private static string newUid()
+		{
+			return "2.25." + new BigInteger(Guid.NewGuid().ToByteArray().Concat(new byte[] { 0 }).ToArray());
+		}
+
+		private void dicomLog(string message)
+		{
+			File.AppendAllText(LogFilePath, DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + "   [" + HN + "]   " + message + Environment.NewLine);
+		}
+
+		/// <summary>Sends the visit's pictures to PACS as secondary capture images, in one association or one each (MultiFilePac).</summary>
+		private void bSendPacs_Click(object sender, EventArgs e)
+		{
+			if (pictures == null || pictures.Rows.Count == 0)
+			{
+				MessageBox.Show("The visit has no picture to send");
+				return;
+			}
+			if (string.IsNullOrEmpty(StudyInstanceUID) && autoGenAccNum)
+			{
+				StudyInstanceUID = newUid();
+				SeriesInstanceUID = newUid();
+				AccessNumber = accNumPrefix + DateTime.Now.ToString("yyyyMMddHHmmss");
+			}
+			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Directory.CreateDirectory(folder);
+			try
+			{
+				List<string> files = new List<string>();
+				foreach (DataRow r in pictures.Rows)
+				{
+					string jpeg = Path.Combine(folder, r["ImageList_ID"] + ".jpg"), dicom = Path.Combine(folder, r["ImageList_ID"] + ".dcm");
+					File.WriteAllBytes(jpeg, (byte[])r["Picture"]);
+					DCXOBJ obj = new DCXOBJ();
+					string[,] elements = { { "00100010", patientName }, { "00100020", HN }, { "00100040", Sex }, { "00100030", birth.ToString("yyyyMMdd") },
+						{ "0020000D", StudyInstanceUID }, { "0020000E", SeriesInstanceUID }, { "00080050", AccessNumber }, { "00080060", Modality } };
+					for (int i = 0; i < elements.GetLength(0); i++)
+						if (!string.IsNullOrEmpty(elements[i, 1])) obj.insertElement(Convert.ToInt32(elements[i, 0], 16), elements[i, 1]);
+					obj.saveFile(dicom, jpeg);
+					files.Add(dicom);
+				}
+				IEnumerable<string[]> associations = Mainform.ConvertToBoolean(Mainform.ConfigureFile.read("/colposcopy/config/MultiFilePac"))
+					? new[] { files.ToArray() } : files.Select(f => new[] { f });
+				foreach (string[] send in associations)
+				{
+					string error;
+					DCXASSOC.DCXRESULT result = new DCXREQ().Send(LocalAe, TargetAe, PacsHost, PacsPort, send, out error);
+					dicomLog("Send " + send.Length + " picture(s) to " + TargetAe + "@" + PacsHost + ":" + PacsPort + " Study " + StudyInstanceUID + " Acc " + AccessNumber + ": " +
+						(result == DCXASSOC.DCXRESULT.RESULT_OK ? "Succeeded" : result + " " + error));
+				}
+			}
+			catch (Exception ex)
+			{
+				dicomLog("Send to " + TargetAe + "@" + PacsHost + ":" + PacsPort + " failed: " + ex.Message);
+				MessageBox.Show(ex.Message);
+			}
+			Directory.Delete(folder, true);
+		}
+
+		/// <summary>The exam report: the station's header lines aligned by the HeadAlignment setting, the visit and its assessment pictures.</summary>
+		private void bReport_Click(object sender, EventArgs e)
+		{
+			try
+			{
+				DataTable header = m_dbAgent.Get_InstallUnit().Tables[0].Select("InstallUnit_id = " + installUnit_id).CopyToDataTable();
+				header.TableName = "Header";
+				header.Columns.Add("HeadAlignment").DefaultValue = headAlign;
+				foreach (DataRow r in header.Rows) r["HeadAlignment"] = headAlign;
+				DataTable exam = visit.Table.Clone();
+				exam.TableName = "Exam";
+				exam.ImportRow(visit);
+				foreach (string c in new[] { "PatientName", "HN", "Sex", "BirthDate", "Physician" }) exam.Columns.Add(c);
+				exam.Rows[0]["PatientName"] = patientName;
+				exam.Rows[0]["HN"] = HN;
+				exam.Rows[0]["Sex"] = Sex;
+				exam.Rows[0]["BirthDate"] = birth.ToString("dd/MM/yyyy");
+				exam.Rows[0]["Physician"] = physicianName;
+				// The master-list choices as their texts, under the list's name.
+				foreach (KeyValuePair<string, Control> p in editors)
+					if (p.Value is ComboBox)
+					{
+						string name = p.Key.Replace("_id", "").Replace("_Id", "");
+						exam.Columns.Add(name);
+						exam.Rows[0][name] = p.Value.Text;
+					}
+				CrystalDecisions.CrystalReports.Engine.ReportDocument rpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
+				rpt.Load(Application.StartupPath + "\\rptColpoExam.rpt");
+				rpt.Database.Tables[0].SetDataSource(header);
+				rpt.Database.Tables[1].SetDataSource(exam);
+				ReportForm reportForm = new ReportForm("", false);
+				reportForm.showReport(rpt, 0, this, false);
+				reportForm.Dispose();
+				rpt.Dispose();
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(ex.Message);
+			}
+		}
+
 		private void InitializeComponent()
 		{
 			this.lPatient = new System.Windows.Forms.Label();
@@ -259,6 +611,48 @@ namespace Colposcopy
 			this.dtDue = new System.Windows.Forms.DateTimePicker();
 			this.bAddReminder = new System.Windows.Forms.Button();
 			this.bClose = new System.Windows.Forms.Button();
+			this.panelPictures = new System.Windows.Forms.FlowLayoutPanel();
+			this.picBig = new System.Windows.Forms.PictureBox();
+			this.pic1 = new System.Windows.Forms.PictureBox();
+			this.pic2 = new System.Windows.Forms.PictureBox();
+			this.bCapture = new System.Windows.Forms.Button();
+			this.bRecord = new System.Windows.Forms.Button();
+			this.bDeletePic = new System.Windows.Forms.Button();
+			this.bPic1 = new System.Windows.Forms.Button();
+			this.bPic2 = new System.Windows.Forms.Button();
+			this.bSendPacs = new System.Windows.Forms.Button();
+			this.bReport = new System.Windows.Forms.Button();
+			this.frameTimer = new System.Windows.Forms.Timer();
+			this.panelPictures.AutoScroll = true;
+			this.panelPictures.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+			this.panelPictures.Location = new System.Drawing.Point(1000, 8);
+			this.panelPictures.Size = new System.Drawing.Size(552, 200);
+			this.picBig.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+			this.picBig.Location = new System.Drawing.Point(1000, 216);
+			this.picBig.Size = new System.Drawing.Size(360, 270);
+			this.picBig.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
+			this.pic1.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+			this.pic1.Location = new System.Drawing.Point(1000, 512);
+			this.pic1.Size = new System.Drawing.Size(176, 132);
+			this.pic1.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
+			this.pic2.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+			this.pic2.Location = new System.Drawing.Point(1184, 512);
+			this.pic2.Size = new System.Drawing.Size(176, 132);
+			this.pic2.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
+			this.Controls.Add(new Label { Text = "Pic1", Location = new Point(1000, 492), Size = new Size(176, 18) });
+			this.Controls.Add(new Label { Text = "Pic2", Location = new Point(1184, 492), Size = new Size(176, 18) });
+			Button[] exam = { this.bCapture, this.bRecord, this.bDeletePic, this.bPic1, this.bPic2, this.bSendPacs, this.bReport };
+			string[] captions = { "Capture", "Record", "Delete picture", "Set as Pic1", "Set as Pic2", "Send to PACS", "Exam report" };
+			EventHandler[] handlers = { this.bCapture_Click, this.bRecord_Click, this.bDeletePic_Click, this.bPic1_Click, this.bPic2_Click, this.bSendPacs_Click, this.bReport_Click };
+			for (int i = 0; i < exam.Length; i++)
+			{
+				exam[i].Location = new System.Drawing.Point(1372, 216 + i * 36);
+				exam[i].Size = new System.Drawing.Size(180, 30);
+				exam[i].Text = captions[i];
+				exam[i].Click += handlers[i];
+			}
+			this.frameTimer.Interval = 100;
+			this.frameTimer.Tick += new System.EventHandler(this.frameTimer_Tick);
 			this.lPatient.BackColor = System.Drawing.Color.DarkKhaki;
 			this.lPatient.Font = new System.Drawing.Font("Arial", 11F, System.Drawing.FontStyle.Bold);
 			this.lPatient.Location = new System.Drawing.Point(8, 8);
@@ -307,13 +701,14 @@ namespace Colposcopy
 			this.bAddReminder.Text = "Add reminder";
 			this.bAddReminder.Click += new System.EventHandler(this.bAddReminder_Click);
 			this.bClose.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-			this.bClose.Location = new System.Drawing.Point(872, 622);
+			this.bClose.Location = new System.Drawing.Point(1432, 622);
 			this.bClose.Size = new System.Drawing.Size(120, 30);
 			this.bClose.Text = "Close";
 			this.CancelButton = this.bClose;
-			this.ClientSize = new System.Drawing.Size(1000, 660);
+			this.ClientSize = new System.Drawing.Size(1560, 660);
 			this.Controls.AddRange(new Control[] { this.lPatient, this.dgvVisit, this.bNewVisit, this.panelFields, this.bSaveVisit,
-				this.bClip, this.lbClip, this.groupReminder, this.bClose });
+				this.bClip, this.lbClip, this.groupReminder, this.bClose, this.panelPictures, this.picBig, this.pic1, this.pic2 });
+			this.Controls.AddRange(exam);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
 			this.Name = "FormPatientDetail";
 			this.Text = "Patient record";
