@@ -63,7 +63,7 @@ namespace rzdcxLib
         }
 
         // stdout and stderr of one dcmtk tool run.
-        private static string Run(string tool, string arguments)
+        internal static string Run(string tool, string arguments)
         {
             ProcessStartInfo info = new ProcessStartInfo(tool, arguments)
             {

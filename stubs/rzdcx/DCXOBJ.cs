@@ -1,7 +1,9 @@
 // Stands in for rzdcxLib, an outside DICOM toolkit (a Windows COM library) that cannot be had here.
-// Only the members the callers use. DCXOBJ is a DICOM data set, DCXELM one element of it.
+// Only the members the callers use. DCXOBJ is a DICOM data set, DCXELM one element of it; saveFile hands on to dcmtk's img2dcm.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace rzdcxLib
 {
@@ -24,7 +26,16 @@ namespace rzdcxLib
             elements[tag] = new DCXELM { Value = value };
         }
 
-        // The data set as findscu override keys: "gggg,eeee=value", an item's as "gggg,eeee[0].gggg,eeee=value".
+        // A Secondary Capture image file dicomFile of the JPEG jpegFile with this data set's elements, made by dcmtk's img2dcm.
+        public void saveFile(string dicomFile, string jpegFile)
+        {
+            string log = DCXASSOC.Run("img2dcm", "-k \"" + string.Join("\" -k \"", Keys("")) + "\" \"" + jpegFile + "\" \"" + dicomFile + "\"");
+            string error = string.Join("\n", Regex.Matches(log, "^[EF]: (.*)$", RegexOptions.Multiline).Cast<Match>().Select(m => m.Groups[1].Value));
+            if (error != "")
+                throw new Exception(error);
+        }
+
+        // The data set as dcmtk override keys (findscu, img2dcm): "gggg,eeee=value", an item's as "gggg,eeee[0].gggg,eeee=value".
         internal IEnumerable<string> Keys(string prefix)
         {
             foreach (KeyValuePair<int, DCXELM> e in elements)
