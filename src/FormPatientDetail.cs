@@ -126,6 +126,7 @@ namespace Colposcopy
 			this.Load += new EventHandler(FormPatientDetail_Load);
 			this.FormClosed += (s, e) => { if (playMedia != null) playMedia.Dispose(); };
 			this.FormClosed += new FormClosedEventHandler(stopCapture);
+			this.Disposed += new EventHandler(stopCapture);
 		}
 
 		private void FormPatientDetail_Load(object sender, EventArgs e)
@@ -488,7 +489,7 @@ namespace Colposcopy
 			watchers.Add(watcher);
 		}
 
-		private void stopCapture(object sender, FormClosedEventArgs e)
+		private void stopCapture(object sender, EventArgs e)
 		{
 			frameTimer.Stop();
 			if (device != null && device.IsRecording) device.StopRecording();
@@ -561,8 +562,7 @@ namespace Colposcopy
 		{
 			try
 			{
-				DataTable header = m_dbAgent.Get_InstallUnit().Tables[0].Select("InstallUnit_id = " + installUnit_id).CopyToDataTable();
-				header.TableName = "Header";
+				DataTable header = new DataView(m_dbAgent.Get_InstallUnit().Tables[0], "InstallUnit_id = " + installUnit_id, "", DataViewRowState.CurrentRows).ToTable("Header");
 				header.Columns.Add("HeadAlignment").DefaultValue = headAlign;
 				foreach (DataRow r in header.Rows) r["HeadAlignment"] = headAlign;
 				DataTable exam = visit.Table.Clone();

@@ -3,26 +3,32 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Diagnostics;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Colposcopy;
+using LibConfigureFile;
 using MediaPlayer;
 using Xunit;
 
-// FormPatientDetail: visits, reminders and clip references through the window (issue 7).
+// FormPatientDetail: visits, reminders, clip references and the exam part through the window.
 [Collection("Db")]
 public class PatientDetailTests
 {
     readonly DbFixture db;
     public PatientDetailTests(DbFixture db) { this.db = db; }
 
-    FormPatientDetail Open(int phy, string last, out int patientId)
+    FormPatientDetail Open(int phy, string last, out int patientId, Action<FormPatientDetail> setup = null, bool viewOnly = false,
+        string dbVersion = "varBinType", int physicianLogId = 0, string headAlign = "Left")
     {
+        if (Mainform.ConfigureFile == null) Conf();
         patientId = Data.NewPatient(db, phy, "Pat", last);
         DataSet ds = new DataSet();
         db.Agent.Get_PatientLog(phy, ref ds);
         var f = new FormPatientDetail(patientId, Convert.ToInt32(ds.Tables["patient_log"].Rows[0]["PatientLog_ID"]), new DateTime(1980, 1, 1),
-            1, db.Agent, false, "CP", true, false, "Left", -1, 0, "", "varBinType");
+            1, db.Agent, false, "CP", true, viewOnly, headAlign, -1, physicianLogId, Path.Combine(Path.GetTempPath(), "migrationLog.txt"), dbVersion);
+        if (setup != null) setup(f);
         f.Show();
         return f;
     }
@@ -127,5 +133,148 @@ public class PatientDetailTests
             Assert.Equal("History", d.Cells["LastName"].Value);
             Assert.Equal("10:11:12", d.Cells["ActionTime"].Value);
         }
+    }
+
+    // The settings Mainform writes on a first start, as FormPatientDetail reads them.
+    static string Conf()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "detail" + Guid.NewGuid().ToString("N") + ".conf");
+        using (var main = new Mainform()) Dialogs.Call(main, "createXmlConfFile", path);
+        Mainform.ConfigureFile = new ClassConfigureFile(path);
+        return path;
+    }
+
+    static System.Drawing.Bitmap Picture(DataRow r) => new System.Drawing.Bitmap(new MemoryStream((byte[])r["Picture"]));
+
+    static DataTable Pictures(DbFixture db, int pid) =>
+        Data.Query(db, "SELECT i.* FROM ImageList i JOIN PatientLogDetail d ON d.PatientLogDetail_ID = i.PatientLogDetail_ID WHERE d.Patient_ID = @p0", pid);
+
+    [Theory]
+    [InlineData("varBinType")]
+    [InlineData("imageType")]
+    public void CapturedFrameIsStampedAndLandsInImageListAndLogInHistory(string dbVersion)
+    {
+        Conf();
+        int phy = Data.NewPhysician(db, "cap" + dbVersion), pid, log = db.Agent.Add_PhysicianLog(phy, DateTime.Now);
+        using (var f = Open(phy, "Cap" + dbVersion, out pid, physicianLogId: log, dbVersion: dbVersion))
+            Assert.Empty(Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bCapture_Click")));
+        var pic = Picture(Pictures(db, pid).Rows.Cast<DataRow>().Single());
+        // The test picture's first bar is white; the stamp (DateColor Red at DateLeft/DateTop 0) draws red on it.
+        Assert.Contains(Enumerable.Range(0, 60 * 60).Select(i => pic.GetPixel(i % 60, i / 60)), c => c.R > 180 && c.G < 90 && c.B < 90);
+        Assert.Equal(new[] { "Save Visit", "Capture Picture" }, Data.Query(db, "SELECT ActionDes FROM PhysicianLogDetail WHERE PhysicianLog_ID = @p0 ORDER BY PhysicianLogDetail_ID", log)
+            .Rows.Cast<DataRow>().Select(r => r[0]));
+    }
+
+    [Fact]
+    public void FootSwitchPressCapturesAndViewOnlyTurnsTheControlsOff()
+    {
+        Conf();
+        string foot = Path.GetTempFileName();
+        int phy = Data.NewPhysician(db, "foot"), pid;
+        using (var f = Open(phy, "Foot", out pid, d => { d.EnableFootDevice = true; d.FootDeviceName = foot; }))
+        {
+            Thread.Sleep(300);
+            File.AppendAllText(foot, "x");
+            for (int i = 0; i < 50 && Pictures(db, pid).Rows.Count == 0; i++) { Thread.Sleep(100); Application.DoEvents(); }
+        }
+        Assert.Single(Pictures(db, pid).Rows);
+        using (var f = Open(phy, "View", out pid, d => d.EnableDcm = true, viewOnly: true))
+            Assert.All(new[] { "bCapture", "bRecord", "bSendPacs" }, b => Assert.False(Ui.Field<Button>(f, b).Enabled));
+    }
+
+    [Fact]
+    public void FilesDroppedInWatchedFoldersBecomePictureAndClip()
+    {
+        Conf();
+        string img = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "img" + Guid.NewGuid().ToString("N"))).FullName;
+        string vdo = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "vdo" + Guid.NewGuid().ToString("N"))).FullName;
+        string capture = Path.Combine(Path.GetTempPath(), "cap" + Guid.NewGuid().ToString("N"));
+        int phy = Data.NewPhysician(db, "ext"), pid;
+        using (var f = Open(phy, "External", out pid, d => { d.m_UseInternalCapture = 2; d.m_WatchImgFolder = img; d.m_WatchVdoFolder = vdo;
+            d.m_ImageFilter = ".bmp,.jpg"; d.m_VideoFilter = ".*"; d.VideoCaturePath = capture; }))
+        {
+            new System.Drawing.Bitmap(32, 24).Save(Path.Combine(img, "a.jpg"), System.Drawing.Imaging.ImageFormat.Jpeg);
+            File.WriteAllText(Path.Combine(vdo, "b.mp4"), "clip");
+            for (int i = 0; i < 50 && (Pictures(db, pid).Rows.Count == 0 || !Directory.Exists(capture)); i++) { Thread.Sleep(100); Application.DoEvents(); }
+        }
+        Assert.Equal(32, Picture(Pictures(db, pid).Rows.Cast<DataRow>().Single()).Width);
+        Assert.Matches("^ClipLog" + pid + @"_\d{4}(-\d\d){5}\.mp4$", Path.GetFileName(Directory.GetFiles(capture).Single()));
+    }
+
+    [Fact]
+    public void RecordingStopsAtTheLimitAndListsInClipBrowser()
+    {
+        Conf();
+        string capture = Path.Combine(Path.GetTempPath(), "rec" + Guid.NewGuid().ToString("N"));
+        int phy = Data.NewPhysician(db, "rec"), pid;
+        using (var f = Open(phy, "Record", out pid, d => { d.VideoCaturePath = capture; d.RecordTimeLimit = TimeSpan.FromSeconds(1); }))
+        {
+            Ui.Call(f, "bRecord_Click");
+            for (int i = 0; i < 30; i++) { Thread.Sleep(100); Application.DoEvents(); }
+            Assert.Equal("Record", Ui.Field<Button>(f, "bRecord").Text);
+        }
+        string clip = Directory.GetFiles(capture).Single();
+        Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(clip), 0, 4));
+        using (var player = new FormMediaPlay())
+        using (var browser = new FormClipBrowser(pid.ToString(), "Pat", player, db.Agent, capture, ".*"))
+        {
+            browser.Show();
+            Assert.Equal(Path.GetFileName(clip), Ui.Field<ListView>(browser, "listViewClip").Items.Cast<ListViewItem>().Single().Text);
+        }
+    }
+
+    [Fact]
+    public void SendReachesPacsWithWorklistUidsAndIsLogged()
+    {
+        Conf();
+        string store = Path.Combine(Path.GetTempPath(), "pacs" + Guid.NewGuid().ToString("N")), log = Path.GetTempFileName();
+        int port = WorklistServer.FreePort(), phy = Data.NewPhysician(db, "pacs"), pid;
+        Process pacs = Process.Start(new ProcessStartInfo("sh", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/pacs/start.sh") + " " + port + " " + store) { UseShellExecute = false });
+        for (int i = 0; i < 50; i++, Thread.Sleep(100))
+            try { new System.Net.Sockets.TcpClient("127.0.0.1", port).Close(); break; } catch (System.Net.Sockets.SocketException) { }
+        using (var f = Open(phy, "Pacs", out pid, d => { d.EnableDcm = true; d.LogFilePath = log; d.LocalAe = "MyAeTitle"; d.TargetAe = "TargetAe";
+            d.PacsHost = "127.0.0.1"; d.PacsPort = port.ToString(); d.Modality = "US"; d.HN = "HN77";
+            d.StudyInstanceUID = "1.2.3.4.5"; d.SeriesInstanceUID = "1.2.3.4.6"; d.AccessNumber = "ACC77"; }))
+        {
+            Ui.Call(f, "bCapture_Click");
+            Ui.Call(f, "bCapture_Click");
+            Ui.Call(f, "bSendPacs_Click");
+            f.PacsPort = WorklistServer.FreePort().ToString();
+            Ui.Call(f, "bSendPacs_Click");
+        }
+        Process.Start("kill", pacs.Id.ToString()).WaitForExit();
+        string[] stored = Directory.GetFiles(store);
+        Assert.Equal(2, stored.Length);
+        string dump = Process.Start(new ProcessStartInfo("dcmdump", stored[0]) { UseShellExecute = false, RedirectStandardOutput = true }).StandardOutput.ReadToEnd();
+        Assert.Contains("[1.2.3.4.5]", dump);
+        Assert.Contains("[ACC77]", dump);
+        string[] lines = File.ReadAllLines(log);
+        Assert.Contains("[HN77]", lines[0]);
+        Assert.EndsWith("Succeeded", lines[0]);
+        Assert.Contains("Connection refused", lines[1]);
+    }
+
+    [Fact]
+    public void ExamReportBindsHeaderAlignmentAndPictures()
+    {
+        Conf();
+        int phy = Data.NewPhysician(db, "exam"), pid;
+        DataRow header = null, exam = null;
+        using (var f = Open(phy, "Exam", out pid, headAlign: "Right"))
+        {
+            Ui.Call(f, "bCapture_Click");
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Ui.Field<FlowLayoutPanel>(f, "panelPictures").Controls[0], new object[] { EventArgs.Empty });
+            Ui.Call(f, "bPic1_Click");
+            Assert.Empty(Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bSaveVisit_Click")));
+            ReportTests.WhenShown<ReportForm>(r =>
+            {
+                DataGridView[] g = ReportTests.Grids(r);
+                header = ((DataTable)g[0].DataSource).Rows[0];
+                exam = ((DataTable)g[1].DataSource).Rows[0];
+            }, () => Ui.Call(f, "bReport_Click"));
+        }
+        Assert.Equal("Right", header["HeadAlignment"]);
+        Assert.Equal(Pictures(db, pid).Rows[0]["Picture"], exam["Pic1"]);
+        Assert.Equal(DBNull.Value, exam["Pic2"]);
     }
 }

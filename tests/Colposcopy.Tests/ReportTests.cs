@@ -17,7 +17,7 @@ public class ReportTests
     public ReportTests(DbFixture db) { this.db = db; }
 
     // Runs action; when a form of type T opens, look reads it and the form is closed.
-    static void WhenShown<T>(Action<T> look, Action action) where T : Form
+    internal static void WhenShown<T>(Action<T> look, Action action) where T : Form
     {
         Timer timer = new Timer { Interval = 50 };
         timer.Tick += (s, e) =>
@@ -33,7 +33,7 @@ public class ReportTests
         finally { timer.Dispose(); }
     }
 
-    static DataGridView[] Grids(Control c)
+    internal static DataGridView[] Grids(Control c)
     {
         return c.Controls.Cast<Control>().SelectMany(x => x is DataGridView ? new[] { (DataGridView)x } : Grids(x)).ToArray();
     }
