@@ -143,7 +143,7 @@ namespace DbAgent
             Execute("EXEC sp_attach_db @dbname, @filename1, @filename2", P("@dbname", databaseName), P("@filename1", mdfPath), P("@filename2", ldfPath));
         }
 
-        // ---- patients, physicians, reminders, station (issue 4) ----
+        // ---- patients, physicians, reminders, station ----
         public DataSet Get_Physician() { return Fill("SELECT * FROM Physician", "Physician"); }
         public DataSet Get_PhysicianUnHideList() { return Fill("SELECT * FROM Physician WHERE bHideList = 0", "Physician"); }
 
@@ -291,7 +291,7 @@ namespace DbAgent
             return Convert.ToString(Scalar("SELECT UnitName FROM InstallUnit WHERE InstallUnit_id = @InstallUnit_id", P("@InstallUnit_id", installUnitId)));
         }
 
-        // ---- clip list and master lists (issue 5) ----
+        // ---- clip list and master lists ----
         public DataSet Get_PatientClipList(int patientId) { return Fill("EXEC GetPatientClipList @Patient_ID", "PatientClipList", P("@Patient_ID", patientId)); }
         public DataSet Get_Margin() { return Fill("SELECT Margin_id, Des FROM Margin", "Margin"); }
         public int Update_Margin(DataSet ds) { return SaveList(ds.Tables[0], "Margin", "Margin_id", "Des", false); }
@@ -322,7 +322,7 @@ namespace DbAgent
         public DataSet Get_SexPatient() { return Fill("SELECT SexId, Sex FROM SexPatient", "SexPatient"); }
         public int Update_SexPatient(DataSet ds) { return SaveList(ds.Tables[0], "SexPatient", "SexId", "Sex", false); }
 
-        // ---- schema checks and migrations (issue 9) ----
+        // ---- schema checks and migrations ----
         private static string s_schema;
 
         // The tables, views and procedures that the steps make are read from the schema script
@@ -563,7 +563,7 @@ namespace DbAgent
             return report.ToString();
         }
 
-        // ---- image VarBinary migration (issue 9) ----
+        // ---- image VarBinary migration ----
         // Read at each call: the Migration menu renames the columns in between.
         public bool IsUsingVarBinary
         {
@@ -632,7 +632,7 @@ namespace DbAgent
         public string Alter_Add_ColpoAssessmentUseVarBin() { return CreateOrRevise("PROCEDURE", "Add_ColpoAssessment"); }
         public string Alter_Update_ColpoAssessmentUseVarBin() { return CreateOrRevise("PROCEDURE", "Update_ColpoAssessment"); }
 
-        // ---- reports (issue 5) ----
+        // ---- reports ----
         public DataSet Get_VisitStatisticReportByPhysician(int physicianId)
         {
             return Fill("SELECT * FROM ViewPatientLog WHERE Physician_id = @Physician_ID", "patient_log", P("@Physician_ID", physicianId));

@@ -29,13 +29,15 @@ namespace Colposcopy.RSIP.ClassMigration
             // The new files go beside the first one, in the server's own path form.
             string first = ds.Tables[1].Rows[0][0].ToString();
             string folder = first.Substring(0, first.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
+            int count = ds.Tables[1].Rows.Count;
             for (int i = ds.Tables[1].Rows.Count + 1; i <= files; i++)
             {
-                SqlServerConfigurator.Run(m_dbAgent, m_logFile, "TempDb add file tempdev" + i,
+                if (SqlServerConfigurator.Run(m_dbAgent, m_logFile, "TempDb add file tempdev" + i,
                     "ALTER DATABASE tempdb ADD FILE (NAME = tempdev" + i + ", FILENAME = '" + folder + "tempdev" + i + ".ndf" +
-                    "', SIZE = 64MB, FILEGROWTH = 64MB)");
+                    "', SIZE = 64MB, FILEGROWTH = 64MB)") != null)
+                    count++;
             }
-            ClassLogManager.Write(m_logFile, "TempDb has " + Math.Max(files, ds.Tables[1].Rows.Count) + " data files");
+            ClassLogManager.Write(m_logFile, "TempDb has " + count + " data files");
         }
     }
 }

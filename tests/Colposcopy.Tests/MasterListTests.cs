@@ -7,7 +7,7 @@ using Colposcopy;
 using DbAgent;
 using Xunit;
 
-// Master lists through FormEditRci (issue 5).
+// Master lists through FormEditRci.
 [Collection("Db")]
 public class MasterListTests
 {

@@ -10,7 +10,7 @@ using DbAgent;
 using LibConfigureFile;
 using Xunit;
 
-// Patients, physicians, reminders and the station through CDbAgent against the stand-in (issue 4).
+// Patients, physicians, reminders and the station through CDbAgent against the stand-in.
 [Collection("Db")]
 public class PatientDataTests
 {

@@ -9,7 +9,7 @@ using Colposcopy;
 using MediaPlayer;
 using Xunit;
 
-// FormPatientDetail: visits, reminders and clip references through the window (issue 7).
+// FormPatientDetail: visits, reminders and clip references through the window.
 [Collection("Db")]
 public class PatientDetailTests
 {

@@ -9,7 +9,7 @@ using Colposcopy;
 using LibConfigureFile;
 using Xunit;
 
-// Reports and the database export (issue 8).
+// Reports and the database export.
 [Collection("Db")]
 public class ReportTests
 {
