@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Globalization;
@@ -403,25 +404,57 @@ namespace DbAgent
             }
         }
 
-        // Gives a column a wider type where it is narrower than the given bytes (0: in any case):
-        // a new column takes the values, the old one is dropped and the new one takes its name.
+        // Gives a column a wider type where it is narrower than the given bytes (0: in any case), in
+        // place with its values, nullability and position, in one transaction: an index on the column
+        // is dropped before the change and made again after it, as SQL Server refuses to alter an
+        // indexed column.
         private string WidenColumn(string table, string column, string type, int bytes)
         {
+            List<string> statements = new List<string>(), indexes = new List<string>();
             try
             {
                 int now = Convert.ToInt32(Scalar("SELECT COL_LENGTH('" + table + "', '" + column + "')"));
                 if (bytes > 0 && (now == -1 || now >= bytes))
                     return table + "." + column + " is already " + type;
+                bool nullable = Convert.ToBoolean(Scalar("SELECT is_nullable FROM sys.columns WHERE object_id = OBJECT_ID(@table) AND name = @column",
+                    P("@table", table), P("@column", column)));
+                DataTable keys = Fill("SELECT i.name, i.is_unique, c.name AS column_name, ic.is_descending_key FROM sys.indexes i" +
+                    " INNER JOIN sys.index_columns ic ON ic.object_id = i.object_id AND ic.index_id = i.index_id" +
+                    " INNER JOIN sys.columns c ON c.object_id = ic.object_id AND c.column_id = ic.column_id" +
+                    " WHERE i.object_id = OBJECT_ID(@table) AND i.is_primary_key = 0 AND i.is_unique_constraint = 0 AND ic.is_included_column = 0" +
+                    " AND i.index_id IN (SELECT x.index_id FROM sys.index_columns x INNER JOIN sys.columns y ON y.object_id = x.object_id AND y.column_id = x.column_id" +
+                    " WHERE x.object_id = i.object_id AND y.name = @column) ORDER BY i.name, ic.key_ordinal", "Keys", P("@table", table), P("@column", column)).Tables[0];
+                foreach (IGrouping<string, DataRow> index in keys.Rows.Cast<DataRow>().GroupBy(r => r["name"].ToString()))
+                {
+                    statements.Add("DROP INDEX " + index.Key + " ON " + table);
+                    indexes.Add("CREATE " + (Convert.ToBoolean(index.First()["is_unique"]) ? "UNIQUE " : "") + "INDEX " + index.Key + " ON " + table + " (" +
+                        string.Join(", ", index.Select(r => r["column_name"] + (Convert.ToBoolean(r["is_descending_key"]) ? " DESC" : ""))) + ")");
+                }
+                statements.Add("ALTER TABLE " + table + " ALTER COLUMN " + column + " " + type + (nullable ? " NULL" : " NOT NULL"));
+                ExecuteInTransaction(new SqlParameter[0], statements.Concat(indexes).ToArray());
+                return table + "." + column + " changed to " + type;
             }
             catch (Exception ex)
             {
                 return ErrorText(ex);
             }
-            return Step(table + "." + column + " changed to " + type,
-                "ALTER TABLE " + table + " ADD " + column + "_New " + type + " NULL",
-                "UPDATE " + table + " SET " + column + "_New = " + column,
-                "ALTER TABLE " + table + " DROP COLUMN " + column,
-                "EXEC sp_rename '" + table + "." + column + "_New', '" + column + "', 'COLUMN'");
+        }
+
+        // Adds those of the columns ("Name type") that the table lacks.
+        private string AddMissingColumns(string table, params string[] columns)
+        {
+            try
+            {
+                string[] missing = columns.Where(c => Scalar("SELECT COL_LENGTH(@table, @column)", P("@table", table), P("@column", c.Split(' ')[0])) == DBNull.Value).ToArray();
+                foreach (string column in missing)
+                    Execute("ALTER TABLE " + table + " ADD " + column + " NULL");
+                return "Columns " + string.Join(", ", (missing.Length > 0 ? missing : columns).Select(c => c.Split(' ')[0])) +
+                    (missing.Length > 0 ? " added to " : " in place in ") + table;
+            }
+            catch (Exception ex)
+            {
+                return ErrorText(ex);
+            }
         }
 
         // A check never throws: a failed probe counts as a missing object.
@@ -503,12 +536,18 @@ namespace DbAgent
         public string RevisedV7_Add_ColpoAssessment() { return CreateOrRevise("PROCEDURE", "Add_ColpoAssessment"); }
         public string RevisedV7_Update_ColpoAssessment() { return CreateOrRevise("PROCEDURE", "Update_ColpoAssessment"); }
         public string Add_View_ExcelColpoAssessment() { return CreateOrRevise("VIEW", "View_ExcelColpoAssessment"); }
-        public string Add_View_ExcelPatientLogDetail() { return CreateOrRevise("VIEW", "View_ExcelPatientLogDetail"); }
+        // The view reads the visit columns of 7.2.0 and 9.0.14; the manual upgrade makes it before
+        // their steps (and has no 7.2.0 step), so the missing ones come first.
+        public string Add_View_ExcelPatientLogDetail()
+        {
+            return AddMissingColumns("PatientLogDetail", "PartnerSmoker tinyint", "UnknowMenDate tinyint", "Menopause tinyint", "CesareanSection tinyint") + "\n" +
+                CreateOrRevise("VIEW", "View_ExcelPatientLogDetail");
+        }
         public string Update_NewRemove2FieldFromPatientLogDetail() { return CreateOrRevise("PROCEDURE", "Update_PatientLogDetail"); }
         public string Add_PartnerSmokerCollumnToPatientLogDetail() { return Step("Column PartnerSmoker added to PatientLogDetail", "ALTER TABLE PatientLogDetail ADD PartnerSmoker tinyint NULL"); }
         public string RevisedV720_Add_PatientLogDetail() { return CreateOrRevise("PROCEDURE", "Add_PatientLogDetail"); }
         public string RevisedV720_UpdatePatientLogDetail() { return CreateOrRevise("PROCEDURE", "Update_PatientLogDetail"); }
-        public string Add_V9014FieldToPatientLogDetail() { return Step("Columns UnknowMenDate, Menopause, CesareanSection added to PatientLogDetail", "ALTER TABLE PatientLogDetail ADD UnknowMenDate tinyint NULL", "ALTER TABLE PatientLogDetail ADD Menopause tinyint NULL", "ALTER TABLE PatientLogDetail ADD CesareanSection tinyint NULL"); }
+        public string Add_V9014FieldToPatientLogDetail() { return AddMissingColumns("PatientLogDetail", "UnknowMenDate tinyint", "Menopause tinyint", "CesareanSection tinyint"); }
         public string RevisedV9014_Add_PatientLogDetail() { return CreateOrRevise("PROCEDURE", "Add_PatientLogDetail"); }
         public string RevisedV9014_UpdatePatientLogDetail() { return CreateOrRevise("PROCEDURE", "Update_PatientLogDetail"); }
         public string Alter_TablePhysicianAddBhideList() { return Step("Column bHideList added to Physician", "ALTER TABLE Physician ADD bHideList bit NOT NULL DEFAULT 0"); }

@@ -581,8 +581,15 @@ namespace SqlServerStandIn
             var body = Sql(t, i + 1, t.Count);
             bool exists = Q("SELECT 1 FROM sqlite_master WHERE type='view' AND name=@p0 COLLATE NOCASE", name).Count > 0;
             if (mode == 1 && !exists) throw new SqlErr(208, "Invalid object name '" + name + "'.");
-            if (mode > 0 && exists) Exec("DROP VIEW " + Quote(name));
-            Exec("CREATE VIEW " + Quote(name) + cols + " AS " + body);
+            Exec("SAVEPOINT make_view");
+            try
+            {
+                if (mode > 0 && exists) Exec("DROP VIEW " + Quote(name));
+                Exec("CREATE VIEW " + Quote(name) + cols + " AS " + body);
+                using (var c = Cmd("SELECT * FROM " + Quote(name) + " LIMIT 0", false)) c.ExecuteNonQuery();   // SQL Server binds the names when the view is made
+                Exec("RELEASE make_view");
+            }
+            catch { Exec("ROLLBACK TO make_view"); Exec("RELEASE make_view"); throw; }
         }
 
         void Proc(List<Tok> t, int i, int mode)
@@ -629,8 +636,12 @@ namespace SqlServerStandIn
                     var n = t[g[0]].S;
                     if (column)
                     {
-                        if (!ifExists || Q("SELECT 1 FROM pragma_table_info(@p0) WHERE name = @p1 COLLATE NOCASE", name, n).Count > 0)
-                            Exec("ALTER TABLE " + Quote(name) + " DROP COLUMN " + Quote(n));
+                        if (ifExists && Q("SELECT 1 FROM pragma_table_info(@p0) WHERE name = @p1 COLLATE NOCASE", name, n).Count == 0) continue;
+                        Dependent(name, n, false);
+                        // SQLite checks every view after the drop; SQL Server leaves an ordinary view to fail at its next use.
+                        Exec("PRAGMA writable_schema=ON");
+                        try { Exec("ALTER TABLE " + Quote(name) + " DROP COLUMN " + Quote(n)); }
+                        finally { Exec("PRAGMA writable_schema=OFF"); }
                         continue;
                     }
                     Rebuild(name, items =>
@@ -647,7 +658,11 @@ namespace SqlServerStandIn
             {
                 int j = i + 2; var col = t[j++].S; var type = TypeAt(t, ref j);
                 bool notNull = j + 1 < t.Count && t[j].Is("NOT") && t[j + 1].Is("NULL");
-                Rebuild(name, items =>
+                var old = Q("SELECT type FROM pragma_table_info(@p0) WHERE name = @p1 COLLATE NOCASE", name, col).Select(r => (string)r[0]).FirstOrDefault() ?? "";
+                Dependent(name, col, Base(old) == Base(type) && (Base(type) == "varchar" || Base(type) == "nvarchar" || Base(type) == "varbinary") && Size(type) >= Size(old));
+                if (notNull && Q("SELECT 1 FROM " + Quote(name) + " WHERE " + Quote(col) + " IS NULL LIMIT 1").Count > 0)
+                    throw new SqlErr(515, "Cannot insert the value NULL into column '" + col + "', table '" + Db + ".dbo." + name + "'; column does not allow nulls. UPDATE fails.");
+                (Affinity(old) == Affinity(type) ? (Action<string, Action<List<List<Tok>>>>)Redefine : Rebuild)(name, items =>
                 {
                     var it = Column(items, col); int e = 1; TypeAt(it, ref e);
                     var rest = it.Skip(e).ToList(); it.RemoveRange(1, it.Count - 1);
@@ -658,6 +673,25 @@ namespace SqlServerStandIn
                 return;
             }
             throw Unsupported("ALTER TABLE … " + k.S);
+        }
+
+        static int Size(string type) { var m = Regex.Match(type, @"\((-?\d+)"); int n = m.Success ? int.Parse(m.Groups[1].Value) : 1; return n < 0 ? int.MaxValue : n; }
+
+        /// <summary>SQLite's type affinity: a change of declared type within one leaves the stored values as they are.</summary>
+        static char Affinity(string type)
+        {
+            var u = type.ToUpperInvariant();
+            return u.Contains("INT") ? 'I' : u.Contains("CHAR") || u.Contains("CLOB") || u.Contains("TEXT") ? 'T' : u.Contains("BLOB") || u == "" ? 'B'
+                : u.Contains("REAL") || u.Contains("FLOA") || u.Contains("DOUB") ? 'R' : 'N';
+        }
+
+        /// <summary>SQL Server refuses to drop or alter a column an index or key depends on; a var type may widen under an index that is no primary key.</summary>
+        void Dependent(string table, string col, bool widen)
+        {
+            foreach (var ix in Q("SELECT l.name, l.origin FROM pragma_index_list(@p0) l JOIN pragma_index_info(l.name) c WHERE c.name = @p1 COLLATE NOCASE", table, col))
+                if (!widen || (string)ix[1] == "pk")
+                    throw new SqlErr(5074, ((string)ix[1] == "c" ? "The index '" + ix[0] : "The object '" + (Cons(table).FirstOrDefault(c => c.Kind != "FK" && c.Kind != "CK"
+                        && c.Cols.Contains(col, StringComparer.OrdinalIgnoreCase))?.Name ?? ix[0])) + "' is dependent on column '" + col + "'.");
         }
 
         static List<Tok> Column(List<List<Tok>> items, string col) =>
@@ -684,10 +718,7 @@ namespace SqlServerStandIn
         void Rebuild(string table, Action<List<List<Tok>>> edit)
         {
             if (tranCount > 0) throw Unsupported("ALTER TABLE that rebuilds a table inside a transaction");
-            var row = Q("SELECT name, sql FROM sqlite_master WHERE type='table' AND name=@p0 COLLATE NOCASE", table);
-            if (row.Count == 0) throw new SqlErr(4902, "Cannot find the object \"" + table + "\" because it does not exist or you do not have permissions.");
-            string real = (string)row[0][0]; var t = Lex((string)row[0][1]); int o = t.FindIndex(x => x.Is("("));
-            var items = Split(t, o + 1, Close(t, o, t.Count)).Select(g => t.GetRange(g[0], g[1] - g[0])).ToList();
+            var items = Definition(table, out string real);
             edit(items);
             var old = Q("SELECT name FROM pragma_table_info(@p0)", real).Select(r => (string)r[0]).ToList();
             var cols = string.Join(", ", items.Where(it => !IsConStart(it[0]) && old.Contains(it[0].S, StringComparer.OrdinalIgnoreCase)).Select(it => Quote(it[0].S)));
@@ -713,6 +744,35 @@ namespace SqlServerStandIn
             finally { Exec("PRAGMA legacy_alter_table=OFF"); Exec("PRAGMA foreign_keys=ON"); }
         }
 
+        List<List<Tok>> Definition(string table, out string real)
+        {
+            var row = Q("SELECT name, sql FROM sqlite_master WHERE type='table' AND name=@p0 COLLATE NOCASE", table);
+            if (row.Count == 0) throw new SqlErr(4902, "Cannot find the object \"" + table + "\" because it does not exist or you do not have permissions.");
+            real = (string)row[0][0]; var t = Lex((string)row[0][1]); int o = t.FindIndex(x => x.Is("("));
+            return Split(t, o + 1, Close(t, o, t.Count)).Select(g => t.GetRange(g[0], g[1] - g[0])).ToList();
+        }
+
+        /// <summary>Writes the edited definition over the stored one, for a change that leaves the stored values as they are:
+        /// unlike a rebuild it runs inside a transaction, and views and indexes stay.</summary>
+        void Redefine(string table, Action<List<List<Tok>>> edit)
+        {
+            var items = Definition(table, out string real);
+            edit(items);
+            Exec("SAVEPOINT redefine");
+            try
+            {
+                long version = Convert.ToInt64(Q("PRAGMA schema_version")[0][0]);
+                Exec("PRAGMA writable_schema=ON");
+                Q("UPDATE sqlite_master SET sql = @p0 WHERE type = 'table' AND name = @p1 RETURNING name",
+                    "CREATE TABLE " + Quote(real) + " (" + string.Join(", ", items.Select(it => string.Join(" ", it))) + ")", real);
+                Exec("PRAGMA schema_version=" + (version + 1));
+                Exec("PRAGMA writable_schema=OFF");
+                Exec("REINDEX " + Quote(real));
+                Exec("RELEASE redefine");
+            }
+            catch { Exec("PRAGMA writable_schema=OFF"); Exec("ROLLBACK TO redefine"); Exec("RELEASE redefine"); throw; }
+        }
+
         /// <summary>Triggers that store whatever goes into a datetime column as ISO text, as SQL Server converts it on the way in.</summary>
         void Triggers(string table, bool make)
         {
@@ -723,6 +783,15 @@ namespace SqlServerStandIn
                 + " = tsql_todate(" + Quote((string)r[0]) + ", NULL, " + (Base((string)r[1]) == "date" ? 1 : 0) + ")")) + " WHERE rowid = NEW.rowid; END";
             Exec("CREATE TRIGGER " + Quote("__dt_i_" + table) + " AFTER INSERT" + body);
             Exec("CREATE TRIGGER " + Quote("__dt_u_" + table) + " AFTER UPDATE OF " + string.Join(", ", cols.Select(r => Quote((string)r[0]))) + body);
+        }
+
+        void Constraints()
+        {
+            Exec("DELETE FROM temp.constraints");
+            int id = 2000000;
+            foreach (var r in Q("SELECT name FROM main.sqlite_master WHERE type = 'table' AND name NOT LIKE 'sqlite!_%' ESCAPE '!'"))
+                foreach (var c in Cons((string)r[0]))
+                    Q("INSERT INTO temp.constraints VALUES (@p0, @p1, @p2) RETURNING name", id++, c.Name, c.Kind == "FK" ? "F" : c.Kind == "CK" ? "C" : c.Kind);
         }
 
         void Databases()

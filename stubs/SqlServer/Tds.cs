@@ -109,8 +109,10 @@ CREATE TEMP VIEW ""sys.objects"" AS
 CREATE TEMP VIEW ""sys.tables"" AS SELECT * FROM ""sys.objects"" WHERE type = 'U';
 CREATE TEMP VIEW ""sys.views"" AS SELECT * FROM ""sys.objects"" WHERE type = 'V';
 CREATE TEMP VIEW ""sys.procedures"" AS SELECT * FROM ""sys.objects"" WHERE type = 'P';
+CREATE TEMP TABLE ""constraints""(object_id INTEGER, name TEXT COLLATE NOCASE, type TEXT);
 CREATE TEMP VIEW ""sys.indexes"" AS SELECT (SELECT object_id FROM ""sys.objects"" o WHERE o.name = m.tbl_name) AS object_id, m.name COLLATE NOCASE AS name,
-  CASE WHEN m.sql LIKE 'CREATE UNIQUE%' THEN 1 ELSE 0 END AS is_unique FROM main.sqlite_master m WHERE m.type = 'index' AND m.name NOT LIKE 'sqlite!_%' ESCAPE '!';
+  CASE WHEN m.sql LIKE 'CREATE UNIQUE%' THEN 1 ELSE 0 END AS is_unique, m.rowid AS index_id, 0 AS is_primary_key, 0 AS is_unique_constraint
+  FROM main.sqlite_master m WHERE m.type = 'index' AND m.name NOT LIKE 'sqlite!_%' ESCAPE '!';
 CREATE TEMP VIEW ""colinfo"" AS SELECT o.object_id, o.name AS tn, o.type AS ot, p.cid, p.name AS cn, p.type AS ty, p.""notnull"" AS nn, p.dflt_value AS dv,
   CASE lower(trim(CASE WHEN instr(p.type, '(') THEN substr(p.type, 1, instr(p.type, '(') - 1) ELSE p.type END)) WHEN 'integer' THEN 'int'
     ELSE lower(trim(CASE WHEN instr(p.type, '(') THEN substr(p.type, 1, instr(p.type, '(') - 1) ELSE p.type END)) END AS b,
@@ -124,6 +126,8 @@ CREATE TEMP VIEW ""sys.columns"" AS SELECT object_id, cn COLLATE NOCASE AS name,
   CASE WHEN n = -1 THEN -1 WHEN b IN ('nchar','nvarchar') THEN 2 * ifnull(n, 1) WHEN b IN ('char','varchar','binary','varbinary') THEN ifnull(n, 1)
     WHEN b IN ('int','real','smalldatetime') THEN 4 WHEN b IN ('bigint','float','datetime','money') THEN 8 WHEN b = 'smallint' THEN 2
     WHEN b IN ('tinyint','bit') THEN 1 WHEN b = 'date' THEN 3 WHEN b IN ('text','ntext','image','uniqueidentifier') THEN 16 ELSE 17 END AS max_length FROM ""colinfo"";
+CREATE TEMP VIEW ""sys.index_columns"" AS SELECT i.object_id, i.index_id, x.seqno + 1 AS key_ordinal, x.""desc"" AS is_descending_key, 0 AS is_included_column,
+  (SELECT c.column_id FROM ""sys.columns"" c WHERE c.object_id = i.object_id AND c.name = x.name) AS column_id FROM ""sys.indexes"" i JOIN pragma_index_xinfo(i.name) x WHERE x.key;
 CREATE TEMP VIEW ""INFORMATION_SCHEMA.TABLES"" AS SELECT '$db' AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, name AS TABLE_NAME,
   CASE type WHEN 'U' THEN 'BASE TABLE' ELSE 'VIEW' END AS TABLE_TYPE FROM ""sys.objects"" WHERE type IN ('U','V');
 CREATE TEMP VIEW ""INFORMATION_SCHEMA.VIEWS"" AS SELECT '$db' AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, name COLLATE NOCASE AS TABLE_NAME, sql AS VIEW_DEFINITION

@@ -12,7 +12,7 @@ namespace SqlServerStandIn
     {
         const string Now = "strftime('%Y-%m-%d %H:%M:%f','now','localtime')";
         static readonly HashSet<string> SysViews = new HashSet<string> { "sys.objects", "sys.tables", "sys.views", "sys.procedures",
-            "sys.columns", "sys.indexes", "sys.databases", "INFORMATION_SCHEMA.COLUMNS", "INFORMATION_SCHEMA.TABLES",
+            "sys.columns", "sys.indexes", "sys.index_columns", "sys.databases", "INFORMATION_SCHEMA.COLUMNS", "INFORMATION_SCHEMA.TABLES",
             "INFORMATION_SCHEMA.VIEWS", "INFORMATION_SCHEMA.ROUTINES" };
         readonly HashSet<string> used = new HashSet<string>();
         HashSet<string> strCols, numCols;
@@ -137,8 +137,9 @@ namespace SqlServerStandIn
                         return Conv(TypeAt(t, ref j), X(t, a, s), null);
                     }
                 case "CONVERT": case "TRY_CONVERT": { int j = a; return Conv(TypeAt(t, ref j), A(1), g.Count > 2 ? A(2) : null); }
-                case "OBJECT_ID":
-                    return "(SELECT object_id FROM \"sys.objects\" WHERE name = tsql_objname(" + A(0) + ")" + (g.Count > 1 ? " AND type = trim(" + A(1) + ")" : "") + ")";
+                case "OBJECT_ID":   // tables, views, procedures and, as in SQL Server, named constraints
+                    Constraints();
+                    return "(SELECT object_id FROM (SELECT object_id, name, type FROM \"sys.objects\" UNION ALL SELECT * FROM temp.constraints) WHERE name = tsql_objname(" + A(0) + ")" + (g.Count > 1 ? " AND type = trim(" + A(1) + ")" : "") + ")";
                 case "COL_LENGTH": return "(SELECT max_length FROM \"sys.columns\" WHERE table_name = tsql_objname(" + A(0) + ") AND name = " + A(1) + ")";
                 case "DB_NAME": return g.Count == 0 ? Lit(Db) : null;
                 case "DB_ID": Databases(); return g.Count == 0 ? "(SELECT database_id FROM \"sys.databases\" WHERE name = " + Lit(Db) + ")"

@@ -13,11 +13,13 @@ public class DbFixture : IDisposable
     public string Server { get; }
     public CDbAgent Agent { get; }
 
-    public DbFixture()
+    public DbFixture() : this("Colposcopy.sql") { }
+
+    protected DbFixture(string script)
     {
         server = new SqlServerStandIn.Server(folder);
-        var errors = server.RunScript(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Colposcopy.sql"));
-        if (errors.Count > 0) throw new InvalidOperationException("data/Colposcopy.sql: " + string.Join("\n", errors));
+        var errors = server.RunScript(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, script));
+        if (errors.Count > 0) throw new InvalidOperationException(script + ": " + string.Join("\n", errors));
         Server = "127.0.0.1," + server.Start();
         Agent = new CDbAgent(Server, "sa", "sa", "Colposcopy");
     }
@@ -28,6 +30,9 @@ public class DbFixture : IDisposable
         try { Directory.Delete(folder, true); } catch { }
     }
 }
+
+// A database from before the 7.0 upgrade, with rows in it.
+public class OldDbFixture : DbFixture { public OldDbFixture() : base("Colposcopy.old.sql") { } }
 
 [CollectionDefinition("Db")]
 public class DbCollection : ICollectionFixture<DbFixture> { }

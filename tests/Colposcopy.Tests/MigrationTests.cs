@@ -108,15 +108,6 @@ public class MigrationTests : IClassFixture<DbFixture>
     }
 
     [Fact]
-    public void CharColumnsBecomeNvarchar()
-    {
-        db.QueryString("ALTER TABLE Patient ADD Note char(10) NULL");
-        Assert.Contains("Patient.Note char -> nvarchar(10): Patient.Note changed to nvarchar(10)", db.FullCharToNvarcharMigration());
-        Assert.Equal("nvarchar", db.QueryString("SELECT DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'Patient' AND COLUMN_NAME = 'Note'").Tables[0].Rows[0][0]);
-        db.QueryString("ALTER TABLE Patient DROP COLUMN Note");
-    }
-
-    [Fact]
     public void TuningItemsLogTheServersRefusal()
     {
         string log = Path.GetTempFileName();
@@ -127,5 +118,59 @@ public class MigrationTests : IClassFixture<DbFixture>
         string[] lines = File.ReadAllLines(log);
         Assert.Equal(4, lines.Count(l => l.Contains("refused by the server")));
         File.Delete(log);
+    }
+}
+
+// The upgrade menus on a database from before 7.0, after the start-up's tZoneType step with every version upgrade declined.
+public class ManualUpgradeTests : IClassFixture<OldDbFixture>
+{
+    private readonly CDbAgent db;
+    private readonly Mainform mainform = new Mainform();
+
+    public ManualUpgradeTests(OldDbFixture fixture)
+    {
+        db = fixture.Agent;
+        typeof(Mainform).GetField("m_dbAgent", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mainform, db);
+        Ui.Answer(DialogResult.No, () => Dialogs.Call(mainform, "updateDbSchema"));
+    }
+
+    // Runs the menu's work, answering Yes and closing the result windows; returns the migration's result text.
+    private string Run(Action action)
+    {
+        string result = null;
+        using (Dialogs.Answer(f => f is FormShowRichText ? (result = Ui.Field<RichTextBox>(f, "rtText").Text) == null ? DialogResult.None : DialogResult.OK
+            : Dialogs.IsMessageBox(f) ? DialogResult.Yes : DialogResult.None))
+            action();
+        return result;
+    }
+
+    [Fact]
+    public void ManualUpgradeEndsAtTheCurrentSchemaWithTheRowsKept()
+    {
+        Run(() => Dialogs.Call(mainform, "updateAllVersionTo1104"));
+
+        Assert.True(db.CheckVersion7schema() && db.CheckVersion720schema() && db.CheckVersion9014schema() && db.CheckVersion1006schema() &&
+            db.CheckVersion101schema() && db.CheckVersion1104schema());
+        DataTable visits = db.Get_PatientVisit(1).Tables["Visit"];
+        DataRow visit = visits.NewRow();
+        visit["Patient_ID"] = 1; visit["PatientLog_ID"] = 1; visit["VisitDateTime"] = new DateTime(2024, 1, 2); visit["PartnerSmoker"] = 1;
+        visits.Rows.Add(visit);
+        db.Save_PatientVisit(visit);
+        Assert.Equal(new object[] { "Srisuk", "Female", "HN-OLD-1", "Clinic A", "Dr." }, db.QueryString("SELECT p.LastName, p.Sex, p.HN, d.ReferBy, " +
+            "(SELECT Initial FROM Physician WHERE Physician_ID = 1) FROM Patient p INNER JOIN PatientLogDetail d ON d.Patient_ID = p.Patient_ID WHERE d.PatientLogDetail_ID = 1").Tables[0].Rows[0].ItemArray);
+        Assert.Equal(3, db.Get_PatientLogDetail().Tables[0].Rows.Count);
+    }
+
+    [Fact]
+    public void CharToNvarcharMenuConvertsIndexedAndViewColumnsOnce()
+    {
+        string result = Run(() => Ui.Call(mainform, "alterCharToVarcharInSQLTableToolStripMenuItem_Click"));
+
+        Assert.Contains("Patient.LastName varchar -> nvarchar(100): Patient.LastName changed to nvarchar(100)", result);
+        Assert.Contains("Patient.Sex char -> nvarchar(10): Patient.Sex changed to nvarchar(10)", result);
+        Assert.Equal(new object[] { "NO", 1 }, db.QueryString("SELECT IS_NULLABLE, (SELECT COUNT(*) FROM sys.indexes WHERE name = 'IX_Patient') " +
+            "FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'Patient' AND COLUMN_NAME = 'LastName'").Tables[0].Rows[0].ItemArray);
+        Assert.Equal("Female", db.QueryString("SELECT Sex FROM ViewPatientLog WHERE LastName = 'Srisuk'").Tables[0].Rows[0][0]);
+        Assert.Equal("Every text column is nvarchar already: nothing to migrate.", Run(() => Ui.Call(mainform, "alterCharToVarcharInSQLTableToolStripMenuItem_Click")).Trim());
     }
 }
