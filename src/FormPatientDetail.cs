@@ -503,6 +503,12 @@ namespace Colposcopy
 			return "2.25." + new BigInteger(Guid.NewGuid().ToByteArray().Concat(new byte[] { 0 }).ToArray());
 		}
 
+		// DICOM's patient sex: M, F or O (other) from the sex list's text.
+		private string dicomSex()
+		{
+			return (Sex ?? "").StartsWith("M", StringComparison.OrdinalIgnoreCase) ? "M" : (Sex ?? "").StartsWith("F", StringComparison.OrdinalIgnoreCase) ? "F" : "O";
+		}
+
 		private void dicomLog(string message)
 		{
 			File.AppendAllText(LogFilePath, DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + "   [" + HN + "]   " + message + Environment.NewLine);
@@ -532,7 +538,7 @@ namespace Colposcopy
 					string jpeg = Path.Combine(folder, r["ImageList_ID"] + ".jpg"), dicom = Path.Combine(folder, r["ImageList_ID"] + ".dcm");
 					File.WriteAllBytes(jpeg, (byte[])r["Picture"]);
 					DCXOBJ obj = new DCXOBJ();
-					string[,] elements = { { "00100010", patientName }, { "00100020", HN }, { "00100040", Sex }, { "00100030", birth.ToString("yyyyMMdd") },
+					string[,] elements = { { "00100010", patientName }, { "00100020", HN }, { "00100040", dicomSex() }, { "00100030", birth.ToString("yyyyMMdd") },
 						{ "0020000D", StudyInstanceUID }, { "0020000E", SeriesInstanceUID }, { "00080050", AccessNumber }, { "00080060", Modality } };
 					for (int i = 0; i < elements.GetLength(0); i++)
 						if (!string.IsNullOrEmpty(elements[i, 1])) obj.insertElement(Convert.ToInt32(elements[i, 0], 16), elements[i, 1]);

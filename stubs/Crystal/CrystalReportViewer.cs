@@ -27,14 +27,27 @@ namespace CrystalDecisions.Windows.Forms
                     if (table.DataSource == null)
                         continue;
                     TabPage page = new TabPage(table.DataSource.TableName);
-                    page.Controls.Add(new DataGridView
+                    DataGridView grid = new DataGridView
                     {
                         Dock = DockStyle.Fill,
                         ReadOnly = true,
                         AllowUserToAddRows = false,
-                        AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells,
-                        DataSource = table.DataSource
-                    });
+                        AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells
+                    };
+                    // Mono's grid makes no column for a picture (byte[]) by itself,
+                    foreach (System.Data.DataColumn c in table.DataSource.Columns)
+                        if (c.DataType == typeof(byte[]))
+                        {
+                            grid.RowTemplate.Height = 120;
+                            grid.Columns.Add(new DataGridViewImageColumn { DataPropertyName = c.ColumnName, Name = c.ColumnName, Width = 160, AutoSizeMode = DataGridViewAutoSizeColumnMode.None, ImageLayout = DataGridViewImageCellLayout.Zoom });
+                        }
+                    // and converts a missing picture (DBNull) to an error instead of an empty cell.
+                    grid.CellFormatting += (s, e) =>
+                    {
+                        if (e.Value == System.DBNull.Value && grid.Columns[e.ColumnIndex] is DataGridViewImageColumn) { e.Value = null; e.FormattingApplied = true; }
+                    };
+                    grid.DataSource = table.DataSource;
+                    page.Controls.Add(grid);
                     tabs.TabPages.Add(page);
                 }
             }
