@@ -175,12 +175,19 @@ namespace Colposcopy
 			bCapture.Enabled = bRecord.Enabled = !viewOnly && !external;
 			bSendPacs.Enabled = !viewOnly && EnableDcm;
 			if (viewOnly) return;
-			if (external) startExternalCapture(); else startInternalCapture();
-			if (EnableFootDevice && !string.IsNullOrEmpty(FootDeviceName) && !external)
+			try
 			{
-				footSwitch = new FootSwitchDevice(FootDeviceName);
-				footSwitch.Pressed += (s, ev) => BeginInvoke((Action)(() => bCapture_Click(footSwitch, EventArgs.Empty)));
-				footSwitch.Start();
+				if (external) startExternalCapture(); else startInternalCapture();
+				if (EnableFootDevice && !string.IsNullOrEmpty(FootDeviceName) && !external)
+				{
+					footSwitch = new FootSwitchDevice(FootDeviceName);
+					footSwitch.Pressed += (s, ev) => BeginInvoke((Action)(() => bCapture_Click(footSwitch, EventArgs.Empty)));
+					footSwitch.Start();
+				}
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(ex.Message);
 			}
 		}
 
