@@ -680,6 +680,9 @@ namespace Colposcopy
             this.dvPatient.Table = this.ds.Tables["AllPatientLog"];
             this.dgPatient.DataSource = this.dvPatient;
             this.dgPatient.ReadOnly = true;
+            // Mono remakes a bound grid's generated columns when its handle is created (the form
+            // is first shown), dropping the layout set here: create it now.
+            IntPtr gridHandle = this.dgPatient.Handle;
             this.dgPatient.Columns["Patient_ID"].Visible = false;
             this.dgPatient.Columns["Physician_id"].Visible = false;
             this.dgPatient.Columns["DfirstName"].Width = 130;
@@ -1037,6 +1040,7 @@ namespace Colposcopy
                 {
                     fileName = this.openFileDialog1.FileName;
                     num = fileName.LastIndexOf(@"\");
+                    if (num < 0) num = fileName.LastIndexOf(Path.DirectorySeparatorChar); // the path Mono's dialog gives
                     fileName.Substring(num + 1);
                     string str2 = fileName.Substring(0, num) + @"\";
                 }

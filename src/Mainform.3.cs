@@ -234,6 +234,10 @@ namespace Colposcopy
                 m_dbAgent.Get_PatientLog(physician_id, ref dsPatient);
                 dvPatient.Table = dsPatient.Tables["patient_log"];
                 dgPatientList.DataSource = dvPatient;
+                // Mono keeps the scroll offset of the list before, so a shorter list is drawn empty
+                // below it; moving the current cell to the first row scrolls back to the top.
+                dgPatientList.CurrentCell = null;
+                if (dgPatientList.Rows.Count > 0) dgPatientList.CurrentCell = dgPatientList.Rows[0].Cells["FirstName"];
                 tTotalAcc.Text = dsPatient.Tables["patient_Log"].Rows.Count.ToString();
 
                 updateCount();

@@ -573,6 +573,9 @@ namespace Colposcopy
                     // Columns are looked up by name. An unknown name gives null, and the property
                     // access then throws into the outer catch. The column names therefore have to
                     // match what the data source returns.
+                    // Mono remakes a bound grid's generated columns when its handle is created,
+                    // i.e. when the tab is first shown, dropping the layout set here: create it now.
+                    IntPtr reminderHandle = dgReminderList.Handle;
                     dgReminderList.Columns["Physician_id"].Visible = false;
                     dgReminderList.Columns["Initial"].Width = 60;
                     dgReminderList.Columns["Initial"].ReadOnly = true;
@@ -603,6 +606,7 @@ namespace Colposcopy
 
                     
                     var cboCol = new DataGridViewComboBoxColumn();
+                    cboCol.CellTemplate = new LookupComboBoxCell(); // Mono's cell ignores DisplayMember and ValueMember
                     cboCol.HeaderText = "Status";
                     cboCol.Width = 100;
                     // The grid column and the search box each get their own copy of the Status

@@ -691,7 +691,9 @@ namespace Colposcopy
         }
         private void ReleaseComObject(Object o)
         {
-            if (o != null)
+            // Mono's ReleaseComObject throws for an object that is not a COM object, as the
+            // rzdcxLib replacement's are.
+            if (o != null && Marshal.IsComObject(o))
                 Marshal.ReleaseComObject(o);
         }
 
