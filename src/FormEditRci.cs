@@ -146,6 +146,20 @@ namespace Colposcopy
 
 			m_dbAgent = dbA;
 			this.Load += new EventHandler(FormEditRci_Load);
+			foreach (DataGridView grid in new[] { dgvInitial, dgvInitialPatient, dgvSexPatient })
+				grid.CellEndEdit += new DataGridViewCellEventHandler(dgvAddedRow_CellEndEdit);
+		}
+
+		/// <summary>
+		/// Mono adds the data row as soon as the new row is entered, and its EndEdit on that row then
+		/// makes another new row and throws ArgumentOutOfRangeException moving to it. Committing the
+		/// added row here first gives the grid its new row, and that EndEdit path is skipped.
+		/// </summary>
+		private void dgvAddedRow_CellEndEdit(object sender, DataGridViewCellEventArgs e)
+		{
+			DataGridView grid = (DataGridView)sender;
+			if (e.RowIndex == grid.NewRowIndex)
+				grid.BindingContext[grid.DataSource].EndCurrentEdit();
 		}
 
 		/// <summary>

@@ -55,6 +55,9 @@ namespace Colposcopy
         public FormExportDb(CDbAgent dbA)
         {
             InitializeComponent();
+            // The font scaling leaves these buttons about 20 px high, and Mono draws no caption on a
+            // button shorter than its text: let them grow to it.
+            foreach (Button b in new[] { bPreview, bExit, bAllAssess, bAllPatientLog }) b.AutoSize = true;
             m_dbAgent = dbA;
             DataGridViewCheckBoxColumn dgvColumn = new DataGridViewCheckBoxColumn();
             // The checkbox column is inserted before the data binding, so it stays at index 0. The

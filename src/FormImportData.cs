@@ -79,6 +79,9 @@ namespace Colposcopy
 			)
 		{
 			InitializeComponent();
+			// The font scaling leaves these buttons shorter than their Thai text, and Mono then draws
+			// no caption: let them grow to it.
+			foreach (Button b in new[] { bTransform, bClearTransform, bDup }) b.AutoSize = true;
 			this.dgShow.DataSource = sourceTable;
 			this.dgSn.DataSource = destDs.Tables[destTableName];
 			tableN = destTableName;

@@ -105,6 +105,27 @@ public class WorklistTests : IClassFixture<WorklistServer>
         Assert.Contains("Connection refused", message);
     }
 
+    // The Query button on the UI thread: its await comes back there and the responses reach the grid.
+    [Fact]
+    public void QueryButtonFillsTheWorklistGrid()
+    {
+        SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+        using (var form = new Mainform())
+        {
+            server.Use(server.Port); // the Mainform constructor reads the program's own conf file
+            Dialogs.Call(form, "initializeMwlPane");
+            Ui.Field<CheckBox>(form, "cbAnyModality").Checked = true;
+            Ui.Call(form, "QueryBtn_Click");
+            for (int i = 0; i < 200 && !Ui.Field<Button>(form, "QueryBtn").Enabled; i++, Thread.Sleep(50))
+                Application.DoEvents();
+            var grid = Ui.Field<DataGridView>(form, "dgvWorklist");
+            grid.BindingContext = new BindingContext(); // the shown form's, which makes the rows
+            Assert.Equal("3", Ui.Field<TextBox>(form, "tTotalMwl").Text);
+            Assert.Equal(new[] { "HN0001", "HN0002", "HN0003" },
+                         grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => r.Cells["Patient ID"].Value.ToString()).OrderBy(v => v));
+        }
+    }
+
     // A Mainform with one worklist row, clicked as in dgvWorklist_CellClick with the "I^N^S" format.
     internal static Mainform ClickRow(string name)
     {
