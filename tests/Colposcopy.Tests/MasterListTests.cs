@@ -72,6 +72,22 @@ public class MasterListTests
         }
     }
 
+    [Fact]
+    public void InitialTypedIntoTheNewRowIsSaved()
+    {
+        FormEditRci f = new FormEditRci(A, new Point(0, 0));
+        f.Show();
+        Ui.Field<TabControl>(f, "tabControl1").SelectedIndex = 4; // Initial & Sex
+        DataGridView grid = Ui.Field<DataGridView>(f, "dgvInitial");
+        grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells["Initial"];
+        grid.BeginEdit(true);
+        grid.EditingControl.Text = "Prof. Dr.";
+        var shown = Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bSaveInitial_Click"));
+        f.Close();
+        Assert.Equal(new[] { "Initial Physician was update: 1 Rows" }, shown);
+        Assert.Contains("Prof. Dr.", A.Get_Initial().Tables[0].Rows.Cast<DataRow>().Select(r => r["Initial"].ToString().Trim()));
+    }
+
     int Update(string ds, DataSet data)
     {
         switch (ds)

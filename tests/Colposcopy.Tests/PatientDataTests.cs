@@ -74,6 +74,35 @@ public class PatientDataTests
         Assert.Equal(pid, (int)rows[0][0]);
     }
 
+    // ImportFromCSV with the file picked in Mono's file dialog (a path with '/'), mapped and saved in FormImportData.
+    [Fact]
+    public void CsvFileIsImportedFromAPlainPath()
+    {
+        string csv = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csv");
+        File.WriteAllText(csv, "FirstName,LastName,Initial,Sex,BirthDate,HN,IdCard\r\nCsv,Imported,Ms.,Female,15/01/1980,HN-CSV,ID-CSV\r\n");
+        Mainform.ConfigureFile = new ClassConfigureFile(Path.Combine(Path.GetTempPath(), "csv-test.conf"));
+        FormAddPatient f = new FormAddPatient(Data.NewPhysician(db, "csv"), "Dr csv", A);
+        f.Show();
+        Ui.Field<OpenFileDialog>(f, "openFileDialog1").FileName = csv; // the dialog opens at the file
+        bool mapped = false;
+        using (Dialogs.Answer(d =>
+        {
+            if (d.GetType().Name == "DialogForm")
+                d.Controls.OfType<Button>().Single(b => b.Text == "Open").PerformClick();
+            else if (d is FormImportData && !mapped)
+            {
+                mapped = true;
+                foreach (string handler in new[] { "bAutoMap_Click", "bTransform_Click", "bOK_Click" })
+                    Ui.Call(d, handler);
+            }
+            return Dialogs.IsMessageBox(d) ? DialogResult.Yes : DialogResult.None;
+        }))
+            Ui.Call(f, "bImport_Click");
+        f.Close();
+        Assert.True(mapped);
+        Assert.Single(Data.Query(db, "SELECT Patient_ID FROM Patient WHERE FirstName = 'Csv' AND HN = 'HN-CSV'").Rows);
+    }
+
     [Fact]
     public void DuplicateHnAndIdCardCountOnlyOtherPatients()
     {
