@@ -570,12 +570,12 @@ namespace Colposcopy
                 // Environment.Exit(0), which ends the process at once and skips every later step.
                 if (!exitClick)
                 {
-                    // Columns are looked up by name. An unknown name gives null, and the property
-                    // access then throws into the outer catch. The column names therefore have to
-                    // match what the data source returns.
                     // Mono remakes a bound grid's generated columns when its handle is created,
                     // i.e. when the tab is first shown, dropping the layout set here: create it now.
                     IntPtr reminderHandle = dgReminderList.Handle;
+                    // Columns are looked up by name. An unknown name gives null, and the property
+                    // access then throws into the outer catch. The column names therefore have to
+                    // match what the data source returns.
                     dgReminderList.Columns["Physician_id"].Visible = false;
                     dgReminderList.Columns["Initial"].Width = 60;
                     dgReminderList.Columns["Initial"].ReadOnly = true;
