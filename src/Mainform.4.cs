@@ -570,6 +570,9 @@ namespace Colposcopy
                 // Environment.Exit(0), which ends the process at once and skips every later step.
                 if (!exitClick)
                 {
+                    // Mono remakes a bound grid's generated columns when its handle is created,
+                    // i.e. when the tab is first shown, dropping the layout set here: create it now.
+                    IntPtr reminderHandle = dgReminderList.Handle;
                     // Columns are looked up by name. An unknown name gives null, and the property
                     // access then throws into the outer catch. The column names therefore have to
                     // match what the data source returns.
@@ -603,6 +606,7 @@ namespace Colposcopy
 
                     
                     var cboCol = new DataGridViewComboBoxColumn();
+                    cboCol.CellTemplate = new LookupComboBoxCell(); // Mono's cell ignores DisplayMember and ValueMember
                     cboCol.HeaderText = "Status";
                     cboCol.Width = 100;
                     // The grid column and the search box each get their own copy of the Status
