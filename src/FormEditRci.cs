@@ -151,15 +151,23 @@ namespace Colposcopy
 		}
 
 		/// <summary>
-		/// Mono adds the data row as soon as the new row is entered, and its EndEdit on that row then
-		/// makes another new row and throws ArgumentOutOfRangeException moving to it. Committing the
-		/// added row here first gives the grid its new row, and that EndEdit path is skipped.
+		/// Mono adds the data row when the new row is entered and marks the grid as adding a row
+		/// (new_row_editing); its EndEdit on that row then makes another new row and throws
+		/// ArgumentOutOfRangeException moving to it. Committing the added row here first skips that
+		/// path; the mark is then cleared and the grid's last row made its new row (editing_row), as
+		/// that path would leave them, so that the next new row is added too.
 		/// </summary>
 		private void dgvAddedRow_CellEndEdit(object sender, DataGridViewCellEventArgs e)
 		{
 			DataGridView grid = (DataGridView)sender;
-			if (e.RowIndex == grid.NewRowIndex)
+			System.Reflection.BindingFlags mono = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+			System.Reflection.FieldInfo adding = typeof(DataGridView).GetField("new_row_editing", mono);
+			if (adding != null && (bool)adding.GetValue(grid))
+			{
 				grid.BindingContext[grid.DataSource].EndCurrentEdit();
+				adding.SetValue(grid, false);
+				typeof(DataGridView).GetField("editing_row", mono).SetValue(grid, grid.Rows[grid.Rows.Count - 1]);
+			}
 		}
 
 		/// <summary>

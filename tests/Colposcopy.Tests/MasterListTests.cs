@@ -73,19 +73,24 @@ public class MasterListTests
     }
 
     [Fact]
-    public void InitialTypedIntoTheNewRowIsSaved()
+    public void InitialsTypedIntoTheNewRowAreSaved()
     {
         FormEditRci f = new FormEditRci(A, new Point(0, 0));
         f.Show();
         Ui.Field<TabControl>(f, "tabControl1").SelectedIndex = 4; // Initial & Sex
         DataGridView grid = Ui.Field<DataGridView>(f, "dgvInitial");
-        grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells["Initial"];
-        grid.BeginEdit(true);
-        grid.EditingControl.Text = "Prof. Dr.";
+        foreach (string initial in new[] { "Prof. Dr.", "Assoc. Prof." })
+        {
+            grid.CurrentCell = grid.Rows[grid.Rows.Count - 1].Cells["Initial"]; // a click on the new row
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = initial;
+            grid.CurrentCell = grid.Rows[0].Cells["Initial"]; // a click on another row
+        }
         var shown = Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bSaveInitial_Click"));
         f.Close();
-        Assert.Equal(new[] { "Initial Physician was update: 1 Rows" }, shown);
-        Assert.Contains("Prof. Dr.", A.Get_Initial().Tables[0].Rows.Cast<DataRow>().Select(r => r["Initial"].ToString().Trim()));
+        Assert.Equal(new[] { "Initial Physician was update: 2 Rows" }, shown);
+        Assert.Subset(new System.Collections.Generic.HashSet<string>(A.Get_Initial().Tables[0].Rows.Cast<DataRow>().Select(r => r["Initial"].ToString().Trim())),
+            new System.Collections.Generic.HashSet<string> { "Prof. Dr.", "Assoc. Prof." });
     }
 
     int Update(string ds, DataSet data)
