@@ -238,8 +238,8 @@ namespace Colposcopy
 			if (visit.RowState != DataRowState.Detached)
 				foreach (DataRow r in m_dbAgent.Get_VisitClip(Convert.ToInt32(visit["PatientLogDetail_ID"])).Tables[0].Rows)
 					lbClip.Items.Add(r["ClipFileName"]);
-			pic1.Image = toImage(visit["Pic1"]);
-			pic2.Image = toImage(visit["Pic2"]);
+			pic1.Image = FormSamplingCompare.ToImage(visit["Pic1"] as byte[]);
+			pic2.Image = FormSamplingCompare.ToImage(visit["Pic2"] as byte[]);
 			loadPictures();
 		}
 
@@ -314,11 +314,6 @@ namespace Colposcopy
 			showVisit();
 		}
 
-		private static Image toImage(object picture)
-		{
-			return picture is byte[] ? Image.FromStream(new MemoryStream((byte[])picture)) : null;
-		}
-
 		// A size of 0 leaves the window's own size.
 		private static Size sizeOr(int width, int height, Size size)
 		{
@@ -346,7 +341,7 @@ namespace Colposcopy
 			foreach (DataRow r in pictures.Rows)
 			{
 				PictureBox thumbnail = new PictureBox { Size = sizeOr(p9Width, p9Height, new Size(120, 90)), SizeMode = PictureBoxSizeMode.Zoom,
-					BorderStyle = BorderStyle.FixedSingle, Image = toImage(r["Picture"]), Tag = r };
+					BorderStyle = BorderStyle.FixedSingle, Image = FormSamplingCompare.ToImage(r["Picture"] as byte[]), Tag = r };
 				thumbnail.Click += (s, e) => { bigPicture = (DataRow)((Control)s).Tag; picBig.Image = ((PictureBox)s).Image; };
 				panelPictures.Controls.Add(thumbnail);
 			}
@@ -388,19 +383,16 @@ namespace Colposcopy
 			loadPictures();
 		}
 
-		// Pic1 and Pic2 of the assessment take the enlarged picture; they are saved with the visit.
-		private void bPic1_Click(object sender, EventArgs e)
-		{
-			if (bigPicture == null) return;
-			visit["Pic1"] = bigPicture["Picture"];
-			pic1.Image = toImage(visit["Pic1"]);
-		}
+		private void bPic1_Click(object sender, EventArgs e) { setAssessmentPicture("Pic1", pic1); }
 
-		private void bPic2_Click(object sender, EventArgs e)
+		private void bPic2_Click(object sender, EventArgs e) { setAssessmentPicture("Pic2", pic2); }
+
+		// Pic1 or Pic2 of the assessment takes the enlarged picture; it is saved with the visit.
+		private void setAssessmentPicture(string column, PictureBox box)
 		{
 			if (bigPicture == null) return;
-			visit["Pic2"] = bigPicture["Picture"];
-			pic2.Image = toImage(visit["Pic2"]);
+			visit[column] = bigPicture["Picture"];
+			box.Image = FormSamplingCompare.ToImage(visit[column] as byte[]);
 		}
 
 		/// <summary>Live frames of the video device named by the videodevice setting, in their own capture frame.</summary>
@@ -576,7 +568,7 @@ namespace Colposcopy
 			try
 			{
 				DataTable header = new DataView(m_dbAgent.Get_InstallUnit().Tables[0], "InstallUnit_id = " + installUnit_id, "", DataViewRowState.CurrentRows).ToTable("Header");
-				header.Columns.Add("HeadAlignment").DefaultValue = headAlign;
+				header.Columns.Add("HeadAlignment");
 				foreach (DataRow r in header.Rows) r["HeadAlignment"] = headAlign;
 				DataTable exam = visit.Table.Clone();
 				exam.TableName = "Exam";

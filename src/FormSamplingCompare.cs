@@ -75,7 +75,7 @@ namespace Colposcopy
 			picCopy.Image = ToImage(r["Copy"] as byte[]);
 		}
 
-		private static Image ToImage(byte[] data)
+		internal static Image ToImage(byte[] data)
 		{
 			try { return data == null ? null : Image.FromStream(new MemoryStream(data)); }
 			catch { return null; }

@@ -62,6 +62,12 @@ namespace rzdcxLib
             return obj;
         }
 
+        // The error and fatal lines ("E: ", "F: ") of a dcmtk tool's output, without their prefix.
+        internal static string ErrorLines(string log)
+        {
+            return string.Join("\n", Regex.Matches(log, "^[EF]: (.*)$", RegexOptions.Multiline).Cast<Match>().Select(m => m.Groups[1].Value));
+        }
+
         // stdout and stderr of one dcmtk tool run.
         internal static string Run(string tool, string arguments)
         {

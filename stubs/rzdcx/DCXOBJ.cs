@@ -2,8 +2,6 @@
 // Only the members the callers use. DCXOBJ is a DICOM data set, DCXELM one element of it; saveFile hands on to dcmtk's img2dcm.
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Text.RegularExpressions;
 
 namespace rzdcxLib
 {
@@ -30,7 +28,7 @@ namespace rzdcxLib
         public void saveFile(string dicomFile, string jpegFile)
         {
             string log = DCXASSOC.Run("img2dcm", "-k \"" + string.Join("\" -k \"", Keys("")) + "\" \"" + jpegFile + "\" \"" + dicomFile + "\"");
-            string error = string.Join("\n", Regex.Matches(log, "^[EF]: (.*)$", RegexOptions.Multiline).Cast<Match>().Select(m => m.Groups[1].Value));
+            string error = DCXASSOC.ErrorLines(log);
             if (error != "")
                 throw new Exception(error);
         }

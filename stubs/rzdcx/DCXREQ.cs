@@ -1,9 +1,6 @@
 // Stands in for rzdcxLib's storage request (DCXREQ) of the outside DICOM toolkit (a Windows COM library).
 // The C-STORE runs through dcmtk: storescu sends all the given files in one association, proposing JPEG baseline
 // (the transfer syntax of the images DCXOBJ.saveFile makes).
-using System.Linq;
-using System.Text.RegularExpressions;
-
 namespace rzdcxLib
 {
     public class DCXREQ
@@ -13,7 +10,7 @@ namespace rzdcxLib
         {
             string log = DCXASSOC.Run("storescu", "-v -xy -aet \"" + localAe + "\" -aec \"" + targetAe + "\" \"" + host + "\" \"" + port + "\" \""
                                       + string.Join("\" \"", dicomFiles) + "\"");
-            errorMessage = string.Join("\n", Regex.Matches(log, "^[EF]: (.*)$", RegexOptions.Multiline).Cast<Match>().Select(m => m.Groups[1].Value));
+            errorMessage = DCXASSOC.ErrorLines(log);
             if (log.Contains("Association Rejected"))
                 return DCXASSOC.DCXRESULT.RESULT_REJECT;
             if (!log.Contains("Association Accepted") || errorMessage != "")

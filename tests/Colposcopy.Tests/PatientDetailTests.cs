@@ -229,9 +229,7 @@ public class PatientDetailTests
         Conf();
         string store = Path.Combine(Path.GetTempPath(), "pacs" + Guid.NewGuid().ToString("N")), log = Path.GetTempFileName();
         int port = WorklistServer.FreePort(), phy = Data.NewPhysician(db, "pacs"), pid;
-        Process pacs = Process.Start(new ProcessStartInfo("sh", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/pacs/start.sh") + " " + port + " " + store) { UseShellExecute = false });
-        for (int i = 0; i < 50; i++, Thread.Sleep(100))
-            try { new System.Net.Sockets.TcpClient("127.0.0.1", port).Close(); break; } catch (System.Net.Sockets.SocketException) { }
+        Process pacs = WorklistServer.Start("pacs", port, store);
         using (var f = Open(phy, "Pacs", out pid, d => { d.EnableDcm = true; d.LogFilePath = log; d.LocalAe = "MyAeTitle"; d.TargetAe = "TargetAe";
             d.PacsHost = "127.0.0.1"; d.PacsPort = port.ToString(); d.Modality = "US"; d.HN = "HN77";
             d.StudyInstanceUID = "1.2.3.4.5"; d.SeriesInstanceUID = "1.2.3.4.6"; d.AccessNumber = "ACC77"; }))

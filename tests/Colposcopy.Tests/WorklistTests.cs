@@ -23,10 +23,17 @@ public class WorklistServer : IDisposable
 
     public WorklistServer()
     {
-        string script = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/worklist/start.sh");
-        server = Process.Start(new ProcessStartInfo("sh", script + " " + Port) { UseShellExecute = false });
+        server = Start("worklist", Port, "");
+    }
+
+    // Runs stubs/<folder>/start.sh <port> <arguments> and waits until the port takes connections.
+    public static Process Start(string folder, int port, string arguments)
+    {
+        string script = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/" + folder + "/start.sh");
+        Process process = Process.Start(new ProcessStartInfo("sh", script + " " + port + " " + arguments) { UseShellExecute = false });
         for (int i = 0; i < 50; i++, Thread.Sleep(100))
-            try { new TcpClient("127.0.0.1", Port).Close(); break; } catch (SocketException) { }
+            try { new TcpClient("127.0.0.1", port).Close(); break; } catch (SocketException) { }
+        return process;
     }
 
     // Points the worklist settings at 127.0.0.1:port.
