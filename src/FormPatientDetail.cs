@@ -50,6 +50,8 @@ namespace Colposcopy
 		private System.Windows.Forms.Button bSendPacs;
 		private System.Windows.Forms.Button bReport;
 		private System.Windows.Forms.Timer frameTimer;
+		private System.Windows.Forms.SplitContainer splitContainer1;
+		private System.Windows.Forms.SplitContainer splitContainer2;
 
 		private CDbAgent m_dbAgent;
 		private int patient_id, patientLog_id, installUnit_id, assistPhysician_id;
@@ -125,12 +127,25 @@ namespace Colposcopy
 			this.dbVersion = dbVersion;
 			this.Load += new EventHandler(FormPatientDetail_Load);
 			this.FormClosed += (s, e) => { if (playMedia != null) playMedia.Dispose(); };
+			this.FormClosed += new FormClosedEventHandler(FormPatientDetail_FormClosed);
 			this.FormClosed += new FormClosedEventHandler(stopCapture);
 			this.Disposed += new EventHandler(stopCapture);
 		}
 
 		private void FormPatientDetail_Load(object sender, EventArgs e)
 		{
+			// The size, splitters and place the window had when it was last closed; 0 and "0,0" keep the designer's.
+			LibConfigureFile.ClassConfigureFile conf = Mainform.ConfigureFile;
+			int width = Mainform.ConvertToInt32(conf.read("/colposcopy/config/DetailWidth")), height = Mainform.ConvertToInt32(conf.read("/colposcopy/config/DetailHeight"));
+			if (width != 0) Width = width;
+			if (height != 0) Height = height;
+			int split = Mainform.ConvertToInt32(conf.read("/colposcopy/config/DetailSplit1"));
+			if (split != 0) splitContainer1.SplitterDistance = split;
+			split = Mainform.ConvertToInt32(conf.read("/colposcopy/config/DetailSplit2"));
+			if (split != 0) splitContainer2.SplitterDistance = split;
+			Point place = Mainform.ConvertToDrawingPoint(conf.read("/colposcopy/config/FormPatientDatailLocation"));
+			if (place != Point.Empty) Location = place;
+			splitContainer1.IsSplitterFixed = splitContainer2.IsSplitterFixed = FixedSplitContainer;
 			int age = DateTime.Today.Year - birth.Year;
 			if (birth.Date > DateTime.Today.AddYears(-age)) age--;
 			lPatient.Text = "Patient: " + patientName + "    HN: " + HN + "    Sex: " + Sex + "    Age: " + age +
@@ -189,6 +204,19 @@ namespace Colposcopy
 			{
 				MessageBox.Show(ex.Message);
 			}
+		}
+
+		/// <summary>Stores the window's size, splitters and place, and the capture frame's place, under the keys Load reads.</summary>
+		private void FormPatientDetail_FormClosed(object sender, FormClosedEventArgs e)
+		{
+			LibConfigureFile.ClassConfigureFile conf = Mainform.ConfigureFile;
+			Rectangle bounds = WindowState == FormWindowState.Normal ? Bounds : RestoreBounds;
+			conf.update("/colposcopy/config/DetailWidth", bounds.Width.ToString());
+			conf.update("/colposcopy/config/DetailHeight", bounds.Height.ToString());
+			conf.update("/colposcopy/config/DetailSplit1", splitContainer1.SplitterDistance.ToString());
+			conf.update("/colposcopy/config/DetailSplit2", splitContainer2.SplitterDistance.ToString());
+			conf.update("/colposcopy/config/FormPatientDatailLocation", Mainform.ConvertPointToString(bounds.Location));
+			if (captureFrame != null) conf.update("/colposcopy/config/FormCaptureLocation", Mainform.ConvertPointToString(captureFrame.Location));
 		}
 
 		private void loadVisits()
@@ -404,6 +432,12 @@ namespace Colposcopy
 			captureFrame = new Form { Text = "Capture", ClientSize = new Size(640, 480), ShowInTaskbar = false, ControlBox = false,
 				FormBorderStyle = fixCapture ? FormBorderStyle.None : FormBorderStyle.SizableToolWindow };
 			captureFrame.Controls.Add(picLive);
+			Point place = Mainform.ConvertToDrawingPoint(Mainform.ConfigureFile.read("/colposcopy/config/FormCaptureLocation"));
+			if (place != Point.Empty)
+			{
+				captureFrame.StartPosition = FormStartPosition.Manual;
+				captureFrame.Location = place;
+			}
 			captureFrame.Show(this);
 			frameTimer.Start();
 		}
@@ -628,30 +662,47 @@ namespace Colposcopy
 			this.bSendPacs = new System.Windows.Forms.Button();
 			this.bReport = new System.Windows.Forms.Button();
 			this.frameTimer = new System.Windows.Forms.Timer();
+			this.splitContainer1 = new System.Windows.Forms.SplitContainer();
+			this.splitContainer2 = new System.Windows.Forms.SplitContainer();
+			// splitContainer1: the visit list | splitContainer2: the visit fields | the pictures and exam buttons.
+			this.splitContainer1.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+			this.splitContainer1.FixedPanel = System.Windows.Forms.FixedPanel.Panel1;
+			this.splitContainer1.Location = new System.Drawing.Point(8, 64);
+			this.splitContainer1.Size = new System.Drawing.Size(1240, 650);
+			this.splitContainer1.SplitterDistance = 228;
+			this.splitContainer1.Panel1.Controls.AddRange(new Control[] { this.dgvVisit, this.bNewVisit });
+			this.splitContainer1.Panel2.Controls.Add(this.splitContainer2);
+			this.splitContainer2.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.splitContainer2.FixedPanel = System.Windows.Forms.FixedPanel.Panel2;
+			this.splitContainer2.Size = new System.Drawing.Size(1008, 650);
+			this.splitContainer2.SplitterDistance = 440;
+			this.splitContainer2.Panel1.Controls.AddRange(new Control[] { this.panelFields, this.bSaveVisit, this.bClip, this.lbClip, this.groupReminder });
+			this.splitContainer2.Panel2.Controls.AddRange(new Control[] { this.panelPictures, this.picBig, this.pic1, this.pic2 });
 			this.panelPictures.AutoScroll = true;
 			this.panelPictures.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.panelPictures.Location = new System.Drawing.Point(1000, 8);
+			this.panelPictures.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+			this.panelPictures.Location = new System.Drawing.Point(0, 0);
 			this.panelPictures.Size = new System.Drawing.Size(552, 200);
 			this.picBig.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.picBig.Location = new System.Drawing.Point(1000, 216);
+			this.picBig.Location = new System.Drawing.Point(0, 208);
 			this.picBig.Size = new System.Drawing.Size(360, 270);
 			this.picBig.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
 			this.pic1.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.pic1.Location = new System.Drawing.Point(1000, 512);
+			this.pic1.Location = new System.Drawing.Point(0, 502);
 			this.pic1.Size = new System.Drawing.Size(176, 132);
 			this.pic1.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
 			this.pic2.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.pic2.Location = new System.Drawing.Point(1184, 512);
+			this.pic2.Location = new System.Drawing.Point(184, 502);
 			this.pic2.Size = new System.Drawing.Size(176, 132);
 			this.pic2.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
-			this.Controls.Add(new Label { Text = "Pic1", Location = new Point(1000, 492), Size = new Size(176, 18) });
-			this.Controls.Add(new Label { Text = "Pic2", Location = new Point(1184, 492), Size = new Size(176, 18) });
+			this.splitContainer2.Panel2.Controls.Add(new Label { Text = "Pic1", Location = new Point(0, 484), Size = new Size(176, 18) });
+			this.splitContainer2.Panel2.Controls.Add(new Label { Text = "Pic2", Location = new Point(184, 484), Size = new Size(176, 18) });
 			Button[] exam = { this.bCapture, this.bRecord, this.bDeletePic, this.bPic1, this.bPic2, this.bSendPacs, this.bReport };
 			string[] captions = { "Capture", "Record", "Delete picture", "Set as Pic1", "Set as Pic2", "Send to PACS", "Exam report" };
 			EventHandler[] handlers = { this.bCapture_Click, this.bRecord_Click, this.bDeletePic_Click, this.bPic1_Click, this.bPic2_Click, this.bSendPacs_Click, this.bReport_Click };
 			for (int i = 0; i < exam.Length; i++)
 			{
-				exam[i].Location = new System.Drawing.Point(1372, 216 + i * 36);
+				exam[i].Location = new System.Drawing.Point(372, 208 + i * 36);
 				exam[i].Size = new System.Drawing.Size(180, 30);
 				exam[i].Text = captions[i];
 				exam[i].Click += handlers[i];
@@ -660,40 +711,49 @@ namespace Colposcopy
 			this.frameTimer.Tick += new System.EventHandler(this.frameTimer_Tick);
 			this.lPatient.BackColor = System.Drawing.Color.DarkKhaki;
 			this.lPatient.Font = new System.Drawing.Font("Arial", 11F, System.Drawing.FontStyle.Bold);
+			this.lPatient.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			this.lPatient.Location = new System.Drawing.Point(8, 8);
-			this.lPatient.Size = new System.Drawing.Size(984, 48);
+			this.lPatient.Size = new System.Drawing.Size(1240, 48);
 			this.dgvVisit.AutoGenerateColumns = false;
 			this.dgvVisit.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "VisitDateTime", HeaderText = "Visits", Width = 200,
 				DefaultCellStyle = new DataGridViewCellStyle { Format = "dd/MM/yyyy HH:mm" } });
-			this.dgvVisit.Location = new System.Drawing.Point(8, 64);
-			this.dgvVisit.Size = new System.Drawing.Size(220, 470);
+			this.dgvVisit.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+			this.dgvVisit.Location = new System.Drawing.Point(0, 0);
+			this.dgvVisit.Size = new System.Drawing.Size(228, 612);
 			this.dgvVisit.ReadOnly = true;
 			this.dgvVisit.AllowUserToAddRows = false;
 			this.dgvVisit.RowHeadersVisible = false;
 			this.dgvVisit.MultiSelect = false;
 			this.dgvVisit.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
 			this.dgvVisit.CellClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgvVisit_CellClick);
-			this.bNewVisit.Location = new System.Drawing.Point(8, 542);
-			this.bNewVisit.Size = new System.Drawing.Size(220, 30);
+			this.bNewVisit.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+			this.bNewVisit.Location = new System.Drawing.Point(0, 620);
+			this.bNewVisit.Size = new System.Drawing.Size(228, 30);
 			this.bNewVisit.Text = "New visit";
 			this.bNewVisit.Click += new System.EventHandler(this.bNewVisit_Click);
 			this.panelFields.AutoScroll = true;
 			this.panelFields.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.panelFields.Location = new System.Drawing.Point(236, 64);
-			this.panelFields.Size = new System.Drawing.Size(756, 470);
-			this.bSaveVisit.Location = new System.Drawing.Point(236, 542);
+			this.panelFields.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+			this.panelFields.Location = new System.Drawing.Point(0, 0);
+			this.panelFields.Size = new System.Drawing.Size(440, 432);
+			this.bSaveVisit.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			this.bSaveVisit.Location = new System.Drawing.Point(0, 440);
 			this.bSaveVisit.Size = new System.Drawing.Size(160, 30);
 			this.bSaveVisit.Text = "Save visit";
 			this.bSaveVisit.Click += new System.EventHandler(this.bSaveVisit_Click);
-			this.bClip.Location = new System.Drawing.Point(236, 580);
+			this.bClip.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			this.bClip.Location = new System.Drawing.Point(0, 478);
 			this.bClip.Size = new System.Drawing.Size(160, 30);
 			this.bClip.Text = "Video clip browser";
 			this.bClip.Click += new System.EventHandler(this.bClip_Click);
-			this.lbClip.Location = new System.Drawing.Point(404, 558);
+			this.lbClip.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			this.lbClip.Location = new System.Drawing.Point(168, 458);
 			this.lbClip.Size = new System.Drawing.Size(250, 95);
-			this.Controls.Add(new Label { Text = "V.Clip reference list of the visit:", Location = new Point(404, 540), Size = new Size(250, 18) });
+			this.splitContainer2.Panel1.Controls.Add(new Label { Text = "V.Clip reference list of the visit:", Location = new Point(168, 440), Size = new Size(250, 18),
+				Anchor = AnchorStyles.Bottom | AnchorStyles.Left });
 			this.groupReminder.Controls.AddRange(new Control[] { this.tNote, this.dtDue, this.bAddReminder });
-			this.groupReminder.Location = new System.Drawing.Point(662, 536);
+			this.groupReminder.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			this.groupReminder.Location = new System.Drawing.Point(0, 562);
 			this.groupReminder.Size = new System.Drawing.Size(330, 80);
 			this.groupReminder.Text = "Reminder (note, due date)";
 			this.tNote.Location = new System.Drawing.Point(8, 20);
@@ -706,15 +766,14 @@ namespace Colposcopy
 			this.bAddReminder.Text = "Add reminder";
 			this.bAddReminder.Click += new System.EventHandler(this.bAddReminder_Click);
 			this.bClose.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-			this.bClose.Location = new System.Drawing.Point(1432, 622);
+			this.bClose.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
+			this.bClose.Location = new System.Drawing.Point(1128, 722);
 			this.bClose.Size = new System.Drawing.Size(120, 30);
 			this.bClose.Text = "Close";
 			this.CancelButton = this.bClose;
-			this.ClientSize = new System.Drawing.Size(1560, 660);
-			this.Controls.AddRange(new Control[] { this.lPatient, this.dgvVisit, this.bNewVisit, this.panelFields, this.bSaveVisit,
-				this.bClip, this.lbClip, this.groupReminder, this.bClose, this.panelPictures, this.picBig, this.pic1, this.pic2 });
-			this.Controls.AddRange(exam);
-			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
+			this.ClientSize = new System.Drawing.Size(1256, 760);
+			this.Controls.AddRange(new Control[] { this.lPatient, this.splitContainer1, this.bClose });
+			this.splitContainer2.Panel2.Controls.AddRange(exam);
 			this.Name = "FormPatientDetail";
 			this.Text = "Patient record";
 		}

@@ -144,6 +144,43 @@ public class PatientDetailTests
         return path;
     }
 
+    // Opened from Mainform's button: the stored size, splits and place are taken, the Fix Split Panel menu fixes the splitters,
+    // and a changed size and split are stored when the window closes.
+    [Fact]
+    public void WindowOpensFromMainformWithStoredLayoutAndStoresItOnClose()
+    {
+        int phy = Data.NewPhysician(db, "layout"), pid = Data.NewPatient(db, phy, "Pat", "Layout");
+        using (var main = new Mainform())
+        {
+            string path = Conf();
+            foreach (var kv in new[] { new[] { "DetailWidth", "1000" }, new[] { "DetailHeight", "700" }, new[] { "DetailSplit1", "300" },
+                new[] { "DetailSplit2", "350" }, new[] { "FormPatientDatailLocation", "40,30" } })
+                Mainform.ConfigureFile.update("/colposcopy/config/" + kv[0], kv[1]);
+            WorklistTests.Set(main, "m_dbAgent", db.Agent);
+            Dialogs.Call(main, "update_patientList", phy);
+            var list = Ui.Field<DataGridView>(main, "dgPatientList");
+            list.BindingContext = new BindingContext();
+            list.Rows[0].Selected = true;
+            Ui.Field<ToolStripMenuItem>(main, "menuFixSplitPanel").Checked = true;
+            object[] shown = null;
+            using (Dialogs.Answer(f =>
+            {
+                if (!(f is FormPatientDetail)) return Dialogs.IsMessageBox(f) ? DialogResult.OK : DialogResult.None;
+                var split1 = Ui.Field<SplitContainer>(f, "splitContainer1");
+                var split2 = Ui.Field<SplitContainer>(f, "splitContainer2");
+                shown = new object[] { f.Width, f.Height, split1.SplitterDistance, split2.SplitterDistance, f.Location.X, f.Location.Y,
+                    split1.IsSplitterFixed && split2.IsSplitterFixed };
+                f.Height = 750;
+                split2.SplitterDistance = 400;
+                return DialogResult.Cancel;
+            }))
+                Ui.Call(main, "bPatientDetail_Click");
+            Assert.Equal(new object[] { 1000, 700, 300, 350, 40, 30, true }, shown);
+            Assert.Equal(new[] { "1000", "750", "300", "400", "40,30" }, new[] { "DetailWidth", "DetailHeight", "DetailSplit1", "DetailSplit2", "FormPatientDatailLocation" }
+                .Select(k => new ClassConfigureFile(path).read("/colposcopy/config/" + k)));
+        }
+    }
+
     static System.Drawing.Bitmap Picture(DataRow r) => new System.Drawing.Bitmap(new MemoryStream((byte[])r["Picture"]));
 
     static DataTable Pictures(DbFixture db, int pid) =>
