@@ -147,27 +147,59 @@ namespace Colposcopy
 			m_dbAgent = dbA;
 			this.Load += new EventHandler(FormEditRci_Load);
 			foreach (DataGridView grid in new[] { dgvInitial, dgvInitialPatient, dgvSexPatient })
+			{
 				grid.CellEndEdit += new DataGridViewCellEventHandler(dgvAddedRow_CellEndEdit);
+				grid.MouseDown += new MouseEventHandler(dgvAddedRow_Leave);
+				grid.Leave += new EventHandler(dgvAddedRow_Leave);
+			}
 		}
 
 		/// <summary>
 		/// Mono adds the data row when the new row is entered and marks the grid as adding a row
-		/// (new_row_editing); its EndEdit on that row then makes another new row and throws
-		/// ArgumentOutOfRangeException moving to it. Committing the added row here first skips that
-		/// path; the mark is then cleared and the grid's last row made its new row (editing_row), as
-		/// that path would leave them, so that the next new row is added too.
+		/// (new_row_editing); its own end of that row, and its cancel of a row left untouched, enter
+		/// the new row again and leave an empty row that the next move or save commits. So the typed
+		/// row is committed here and the grid's new row (editing_row) made again below it. Enter then
+		/// moves on to the new row, as on .NET, by way of the first row: entered straight from the
+		/// row just committed, Mono adds it twice. A click goes where it points.
 		/// </summary>
 		private void dgvAddedRow_CellEndEdit(object sender, DataGridViewCellEventArgs e)
 		{
 			DataGridView grid = (DataGridView)sender;
+			if (!endAddedRow(grid, false) || Control.MouseButtons != MouseButtons.None) return;
+			grid.BeginInvoke((Action)(() =>
+			{
+				if (grid.ContainsFocus && grid.CurrentCell != null && grid.CurrentCell.RowIndex == e.RowIndex)
+				{
+					grid.CurrentCell = grid.Rows[0].Cells[e.ColumnIndex];
+					grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[e.ColumnIndex];
+				}
+			}));
+		}
+
+		/// <summary>
+		/// A row Mono added when the new row was entered, and left with nothing typed, is cancelled
+		/// before the grid is left or clicked.
+		/// </summary>
+		private void dgvAddedRow_Leave(object sender, EventArgs e)
+		{
+			DataGridView grid = (DataGridView)sender;
+			if (!grid.IsCurrentCellInEditMode) endAddedRow(grid, true);
+		}
+
+		// Commits or cancels the row Mono is adding and makes the grid's new row again; false when no
+		// row is being added (always on .NET, whose grid has no such fields).
+		private static bool endAddedRow(DataGridView grid, bool cancel)
+		{
 			System.Reflection.BindingFlags mono = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
 			System.Reflection.FieldInfo adding = typeof(DataGridView).GetField("new_row_editing", mono);
-			if (adding != null && (bool)adding.GetValue(grid))
-			{
-				grid.BindingContext[grid.DataSource].EndCurrentEdit();
-				adding.SetValue(grid, false);
-				typeof(DataGridView).GetField("editing_row", mono).SetValue(grid, grid.Rows[grid.Rows.Count - 1]);
-			}
+			if (adding == null || !(bool)adding.GetValue(grid)) return false;
+			adding.SetValue(grid, false);
+			BindingManagerBase list = grid.BindingContext[grid.DataSource];
+			if (cancel) list.CancelCurrentEdit(); else list.EndCurrentEdit();
+			// A committed row is listed twice; the second one becomes the new row.
+			if (grid.Rows.Count > list.Count) typeof(DataGridView).GetField("editing_row", mono).SetValue(grid, grid.Rows[grid.Rows.Count - 1]);
+			else typeof(DataGridView).GetMethod("PrepareEditingRow", mono).Invoke(grid, new object[] { false, false });
+			return true;
 		}
 
 		/// <summary>
@@ -347,6 +379,12 @@ namespace Colposcopy
                     dsSexPatient.Tables[0].TableName = "SexPatient";
                     this.dgvSexPatient.DataSource = dsSexPatient.Tables[0];
 
+                    // Mono remakes a bound grid's generated columns when its handle is created,
+                    // i.e. when the tab is first shown, dropping the layout set here: create it now.
+                    foreach (DataGridView grid in new[] { dgvInitial, dgvInitialPatient, dgvSexPatient })
+                    {
+                        IntPtr handle = grid.Handle;
+                    }
                     // The loop stops at the first column with this name. Only that column is
                     // hidden.
                     foreach (DataGridViewColumn col in this.dgvInitial.Columns)

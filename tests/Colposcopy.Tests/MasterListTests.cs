@@ -72,25 +72,47 @@ public class MasterListTests
         }
     }
 
+    // Typed as a user types: a click on the new row, the text, then Enter (which moves on to the new row) or a click on another row;
+    // the grid is then left for the Save button. Each entry is saved once, with no empty row.
     [Fact]
-    public void InitialsTypedIntoTheNewRowAreSaved()
+    public void InitialsTypedIntoTheNewRowAreSavedOnceWhetherLeftByEnterOrByAClick()
     {
         FormEditRci f = new FormEditRci(A, new Point(0, 0));
         f.Show();
         Ui.Field<TabControl>(f, "tabControl1").SelectedIndex = 4; // Initial & Sex
         DataGridView grid = Ui.Field<DataGridView>(f, "dgvInitial");
-        foreach (string initial in new[] { "Prof. Dr.", "Assoc. Prof." })
+        grid.Focus();
+        Action<int> click = row =>
         {
-            grid.CurrentCell = grid.Rows[grid.Rows.Count - 1].Cells["Initial"]; // a click on the new row
-            grid.BeginEdit(true);
-            grid.EditingControl.Text = initial;
-            grid.CurrentCell = grid.Rows[0].Cells["Initial"]; // a click on another row
-        }
+            Rectangle cell = grid.GetCellDisplayRectangle(grid.Columns["Initial"].Index, row, false);
+            Key(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, cell.X + 5, cell.Y + 5, 0));
+        };
+        Action<string> type = text => { grid.BeginEdit(true); grid.EditingControl.Text = text; };
+        click(grid.Rows.Count - 1);
+        type("Prof. Dr.");
+        Key(grid, "ProcessDialogKey", Keys.Enter);
+        type("Assoc. Prof.");
+        Key(grid, "ProcessDialogKey", Keys.Enter);
+        click(0);
+        click(grid.Rows.Count - 1);
+        type("Lect.");
+        click(0);
+        click(grid.Rows.Count - 1);
+        Ui.Field<Button>(f, "bSaveInitial").Focus();
         var shown = Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bSaveInitial_Click"));
         f.Close();
-        Assert.Equal(new[] { "Initial Physician was update: 2 Rows" }, shown);
-        Assert.Subset(new System.Collections.Generic.HashSet<string>(A.Get_Initial().Tables[0].Rows.Cast<DataRow>().Select(r => r["Initial"].ToString().Trim())),
-            new System.Collections.Generic.HashSet<string> { "Prof. Dr.", "Assoc. Prof." });
+        Assert.Equal(new[] { "Initial Physician was update: 3 Rows" }, shown);
+        string[] saved = A.Get_Initial().Tables[0].Rows.Cast<DataRow>().Select(r => r["Initial"].ToString().Trim()).ToArray();
+        Assert.Subset(new System.Collections.Generic.HashSet<string>(saved), new System.Collections.Generic.HashSet<string> { "Prof. Dr.", "Assoc. Prof.", "Lect." });
+        Assert.DoesNotContain("", saved);
+    }
+
+    // A protected member of the grid, as a key or a click reaches it; then the posted work runs.
+    static void Key(DataGridView grid, string member, object e)
+    {
+        typeof(DataGridView).GetMethod(member, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[] { e.GetType() }, null)
+            .Invoke(grid, new[] { e });
+        Application.DoEvents();
     }
 
     int Update(string ds, DataSet data)
