@@ -253,7 +253,7 @@ namespace DbAgent
         public void Get_ReminderLog(int physicianId, ref DataSet ds)
         {
             ds.Merge(Fill("SELECT r.Physician_ID AS Physician_id, p.Initial, p.FirstName, p.LastName, r.Note, r.ReminderLog_ID AS ReminderLog_id, " +
-                "p.BirthDate, p.Sex, r.NoteDateTime, r.Status_ID AS Status_id, r.DueDateTime, r.Patient_ID " +
+                "p.BirthDate, p.Sex, r.NoteDateTime, r.Status_ID AS Status_id, r.DueDateTime " +
                 "FROM ReminderLog r INNER JOIN Patient p ON p.Patient_ID = r.Patient_ID WHERE r.Physician_ID = @Physician_ID",
                 "Reminder_log", P("@Physician_ID", physicianId)));
             ds.Merge(Get_Status());
