@@ -122,12 +122,14 @@ public class MigrationTests : IClassFixture<DbFixture>
 }
 
 // The upgrade menus on a database from before 7.0, after the start-up's tZoneType step with every version upgrade declined.
-public class ManualUpgradeTests : IClassFixture<OldDbFixture>
+// Each test upgrades a database of its own.
+public class ManualUpgradeTests : IDisposable
 {
+    private readonly OldDbFixture fixture = new OldDbFixture();
     private readonly CDbAgent db;
     private readonly Mainform mainform = new Mainform();
 
-    public ManualUpgradeTests(OldDbFixture fixture)
+    public ManualUpgradeTests()
     {
         db = fixture.Agent;
         typeof(Mainform).GetField("m_dbAgent", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mainform, db);
@@ -143,6 +145,8 @@ public class ManualUpgradeTests : IClassFixture<OldDbFixture>
             action();
         return result;
     }
+
+    public void Dispose() { fixture.Dispose(); }
 
     [Fact]
     public void ManualUpgradeEndsAtTheCurrentSchemaWithTheRowsKept()
