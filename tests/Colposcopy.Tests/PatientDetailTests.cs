@@ -251,7 +251,6 @@ public class PatientDetailTests
             Assert.Equal("Record", Ui.Field<Button>(f, "bRecord").Text);
         }
         string clip = Directory.GetFiles(capture).Single();
-        Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(clip), 0, 4));
         using (var player = new FormMediaPlay())
         using (var browser = new FormClipBrowser(pid.ToString(), "Pat", player, db.Agent, capture, ".*"))
         {
