@@ -1,6 +1,5 @@
--- A database from before the 7.0 upgrade, with rows: data/Colposcopy.sql through the shared make_old.py tool.
--- Creates the Colposcopy database at the current schema version (12.0: text columns nvarchar,
--- pictures varbinary(max)). Run with sqlcmd -i Colposcopy.sql, or give it to the stand-in.
+-- The old-schema copy of data/Colposcopy.sql that the upgrade tests (ManualUpgradeTests, OldDbFixture) start from:
+-- the Colposcopy database as it was before the 7.0 upgrade, with a few rows in it.
 CREATE DATABASE Colposcopy COLLATE Thai_CI_AS
 GO
 USE Colposcopy
