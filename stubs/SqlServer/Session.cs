@@ -660,8 +660,6 @@ namespace SqlServerStandIn
                 bool notNull = j + 1 < t.Count && t[j].Is("NOT") && t[j + 1].Is("NULL");
                 var old = Q("SELECT type FROM pragma_table_info(@p0) WHERE name = @p1 COLLATE NOCASE", name, col).Select(r => (string)r[0]).FirstOrDefault() ?? "";
                 Dependent(name, col, Base(old) == Base(type) && (Base(type) == "varchar" || Base(type) == "nvarchar" || Base(type) == "varbinary") && Size(type) >= Size(old));
-                if (notNull && Q("SELECT 1 FROM " + Quote(name) + " WHERE " + Quote(col) + " IS NULL LIMIT 1").Count > 0)
-                    throw new SqlErr(515, "Cannot insert the value NULL into column '" + col + "', table '" + Db + ".dbo." + name + "'; column does not allow nulls. UPDATE fails.");
                 (Affinity(old) == Affinity(type) ? (Action<string, Action<List<List<Tok>>>>)Redefine : Rebuild)(name, items =>
                 {
                     var it = Column(items, col); int e = 1; TypeAt(it, ref e);
