@@ -580,13 +580,17 @@ namespace Colposcopy
 				}
 				IEnumerable<string[]> associations = Mainform.ConvertToBoolean(Mainform.ConfigureFile.read("/colposcopy/config/MultiFilePac"))
 					? new[] { files.ToArray() } : files.Select(f => new[] { f });
+				string errorMsg = "";
 				foreach (string[] send in associations)
 				{
 					string error;
 					DCXASSOC.DCXRESULT result = new DCXREQ().Send(LocalAe, TargetAe, PacsHost, PacsPort, send, out error);
 					dicomLog("Send " + send.Length + " picture(s) to " + TargetAe + "@" + PacsHost + ":" + PacsPort + " Study " + StudyInstanceUID + " Acc " + AccessNumber + ": " +
 						(result == DCXASSOC.DCXRESULT.RESULT_OK ? "Succeeded" : result + " " + error));
+					if (result != DCXASSOC.DCXRESULT.RESULT_OK) errorMsg = "Error : " + result + "\n" + error;
 				}
+				if (errorMsg != "")
+					MessageBox.Show(this, errorMsg, "Send to PACS Fail!", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
 			catch (Exception ex)
 			{

@@ -274,7 +274,7 @@ public class PatientDetailTests
             Ui.Call(f, "bCapture_Click");
             Ui.Call(f, "bSendPacs_Click");
             f.PacsPort = WorklistServer.FreePort().ToString();
-            Ui.Call(f, "bSendPacs_Click");
+            Assert.StartsWith("Error : RESULT_ERROR", Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bSendPacs_Click")).Single());
         }
         Process.Start("kill", pacs.Id.ToString()).WaitForExit();
         string[] stored = Directory.GetFiles(store);
