@@ -267,7 +267,7 @@ public class PatientDetailTests
         int port = WorklistServer.FreePort(), phy = Data.NewPhysician(db, "pacs"), pid;
         Process pacs = WorklistServer.Start("pacs", port, store);
         using (var f = Open(phy, "Pacs", out pid, d => { d.EnableDcm = true; d.LogFilePath = log; d.LocalAe = "MyAeTitle"; d.TargetAe = "TargetAe";
-            d.PacsHost = "127.0.0.1"; d.PacsPort = port.ToString(); d.Modality = "US"; d.HN = "HN77";
+            d.PacsHost = "127.0.0.1"; d.PacsPort = port.ToString(); d.Modality = "US"; d.HN = "HN77"; d.patientName = "นาง มาลี";
             d.StudyInstanceUID = "1.2.3.4.5"; d.SeriesInstanceUID = "1.2.3.4.6"; d.AccessNumber = "ACC77"; }))
         {
             Ui.Call(f, "bCapture_Click");
@@ -282,6 +282,8 @@ public class PatientDetailTests
         string dump = Process.Start(new ProcessStartInfo("dcmdump", stored[0]) { UseShellExecute = false, RedirectStandardOutput = true }).StandardOutput.ReadToEnd();
         Assert.Contains("[1.2.3.4.5]", dump);
         Assert.Contains("[ACC77]", dump);
+        Assert.Contains("(0008,0005) CS [ISO_IR 192]", dump);
+        Assert.Contains("[นาง มาลี]", dump);
         string[] lines = File.ReadAllLines(log);
         Assert.Contains("[HN77]", lines[0]);
         Assert.EndsWith("Succeeded", lines[0]);
