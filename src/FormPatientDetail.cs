@@ -496,15 +496,8 @@ namespace Colposcopy
 			if (!string.IsNullOrEmpty(m_ExeCommand)) Process.Start(m_ExeCommand, m_ExeArguments);
 			watch(m_WatchImgFolder, m_ImageFilter, file =>
 			{
-				for (int i = 0; ; i++)
-					try
-					{
-						// The program may still be writing the file when it appears.
-						using (Image picture = Image.FromStream(new MemoryStream(File.ReadAllBytes(file))))
-							addPicture(picture);
-						return;
-					}
-					catch (Exception) when (i < 20) { System.Threading.Thread.Sleep(100); }
+				using (Image picture = Image.FromStream(new MemoryStream(File.ReadAllBytes(file))))
+					addPicture(picture);
 			});
 			watch(m_WatchVdoFolder, m_VideoFilter, file => File.Move(file, clipPath(Path.GetExtension(file))));
 		}
@@ -516,10 +509,30 @@ namespace Colposcopy
 			FileSystemWatcher watcher = new FileSystemWatcher(folder) { SynchronizingObject = this };
 			watcher.Created += (s, e) =>
 			{
-				if (extensions.Contains(".*") || extensions.Contains(Path.GetExtension(e.FullPath).ToLower())) take(e.FullPath);
+				if (extensions.Contains(".*") || extensions.Contains(Path.GetExtension(e.FullPath).ToLower())) takeWhenWritten(e.FullPath, take);
 			};
 			watcher.EnableRaisingEvents = true;
 			watchers.Add(watcher);
+		}
+
+		// The capture program may still be writing the file when it appears: it is tried again for 2 seconds, then reported.
+		private void takeWhenWritten(string file, Action<string> take)
+		{
+			for (int i = 0; ; i++)
+				try
+				{
+					take(file);
+					return;
+				}
+				catch (Exception ex)
+				{
+					if (i == 20)
+					{
+						MessageBox.Show(file + ": " + ex.Message);
+						return;
+					}
+					System.Threading.Thread.Sleep(100);
+				}
 		}
 
 		private void stopCapture(object sender, EventArgs e)

@@ -233,6 +233,9 @@ public class PatientDetailTests
             new System.Drawing.Bitmap(32, 24).Save(Path.Combine(img, "a.jpg"), System.Drawing.Imaging.ImageFormat.Jpeg);
             File.WriteAllText(Path.Combine(vdo, "b.mp4"), "clip");
             for (int i = 0; i < 50 && (Pictures(db, pid).Rows.Count == 0 || !Directory.Exists(capture)); i++) { Thread.Sleep(100); Application.DoEvents(); }
+            // A file that still cannot be taken after the wait is reported.
+            File.WriteAllText(Path.Combine(img, "c.jpg"), "not a picture");
+            Assert.Contains("c.jpg", Ui.Answer(DialogResult.OK, () => { for (int i = 0; i < 40; i++) { Thread.Sleep(100); Application.DoEvents(); } }).Single());
         }
         Assert.Equal(32, Picture(Pictures(db, pid).Rows.Cast<DataRow>().Single()).Width);
         Assert.Matches("^ClipLog" + pid + @"_\d{4}(-\d\d){5}\.mp4$", Path.GetFileName(Directory.GetFiles(capture).Single()));
