@@ -18,12 +18,14 @@ namespace FootSwitch
             name = deviceName;
         }
 
+        // The device is opened here, so a name that cannot be opened throws to the caller.
         public void Start()
         {
+            FileStream device = new FileStream(name, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite);
             running = true;
             new Thread(() =>
             {
-                using (FileStream device = new FileStream(name, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite))
+                using (device)
                 {
                     if (device.CanSeek) device.Seek(0, SeekOrigin.End);
                     byte[] buffer = new byte[64];

@@ -215,6 +215,9 @@ public class PatientDetailTests
             for (int i = 0; i < 50 && Pictures(db, pid).Rows.Count == 0; i++) { Thread.Sleep(100); Application.DoEvents(); }
         }
         Assert.Single(Pictures(db, pid).Rows);
+        // A device name that cannot be opened is reported when the window opens.
+        Assert.Contains("/no/such/folder", Ui.Answer(DialogResult.OK, () =>
+            Open(phy, "NoFoot", out pid, d => { d.EnableFootDevice = true; d.FootDeviceName = "/no/such/folder/foot"; }).Dispose()).Single());
         using (var f = Open(phy, "View", out pid, d => d.EnableDcm = true, viewOnly: true))
             Assert.All(new[] { "bCapture", "bRecord", "bSendPacs" }, b => Assert.False(Ui.Field<Button>(f, b).Enabled));
     }
