@@ -34,5 +34,15 @@ public class DbFixture : IDisposable
 // A database from before the 7.0 upgrade, with rows in it.
 public class OldDbFixture : DbFixture { public OldDbFixture() : base("Colposcopy.old.sql") { } }
 
+// A database whose pictures are in image columns, as before the VarBinary switch.
+public class ImageDbFixture : DbFixture
+{
+    public const string ImageColumns = "ALTER TABLE ImageList DROP COLUMN Picture; ALTER TABLE ImageList ADD Picture image NULL;" +
+        " ALTER TABLE ColpoAssessment DROP COLUMN Pic1; ALTER TABLE ColpoAssessment ADD Pic1 image NULL;" +
+        " ALTER TABLE ColpoAssessment DROP COLUMN Pic2; ALTER TABLE ColpoAssessment ADD Pic2 image NULL;";
+
+    public ImageDbFixture() { Agent.QueryString(ImageColumns); }
+}
+
 [CollectionDefinition("Db")]
 public class DbCollection : ICollectionFixture<DbFixture> { }

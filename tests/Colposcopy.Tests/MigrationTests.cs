@@ -24,9 +24,7 @@ public class MigrationTests : IClassFixture<DbFixture>
     // has them, with one picture in each.
     private void UseImageColumns()
     {
-        db.QueryString("ALTER TABLE ImageList DROP COLUMN Picture; ALTER TABLE ImageList ADD Picture image NULL;" +
-            " ALTER TABLE ColpoAssessment DROP COLUMN Pic1; ALTER TABLE ColpoAssessment ADD Pic1 image NULL;" +
-            " ALTER TABLE ColpoAssessment DROP COLUMN Pic2; ALTER TABLE ColpoAssessment ADD Pic2 image NULL;" +
+        db.QueryString(ImageDbFixture.ImageColumns +
             " DELETE FROM ImageList; DELETE FROM ColpoAssessment; DELETE FROM PatientLogDetail; DELETE FROM Patient;" +
             " INSERT INTO Patient (FirstName, LastName) VALUES ('Image', 'Owner');" +
             " INSERT INTO PatientLogDetail (Patient_ID) SELECT Patient_ID FROM Patient;" +

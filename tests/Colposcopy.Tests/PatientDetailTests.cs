@@ -16,7 +16,7 @@ using Xunit;
 [Collection("Db")]
 public class PatientDetailTests
 {
-    readonly DbFixture db;
+    DbFixture db;
     public PatientDetailTests(DbFixture db) { this.db = db; }
 
     FormPatientDetail Open(int phy, string last, out int patientId, Action<FormPatientDetail> setup = null, bool viewOnly = false,
@@ -192,14 +192,19 @@ public class PatientDetailTests
     public void CapturedFrameIsStampedAndLandsInImageListAndLogInHistory(string dbVersion)
     {
         Conf();
-        int phy = Data.NewPhysician(db, "cap" + dbVersion), pid, log = db.Agent.Add_PhysicianLog(phy, DateTime.Now);
-        using (var f = Open(phy, "Cap" + dbVersion, out pid, physicianLogId: log, dbVersion: dbVersion))
-            Assert.Empty(Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bCapture_Click")));
-        var pic = Picture(Pictures(db, pid).Rows.Cast<DataRow>().Single());
-        // The test picture's first bar is white; the stamp (DateColor Red at DateLeft/DateTop 0) draws red on it.
-        Assert.Contains(Enumerable.Range(0, 60 * 60).Select(i => pic.GetPixel(i % 60, i / 60)), c => c.R > 180 && c.G < 90 && c.B < 90);
-        Assert.Equal(new[] { "Save Visit", "Capture Picture" }, Data.Query(db, "SELECT ActionDes FROM PhysicianLogDetail WHERE PhysicianLog_ID = @p0 ORDER BY PhysicianLogDetail_ID", log)
-            .Rows.Cast<DataRow>().Select(r => r[0]));
+        // The imageType row runs on a database of its own whose picture columns are image.
+        using (var imageDb = dbVersion == "imageType" ? new ImageDbFixture() : null)
+        {
+            db = imageDb ?? db;
+            int phy = Data.NewPhysician(db, "cap" + dbVersion), pid, log = db.Agent.Add_PhysicianLog(phy, DateTime.Now);
+            using (var f = Open(phy, "Cap" + dbVersion, out pid, physicianLogId: log, dbVersion: dbVersion))
+                Assert.Empty(Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bCapture_Click")));
+            var pic = Picture(Pictures(db, pid).Rows.Cast<DataRow>().Single());
+            // The test picture's first bar is white; the stamp (DateColor Red at DateLeft/DateTop 0) draws red on it.
+            Assert.Contains(Enumerable.Range(0, 60 * 60).Select(i => pic.GetPixel(i % 60, i / 60)), c => c.R > 180 && c.G < 90 && c.B < 90);
+            Assert.Equal(new[] { "Save Visit", "Capture Picture" }, Data.Query(db, "SELECT ActionDes FROM PhysicianLogDetail WHERE PhysicianLog_ID = @p0 ORDER BY PhysicianLogDetail_ID", log)
+                .Rows.Cast<DataRow>().Select(r => r[0]));
+        }
     }
 
     [Fact]
