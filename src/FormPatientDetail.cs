@@ -496,15 +496,8 @@ namespace Colposcopy
 			if (!string.IsNullOrEmpty(m_ExeCommand)) Process.Start(m_ExeCommand, m_ExeArguments);
 			watch(m_WatchImgFolder, m_ImageFilter, file =>
 			{
-				for (int i = 0; ; i++)
-					try
-					{
-						// The program may still be writing the file when it appears.
-						using (Image picture = Image.FromStream(new MemoryStream(File.ReadAllBytes(file))))
-							addPicture(picture);
-						return;
-					}
-					catch (Exception) when (i < 20) { System.Threading.Thread.Sleep(100); }
+				using (Image picture = Image.FromStream(new MemoryStream(File.ReadAllBytes(file))))
+					addPicture(picture);
 			});
 			watch(m_WatchVdoFolder, m_VideoFilter, file => File.Move(file, clipPath(Path.GetExtension(file))));
 		}
@@ -516,10 +509,30 @@ namespace Colposcopy
 			FileSystemWatcher watcher = new FileSystemWatcher(folder) { SynchronizingObject = this };
 			watcher.Created += (s, e) =>
 			{
-				if (extensions.Contains(".*") || extensions.Contains(Path.GetExtension(e.FullPath).ToLower())) take(e.FullPath);
+				if (extensions.Contains(".*") || extensions.Contains(Path.GetExtension(e.FullPath).ToLower())) takeWhenWritten(e.FullPath, take);
 			};
 			watcher.EnableRaisingEvents = true;
 			watchers.Add(watcher);
+		}
+
+		// The capture program may still be writing the file when it appears: it is tried again for 2 seconds, then reported.
+		private void takeWhenWritten(string file, Action<string> take)
+		{
+			for (int i = 0; ; i++)
+				try
+				{
+					take(file);
+					return;
+				}
+				catch (Exception ex)
+				{
+					if (i == 20)
+					{
+						MessageBox.Show(file + ": " + ex.Message);
+						return;
+					}
+					System.Threading.Thread.Sleep(100);
+				}
 		}
 
 		private void stopCapture(object sender, EventArgs e)
@@ -571,7 +584,8 @@ namespace Colposcopy
 					string jpeg = Path.Combine(folder, r["ImageList_ID"] + ".jpg"), dicom = Path.Combine(folder, r["ImageList_ID"] + ".dcm");
 					File.WriteAllBytes(jpeg, (byte[])r["Picture"]);
 					DCXOBJ obj = new DCXOBJ();
-					string[,] elements = { { "00100010", patientName }, { "00100020", HN }, { "00100040", dicomSex() }, { "00100030", birth.ToString("yyyyMMdd") },
+					// The text goes in as UTF-8 (ISO_IR 192), so a Thai name reaches PACS as it is written.
+					string[,] elements = { { "00080005", "ISO_IR 192" }, { "00100010", patientName }, { "00100020", HN }, { "00100040", dicomSex() }, { "00100030", birth.ToString("yyyyMMdd") },
 						{ "0020000D", StudyInstanceUID }, { "0020000E", SeriesInstanceUID }, { "00080050", AccessNumber }, { "00080060", Modality } };
 					for (int i = 0; i < elements.GetLength(0); i++)
 						if (!string.IsNullOrEmpty(elements[i, 1])) obj.insertElement(Convert.ToInt32(elements[i, 0], 16), elements[i, 1]);
@@ -580,13 +594,17 @@ namespace Colposcopy
 				}
 				IEnumerable<string[]> associations = Mainform.ConvertToBoolean(Mainform.ConfigureFile.read("/colposcopy/config/MultiFilePac"))
 					? new[] { files.ToArray() } : files.Select(f => new[] { f });
+				string errorMsg = "";
 				foreach (string[] send in associations)
 				{
 					string error;
 					DCXASSOC.DCXRESULT result = new DCXREQ().Send(LocalAe, TargetAe, PacsHost, PacsPort, send, out error);
 					dicomLog("Send " + send.Length + " picture(s) to " + TargetAe + "@" + PacsHost + ":" + PacsPort + " Study " + StudyInstanceUID + " Acc " + AccessNumber + ": " +
 						(result == DCXASSOC.DCXRESULT.RESULT_OK ? "Succeeded" : result + " " + error));
+					if (result != DCXASSOC.DCXRESULT.RESULT_OK) errorMsg = "Error : " + result + "\n" + error;
 				}
+				if (errorMsg != "")
+					MessageBox.Show(this, errorMsg, "Send to PACS Fail!", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
 			catch (Exception ex)
 			{

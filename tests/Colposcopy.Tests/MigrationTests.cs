@@ -24,9 +24,7 @@ public class MigrationTests : IClassFixture<DbFixture>
     // has them, with one picture in each.
     private void UseImageColumns()
     {
-        db.QueryString("ALTER TABLE ImageList DROP COLUMN Picture; ALTER TABLE ImageList ADD Picture image NULL;" +
-            " ALTER TABLE ColpoAssessment DROP COLUMN Pic1; ALTER TABLE ColpoAssessment ADD Pic1 image NULL;" +
-            " ALTER TABLE ColpoAssessment DROP COLUMN Pic2; ALTER TABLE ColpoAssessment ADD Pic2 image NULL;" +
+        db.QueryString(ImageDbFixture.ImageColumns +
             " DELETE FROM ImageList; DELETE FROM ColpoAssessment; DELETE FROM PatientLogDetail; DELETE FROM Patient;" +
             " INSERT INTO Patient (FirstName, LastName) VALUES ('Image', 'Owner');" +
             " INSERT INTO PatientLogDetail (Patient_ID) SELECT Patient_ID FROM Patient;" +
@@ -122,12 +120,14 @@ public class MigrationTests : IClassFixture<DbFixture>
 }
 
 // The upgrade menus on a database from before 7.0, after the start-up's tZoneType step with every version upgrade declined.
-public class ManualUpgradeTests : IClassFixture<OldDbFixture>
+// Each test upgrades a database of its own.
+public class ManualUpgradeTests : IDisposable
 {
+    private readonly OldDbFixture fixture = new OldDbFixture();
     private readonly CDbAgent db;
     private readonly Mainform mainform = new Mainform();
 
-    public ManualUpgradeTests(OldDbFixture fixture)
+    public ManualUpgradeTests()
     {
         db = fixture.Agent;
         typeof(Mainform).GetField("m_dbAgent", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mainform, db);
@@ -143,6 +143,8 @@ public class ManualUpgradeTests : IClassFixture<OldDbFixture>
             action();
         return result;
     }
+
+    public void Dispose() { fixture.Dispose(); }
 
     [Fact]
     public void ManualUpgradeEndsAtTheCurrentSchemaWithTheRowsKept()

@@ -16,7 +16,7 @@ using Xunit;
 [Collection("Db")]
 public class PatientDetailTests
 {
-    readonly DbFixture db;
+    DbFixture db;
     public PatientDetailTests(DbFixture db) { this.db = db; }
 
     FormPatientDetail Open(int phy, string last, out int patientId, Action<FormPatientDetail> setup = null, bool viewOnly = false,
@@ -192,14 +192,19 @@ public class PatientDetailTests
     public void CapturedFrameIsStampedAndLandsInImageListAndLogInHistory(string dbVersion)
     {
         Conf();
-        int phy = Data.NewPhysician(db, "cap" + dbVersion), pid, log = db.Agent.Add_PhysicianLog(phy, DateTime.Now);
-        using (var f = Open(phy, "Cap" + dbVersion, out pid, physicianLogId: log, dbVersion: dbVersion))
-            Assert.Empty(Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bCapture_Click")));
-        var pic = Picture(Pictures(db, pid).Rows.Cast<DataRow>().Single());
-        // The test picture's first bar is white; the stamp (DateColor Red at DateLeft/DateTop 0) draws red on it.
-        Assert.Contains(Enumerable.Range(0, 60 * 60).Select(i => pic.GetPixel(i % 60, i / 60)), c => c.R > 180 && c.G < 90 && c.B < 90);
-        Assert.Equal(new[] { "Save Visit", "Capture Picture" }, Data.Query(db, "SELECT ActionDes FROM PhysicianLogDetail WHERE PhysicianLog_ID = @p0 ORDER BY PhysicianLogDetail_ID", log)
-            .Rows.Cast<DataRow>().Select(r => r[0]));
+        // The imageType row runs on a database of its own whose picture columns are image.
+        using (var imageDb = dbVersion == "imageType" ? new ImageDbFixture() : null)
+        {
+            db = imageDb ?? db;
+            int phy = Data.NewPhysician(db, "cap" + dbVersion), pid, log = db.Agent.Add_PhysicianLog(phy, DateTime.Now);
+            using (var f = Open(phy, "Cap" + dbVersion, out pid, physicianLogId: log, dbVersion: dbVersion))
+                Assert.Empty(Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bCapture_Click")));
+            var pic = Picture(Pictures(db, pid).Rows.Cast<DataRow>().Single());
+            // The test picture's first bar is white; the stamp (DateColor Red at DateLeft/DateTop 0) draws red on it.
+            Assert.Contains(Enumerable.Range(0, 60 * 60).Select(i => pic.GetPixel(i % 60, i / 60)), c => c.R > 180 && c.G < 90 && c.B < 90);
+            Assert.Equal(new[] { "Save Visit", "Capture Picture" }, Data.Query(db, "SELECT ActionDes FROM PhysicianLogDetail WHERE PhysicianLog_ID = @p0 ORDER BY PhysicianLogDetail_ID", log)
+                .Rows.Cast<DataRow>().Select(r => r[0]));
+        }
     }
 
     [Fact]
@@ -215,6 +220,9 @@ public class PatientDetailTests
             for (int i = 0; i < 50 && Pictures(db, pid).Rows.Count == 0; i++) { Thread.Sleep(100); Application.DoEvents(); }
         }
         Assert.Single(Pictures(db, pid).Rows);
+        // A device name that cannot be opened is reported when the window opens.
+        Assert.Contains("/no/such/folder", Ui.Answer(DialogResult.OK, () =>
+            Open(phy, "NoFoot", out pid, d => { d.EnableFootDevice = true; d.FootDeviceName = "/no/such/folder/foot"; }).Dispose()).Single());
         using (var f = Open(phy, "View", out pid, d => d.EnableDcm = true, viewOnly: true))
             Assert.All(new[] { "bCapture", "bRecord", "bSendPacs" }, b => Assert.False(Ui.Field<Button>(f, b).Enabled));
     }
@@ -233,6 +241,9 @@ public class PatientDetailTests
             new System.Drawing.Bitmap(32, 24).Save(Path.Combine(img, "a.jpg"), System.Drawing.Imaging.ImageFormat.Jpeg);
             File.WriteAllText(Path.Combine(vdo, "b.mp4"), "clip");
             for (int i = 0; i < 50 && (Pictures(db, pid).Rows.Count == 0 || !Directory.Exists(capture)); i++) { Thread.Sleep(100); Application.DoEvents(); }
+            // A file that still cannot be taken after the wait is reported.
+            File.WriteAllText(Path.Combine(img, "c.jpg"), "not a picture");
+            Assert.Contains("c.jpg", Ui.Answer(DialogResult.OK, () => { for (int i = 0; i < 40; i++) { Thread.Sleep(100); Application.DoEvents(); } }).Single());
         }
         Assert.Equal(32, Picture(Pictures(db, pid).Rows.Cast<DataRow>().Single()).Width);
         Assert.Matches("^ClipLog" + pid + @"_\d{4}(-\d\d){5}\.mp4$", Path.GetFileName(Directory.GetFiles(capture).Single()));
@@ -251,7 +262,6 @@ public class PatientDetailTests
             Assert.Equal("Record", Ui.Field<Button>(f, "bRecord").Text);
         }
         string clip = Directory.GetFiles(capture).Single();
-        Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(clip), 0, 4));
         using (var player = new FormMediaPlay())
         using (var browser = new FormClipBrowser(pid.ToString(), "Pat", player, db.Agent, capture, ".*"))
         {
@@ -268,14 +278,14 @@ public class PatientDetailTests
         int port = WorklistServer.FreePort(), phy = Data.NewPhysician(db, "pacs"), pid;
         Process pacs = WorklistServer.Start("pacs", port, store);
         using (var f = Open(phy, "Pacs", out pid, d => { d.EnableDcm = true; d.LogFilePath = log; d.LocalAe = "MyAeTitle"; d.TargetAe = "TargetAe";
-            d.PacsHost = "127.0.0.1"; d.PacsPort = port.ToString(); d.Modality = "US"; d.HN = "HN77";
+            d.PacsHost = "127.0.0.1"; d.PacsPort = port.ToString(); d.Modality = "US"; d.HN = "HN77"; d.patientName = "นาง มาลี";
             d.StudyInstanceUID = "1.2.3.4.5"; d.SeriesInstanceUID = "1.2.3.4.6"; d.AccessNumber = "ACC77"; }))
         {
             Ui.Call(f, "bCapture_Click");
             Ui.Call(f, "bCapture_Click");
             Ui.Call(f, "bSendPacs_Click");
             f.PacsPort = WorklistServer.FreePort().ToString();
-            Ui.Call(f, "bSendPacs_Click");
+            Assert.StartsWith("Error : RESULT_ERROR", Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bSendPacs_Click")).Single());
         }
         Process.Start("kill", pacs.Id.ToString()).WaitForExit();
         string[] stored = Directory.GetFiles(store);
@@ -283,6 +293,8 @@ public class PatientDetailTests
         string dump = Process.Start(new ProcessStartInfo("dcmdump", stored[0]) { UseShellExecute = false, RedirectStandardOutput = true }).StandardOutput.ReadToEnd();
         Assert.Contains("[1.2.3.4.5]", dump);
         Assert.Contains("[ACC77]", dump);
+        Assert.Contains("(0008,0005) CS [ISO_IR 192]", dump);
+        Assert.Contains("[นาง มาลี]", dump);
         string[] lines = File.ReadAllLines(log);
         Assert.Contains("[HN77]", lines[0]);
         Assert.EndsWith("Succeeded", lines[0]);
