@@ -85,14 +85,14 @@ public class MasterListTests
         Action<int> click = row =>
         {
             Rectangle cell = grid.GetCellDisplayRectangle(grid.Columns["Initial"].Index, row, false);
-            Key(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, cell.X + 5, cell.Y + 5, 0));
+            Raise(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, cell.X + 5, cell.Y + 5, 0));
         };
         Action<string> type = text => { grid.BeginEdit(true); grid.EditingControl.Text = text; };
         click(grid.Rows.Count - 1);
         type("Prof. Dr.");
-        Key(grid, "ProcessDialogKey", Keys.Enter);
+        Raise(grid, "ProcessDialogKey", Keys.Enter);
         type("Assoc. Prof.");
-        Key(grid, "ProcessDialogKey", Keys.Enter);
+        Raise(grid, "ProcessDialogKey", Keys.Enter);
         click(0);
         click(grid.Rows.Count - 1);
         type("Lect.");
@@ -108,7 +108,7 @@ public class MasterListTests
     }
 
     // A protected member of the grid, as a key or a click reaches it; then the posted work runs.
-    static void Key(DataGridView grid, string member, object e)
+    static void Raise(DataGridView grid, string member, object e)
     {
         typeof(DataGridView).GetMethod(member, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[] { e.GetType() }, null)
             .Invoke(grid, new[] { e });

@@ -176,8 +176,9 @@ public class PatientDetailTests
             }))
                 Ui.Call(main, "bPatientDetail_Click");
             Assert.Equal(new object[] { 1000, 700, 300, 350, 40, 30, true }, shown);
+            var stored = new ClassConfigureFile(path);
             Assert.Equal(new[] { "1000", "750", "300", "400", "40,30" }, new[] { "DetailWidth", "DetailHeight", "DetailSplit1", "DetailSplit2", "FormPatientDatailLocation" }
-                .Select(k => new ClassConfigureFile(path).read("/colposcopy/config/" + k)));
+                .Select(k => stored.read("/colposcopy/config/" + k)));
         }
     }
 
