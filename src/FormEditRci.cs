@@ -149,6 +149,7 @@ namespace Colposcopy
 			foreach (DataGridView grid in new[] { dgvInitial, dgvInitialPatient, dgvSexPatient })
 			{
 				grid.CellEndEdit += new DataGridViewCellEventHandler(dgvAddedRow_CellEndEdit);
+				grid.RowEnter += new DataGridViewCellEventHandler(dgvAddedRow_RowEnter);
 				grid.MouseDown += new MouseEventHandler(dgvAddedRow_Leave);
 				grid.Leave += new EventHandler(dgvAddedRow_Leave);
 			}
@@ -159,8 +160,7 @@ namespace Colposcopy
 		/// (new_row_editing); its own end of that row, and its cancel of a row left untouched, enter
 		/// the new row again and leave an empty row that the next move or save commits. So the typed
 		/// row is committed here and the grid's new row (editing_row) made again below it. Enter then
-		/// moves on to the new row, as on .NET, by way of the first row: entered straight from the
-		/// row just committed, Mono adds it twice. A click goes where it points.
+		/// moves on to the new row, as on .NET. A click goes where it points.
 		/// </summary>
 		private void dgvAddedRow_CellEndEdit(object sender, DataGridViewCellEventArgs e)
 		{
@@ -169,11 +169,22 @@ namespace Colposcopy
 			grid.BeginInvoke((Action)(() =>
 			{
 				if (grid.ContainsFocus && grid.CurrentCell != null && grid.CurrentCell.RowIndex == e.RowIndex)
-				{
-					grid.CurrentCell = grid.Rows[0].Cells[e.ColumnIndex];
 					grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[e.ColumnIndex];
-				}
 			}));
+		}
+
+		/// <summary>
+		/// When the new row is entered while the binding position is already on the last row (a row
+		/// just committed or cancelled, or a click or Down from the last row), Mono's move to the row it
+		/// adds finds its current cell still on the new row, takes that row as left untouched and adds
+		/// a second one, committing the first empty. The current cell goes to the first row first.
+		/// </summary>
+		private void dgvAddedRow_RowEnter(object sender, DataGridViewCellEventArgs e)
+		{
+			DataGridView grid = (DataGridView)sender;
+			System.Reflection.FieldInfo adding = typeof(DataGridView).GetField("new_row_editing", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			if (adding != null && !(bool)adding.GetValue(grid) && e.RowIndex > 0 && e.RowIndex == grid.NewRowIndex && grid.CurrentCell.RowIndex == e.RowIndex)
+				grid.CurrentCell = grid.Rows[0].Cells[e.ColumnIndex];
 		}
 
 		/// <summary>

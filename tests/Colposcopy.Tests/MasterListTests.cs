@@ -72,8 +72,8 @@ public class MasterListTests
         }
     }
 
-    // Typed as a user types: a click on the new row, the text, then Enter (which moves on to the new row) or a click on another row;
-    // the grid is then left for the Save button. Each entry is saved once, with no empty row.
+    // Typed as a user types: a click on the new row, the text, then Enter (which moves on to the new row), a click on another row,
+    // or the Save button, after which the new row is clicked again and saved. Each entry is saved once, with no empty row.
     [Fact]
     public void InitialsTypedIntoTheNewRowAreSavedOnceWhetherLeftByEnterOrByAClick()
     {
@@ -81,13 +81,14 @@ public class MasterListTests
         f.Show();
         Ui.Field<TabControl>(f, "tabControl1").SelectedIndex = 4; // Initial & Sex
         DataGridView grid = Ui.Field<DataGridView>(f, "dgvInitial");
-        grid.Focus();
         Action<int> click = row =>
         {
             Rectangle cell = grid.GetCellDisplayRectangle(grid.Columns["Initial"].Index, row, false);
+            grid.Focus();
             Raise(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, cell.X + 5, cell.Y + 5, 0));
         };
         Action<string> type = text => { grid.BeginEdit(true); grid.EditingControl.Text = text; };
+        var shown = new System.Collections.Generic.List<string>();
         click(grid.Rows.Count - 1);
         type("Prof. Dr.");
         Raise(grid, "ProcessDialogKey", Keys.Enter);
@@ -98,12 +99,15 @@ public class MasterListTests
         type("Lect.");
         click(0);
         click(grid.Rows.Count - 1);
-        Ui.Field<Button>(f, "bSaveInitial").Focus();
-        var shown = Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bSaveInitial_Click"));
+        type("Ajarn");
+        Action save = () => { Ui.Field<Button>(f, "bSaveInitial").Focus(); shown.AddRange(Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bSaveInitial_Click"))); };
+        save();
+        click(grid.Rows.Count - 1);
+        save();
         f.Close();
-        Assert.Equal(new[] { "Initial Physician was update: 3 Rows" }, shown);
+        Assert.Equal(new[] { "Initial Physician was update: 4 Rows", "Initial Physician was update: 0 Rows" }, shown);
         string[] saved = A.Get_Initial().Tables[0].Rows.Cast<DataRow>().Select(r => r["Initial"].ToString().Trim()).ToArray();
-        Assert.Subset(new System.Collections.Generic.HashSet<string>(saved), new System.Collections.Generic.HashSet<string> { "Prof. Dr.", "Assoc. Prof.", "Lect." });
+        Assert.Subset(new System.Collections.Generic.HashSet<string>(saved), new System.Collections.Generic.HashSet<string> { "Prof. Dr.", "Assoc. Prof.", "Lect.", "Ajarn" });
         Assert.DoesNotContain("", saved);
     }
 
