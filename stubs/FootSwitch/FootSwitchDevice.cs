@@ -18,14 +18,16 @@ namespace FootSwitch
             name = deviceName;
         }
 
-        // The device is opened here, so a name that cannot be opened throws to the caller.
+        // A name whose folder is missing throws here, to the caller. The device itself is opened on the thread, because
+        // opening a named pipe for reading waits until something writes to it.
         public void Start()
         {
-            FileStream device = new FileStream(name, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite);
+            if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(name))))
+                throw new DirectoryNotFoundException("Could not find a part of the path \"" + name + "\".");
             running = true;
             new Thread(() =>
             {
-                using (device)
+                using (FileStream device = new FileStream(name, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite))
                 {
                     if (device.CanSeek) device.Seek(0, SeekOrigin.End);
                     byte[] buffer = new byte[64];
