@@ -182,8 +182,7 @@ namespace Colposcopy
 		private void dgvAddedRow_RowEnter(object sender, DataGridViewCellEventArgs e)
 		{
 			DataGridView grid = (DataGridView)sender;
-			System.Reflection.FieldInfo adding = typeof(DataGridView).GetField("new_row_editing", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-			if (adding != null && !(bool)adding.GetValue(grid) && e.RowIndex > 0 && e.RowIndex == grid.NewRowIndex && grid.CurrentCell.RowIndex == e.RowIndex)
+			if (addingRow != null && !(bool)addingRow.GetValue(grid) && e.RowIndex > 0 && e.RowIndex == grid.NewRowIndex && grid.CurrentCell.RowIndex == e.RowIndex)
 				grid.CurrentCell = grid.Rows[0].Cells[e.ColumnIndex];
 		}
 
@@ -197,14 +196,16 @@ namespace Colposcopy
 			if (!grid.IsCurrentCellInEditMode) endAddedRow(grid, true);
 		}
 
+		// Mono's mark of a grid adding a row; null on .NET, whose grid has no such field.
+		private static readonly System.Reflection.FieldInfo addingRow = typeof(DataGridView).GetField("new_row_editing", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
 		// Commits or cancels the row Mono is adding and makes the grid's new row again; false when no
-		// row is being added (always on .NET, whose grid has no such fields).
+		// row is being added (always on .NET).
 		private static bool endAddedRow(DataGridView grid, bool cancel)
 		{
 			System.Reflection.BindingFlags mono = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-			System.Reflection.FieldInfo adding = typeof(DataGridView).GetField("new_row_editing", mono);
-			if (adding == null || !(bool)adding.GetValue(grid)) return false;
-			adding.SetValue(grid, false);
+			if (addingRow == null || !(bool)addingRow.GetValue(grid)) return false;
+			addingRow.SetValue(grid, false);
 			BindingManagerBase list = grid.BindingContext[grid.DataSource];
 			if (cancel) list.CancelCurrentEdit(); else list.EndCurrentEdit();
 			// A committed row is listed twice; the second one becomes the new row.
