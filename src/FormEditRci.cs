@@ -188,12 +188,40 @@ namespace Colposcopy
 
 		/// <summary>
 		/// A row Mono added when the new row was entered, and left with nothing typed, is cancelled
-		/// before the grid is left or clicked.
+		/// before the grid is left or clicked. A click also gives the grid the keyboard focus: Mono
+		/// leaves it with no window when the click ends an edit in another grid.
 		/// </summary>
 		private void dgvAddedRow_Leave(object sender, EventArgs e)
 		{
 			DataGridView grid = (DataGridView)sender;
 			if (!grid.IsCurrentCellInEditMode) endAddedRow(grid, true);
+			if (e is MouseEventArgs && !grid.ContainsFocus) grid.Focus();
+		}
+
+		/// <summary>
+		/// Under Mono, Escape while typing in a row it is adding, and Up or Page Up on that row, go through
+		/// its own cancel, which runs again inside itself or enters the new row again and commits an empty
+		/// row; and the editing box that Escape closes takes the keyboard focus with it. So Escape cancels
+		/// with the grid no longer marked as adding a row and gives the grid the focus back; Up and Page Up
+		/// first cancel the row as a click does, which leaves the current cell on the last row, where Up
+		/// stops.
+		/// </summary>
+		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		{
+			Control target = Control.FromHandle(msg.HWnd);
+			DataGridView grid = (target as DataGridView) ?? (target == null ? null : target.Parent as DataGridView);
+			if (grid != null && addingRow != null)
+			{
+				if (keyData == Keys.Escape && grid.IsCurrentCellInEditMode)
+				{
+					addingRow.SetValue(grid, false);
+					grid.CancelEdit();
+					grid.Focus();
+					return true;
+				}
+				if ((keyData == Keys.Up || keyData == Keys.PageUp) && !grid.IsCurrentCellInEditMode && endAddedRow(grid, true) && keyData == Keys.Up) return true;
+			}
+			return base.ProcessCmdKey(ref msg, keyData);
 		}
 
 		// Mono's mark of a grid adding a row; null on .NET, whose grid has no such field.

@@ -88,6 +88,14 @@ public class MasterListTests
             Raise(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, cell.X + 5, cell.Y + 5, 0));
         };
         Action<string> type = text => { grid.BeginEdit(true); grid.EditingControl.Text = text; };
+        // A key as the message loop hands it on: to PreProcessMessage (the form's command keys, then
+        // the dialog keys), and what that leaves to the focused control's KeyDown.
+        Action<Keys> press = k =>
+        {
+            Control target = grid.IsCurrentCellInEditMode ? grid.EditingControl : grid;
+            Message m = Message.Create(target.Handle, 0x100, (IntPtr)k, IntPtr.Zero);
+            if (!target.PreProcessMessage(ref m)) Raise(grid, "OnKeyDown", new KeyEventArgs(k));
+        };
         var shown = new System.Collections.Generic.List<string>();
         click(grid.Rows.Count - 1);
         type("Prof. Dr.");
@@ -104,8 +112,17 @@ public class MasterListTests
         save();
         click(grid.Rows.Count - 1);
         save();
+        click(grid.Rows.Count - 1);
+        type("Esc1");
+        press(Keys.Escape);
+        Assert.True(grid.ContainsFocus);
+        save();
+        click(grid.Rows.Count - 1);
+        press(Keys.Up);
+        Assert.Equal(grid.Rows.Count - 2, grid.CurrentCell.RowIndex);
+        save();
         f.Close();
-        Assert.Equal(new[] { "Initial Physician was update: 4 Rows", "Initial Physician was update: 0 Rows" }, shown);
+        Assert.Equal(new[] { "Initial Physician was update: 4 Rows" }.Concat(Enumerable.Repeat("Initial Physician was update: 0 Rows", 3)), shown);
         string[] saved = A.Get_Initial().Tables[0].Rows.Cast<DataRow>().Select(r => r["Initial"].ToString().Trim()).ToArray();
         Assert.Subset(new System.Collections.Generic.HashSet<string>(saved), new System.Collections.Generic.HashSet<string> { "Prof. Dr.", "Assoc. Prof.", "Lect.", "Ajarn" });
         Assert.DoesNotContain("", saved);
