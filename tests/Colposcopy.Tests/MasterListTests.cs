@@ -89,7 +89,7 @@ public class MasterListTests
         };
         Action<string> type = text => { grid.BeginEdit(true); grid.EditingControl.Text = text; };
         // A key as the message loop hands it on: to PreProcessMessage (the form's command keys, then
-        // the dialog keys), and what that leaves to the focused control's KeyDown.
+        // the dialog keys), and what that leaves to the grid's KeyDown.
         Action<Keys> press = k =>
         {
             Control target = grid.IsCurrentCellInEditMode ? grid.EditingControl : grid;
