@@ -130,11 +130,12 @@ namespace Colposcopy
             {
                 return this.comboInitial.Text;
             }
-            // FindString picks the first item that starts with value. With no match the selection
-            // is cleared and the text kept as typed, so bOK_Click later treats it as a new entry.
+            // FindStringExact picks the item equal to value, not a longer one that starts with it.
+            // With no match the selection is cleared and the text kept as typed, so bOK_Click
+            // later treats it as a new entry.
             set
             {
-                int index = this.comboInitial.FindString(value);
+                int index = this.comboInitial.FindStringExact(value);
                 if (index != -1)
                 {
                     this.comboInitial.SelectedIndex = index;
@@ -155,7 +156,7 @@ namespace Colposcopy
             }
             set
             {
-                int index = this.cbSex.FindString(value);
+                int index = this.cbSex.FindStringExact(value);
                 if (index != -1)
                 {
                     this.cbSex.SelectedIndex = index;
@@ -233,7 +234,7 @@ namespace Colposcopy
         /// </summary>
         private void FormAddPatient_FormClosed(object sender, FormClosedEventArgs e)
         {
-            Mainform.ConfigureFile.update(@"/colposcopy/config/AddPatSize", base.Size.ToString());
+            Mainform.ConfigureFile.update(@"/colposcopy/config/AddPatSize", Mainform.ConvertSizeToString(base.Size));
             Mainform.ConfigureFile.update(@"/colposcopy/config/AddPatV", this.splitContainer1.SplitterDistance.ToString());
         }
 
@@ -312,14 +313,18 @@ namespace Colposcopy
             this.comboInitial.DisplayMember = "Initial";
             this.comboInitial.ValueMember = "InitialId";
             // The placeholder is set after binding, because binding selects the first row.
-            // DefaultInitial, if given before the form loads, then overrides the initial.
+            // DefaultInitial, if given before the form loads, then overrides the initial; without
+            // one the placeholder stays.
             this.NewPatientInitial = "โปรดเลือก";
             this.dsSex = this.m_dbAgent.Get_SexPatient();
             this.cbSex.DataSource = this.dsSex.Tables[0];
             this.cbSex.DisplayMember = "Sex";
             this.cbSex.ValueMember = "SexId";
             this.NewPatientSex = "โปรดเลือก";
-            this.setupIndexInitial(this.firstInitial);
+            if (!string.IsNullOrEmpty(this.firstInitial))
+            {
+                this.setupIndexInitial(this.firstInitial);
+            }
         }
 
         protected override void Dispose(bool disposing)
@@ -900,6 +905,8 @@ namespace Colposcopy
             this.tHN.Text = null;
             this.tIdCard.Text = null;
             this.bEditPat.Enabled = false;
+            // The entry is a new patient now, so the duplicate checks exclude no one.
+            this.patient_id = 0;
         }
 
         private void tSearchFirstName_TextChanged(object sender, EventArgs e)
@@ -1048,8 +1055,8 @@ namespace Colposcopy
                 {
                     return;
                 }
-                // Read with a fixed code page. The first line must be the header.
-                string[] strArray = File.ReadAllLines(fileName, Encoding.GetEncoding(0x362));
+                // Read with the Thai code page 874. The first line must be the header.
+                string[] strArray = File.ReadAllLines(fileName, Encoding.GetEncoding(874));
                 // Splitting on a plain comma means fields cannot contain commas, quoted or not. An
                 // empty file fails on strArray[0] and is reported by the catch below.
                 DataTable dt = this.CreateDataTableForCSVData(strArray[0]);

@@ -228,18 +228,20 @@ namespace Colposcopy
 					
 					// A wrong or missing service name throws when Status is read, which leads to
 					// the service editor below.
-					ServiceController svc = new ServiceController(serviceName);
-					tStatus.Text = "Check SQL service status: " + svc.Status.ToString() + "\r\n";
-					if (svc.Status.Equals(ServiceControllerStatus.Stopped)
-						|| svc.Status.Equals(ServiceControllerStatus.StopPending))
+					using (ServiceController svc = new ServiceController(serviceName))
 					{
-						MessageBox.Show(serviceName + " service had stop, Thaicolpo will try to start it");
-						svc.Start();
-						tStatus.Text += serviceName + " status: " + svc.Status.ToString();
-						// No timeout is given, so this blocks the UI thread until the service
-						// reaches Running.
-						svc.WaitForStatus(ServiceControllerStatus.Running);
-						tStatus.Text += " -> " + svc.Status.ToString() + "\r\n";
+						tStatus.Text = "Check SQL service status: " + svc.Status.ToString() + "\r\n";
+						if (svc.Status.Equals(ServiceControllerStatus.Stopped)
+							|| svc.Status.Equals(ServiceControllerStatus.StopPending))
+						{
+							MessageBox.Show(serviceName + " service had stop, Thaicolpo will try to start it");
+							svc.Start();
+							tStatus.Text += serviceName + " status: " + svc.Status.ToString();
+							// A service still not Running after 30 s throws a TimeoutException, which
+							// leads to the service editor below.
+							svc.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
+							tStatus.Text += " -> " + svc.Status.ToString() + "\r\n";
+						}
 					}
 					
 				}

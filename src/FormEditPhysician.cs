@@ -104,9 +104,10 @@ namespace Colposcopy
 
 			try
 			{
-				cbAdmin.Checked=Convert.ToBoolean(dr["bAdmin"]);
-				cbHide.Checked=Convert.ToBoolean(dr["bHideProcess"]);
-				cbHideList.Checked=Convert.ToBoolean(dr["bHideList"]);
+				// A null flag, as in a new physician row, reads as unticked.
+				cbAdmin.Checked=dr["bAdmin"]!=DBNull.Value&&Convert.ToBoolean(dr["bAdmin"]);
+				cbHide.Checked=dr["bHideProcess"]!=DBNull.Value&&Convert.ToBoolean(dr["bHideProcess"]);
+				cbHideList.Checked=dr["bHideList"]!=DBNull.Value&&Convert.ToBoolean(dr["bHideList"]);
 			}
 			catch{}
 
@@ -116,6 +117,8 @@ namespace Colposcopy
 				tPassword.Text=dr["Password"].ToString().Trim();
 				tAuthorize.Text=dr["AuthorizeCode"].ToString().Trim();
 			}
+			// Showing the stored password raised TextChanged: that is no change of the user's.
+			bPassWordChange=false;
 			tAddr.Text=dr["HomeAddr"].ToString().Trim();
 			tHomeTel.Text=dr["HomeTel"].ToString().Trim();
 			tMobile.Text=dr["MobileTel"].ToString().Trim();

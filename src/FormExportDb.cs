@@ -224,16 +224,17 @@ namespace Colposcopy
                 strWhere = "  VisitDateTime >= '" + dtStart.Value.ToString("yyyy-MM-dd",
                      new CultureInfo("en-US")) + "'";
             }
+            // The end bound is the next day, so visits at any time of the end day count.
             if (cbEnd.Checked)
             {
                 if (strWhere != "")
                 {
-                    strWhere = strWhere + " and VisitDateTime <='" + dtEnd.Value.ToString("yyyy-MM-dd",
+                    strWhere = strWhere + " and VisitDateTime <'" + dtEnd.Value.AddDays(1).ToString("yyyy-MM-dd",
                      new CultureInfo("en-US")) + "'";
                 }
                 else
                 {
-                    strWhere = " VisitDateTime <='" + dtEnd.Value.ToString("yyyy-MM-dd",
+                    strWhere = " VisitDateTime <'" + dtEnd.Value.AddDays(1).ToString("yyyy-MM-dd",
                      new CultureInfo("en-US")) + "'";
                 }
             }
@@ -375,6 +376,8 @@ namespace Colposcopy
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
+                // The assessment query threw: no data set of an earlier preview goes on with ret.
+                dsExColoAss = null;
             }
 
             return ret;

@@ -587,8 +587,9 @@ namespace Colposcopy
 				MessageBox.Show(xe.Message);
 			}
 
-			// tTransCount doubles as state: bDup and bOK test whether it is "0".
-			this.tTransCount.Text = xRecVar.ToString();
+			// tTransCount doubles as state: bDup and bOK test whether it is "0". It counts every row
+			// staged so far, which bOK saves, not only this run's.
+			this.tTransCount.Text = newRow.Count.ToString();
 			this.tTotalCount.Text = dTable.Rows.Count.ToString();
 			bSelected = false;
 			this.Cursor = Cursors.Default;
@@ -599,6 +600,8 @@ namespace Colposcopy
 		/// </summary>
 		private void bMap_Click(object sender, System.EventArgs e)
 		{
+			// Nothing is mapped until a source and a destination field are both chosen.
+			if (this.cbSource.SelectedItem == null || this.cbDest.SelectedItem == null) return;
 			mapField x = new mapField(this.cbSource.SelectedItem.ToString(), this.cbDest.SelectedItem.ToString());
 			fieldTrans.Add(x);
 			this.tMapResult.Text += x.sourceField + "->" + x.destField + "\r\n";
@@ -812,8 +815,12 @@ namespace Colposcopy
 
 			if (fieldDups.Count == 1)
 				this.tDupCheckList.Text += "CheckDupField" + x.sourceField + "->" + x.destField + "\r\n";
-			else if (fieldDups.Count == 3)
+			else if (fieldDups.Count > 3)
+			{
+				// A fourth field is refused: the check compares one to three fields.
+				fieldDups.RemoveAt(3);
 				MessageBox.Show("เลือกตรวจสอบข้อมูลซ้ำได้สูงสุด 3 ฟิลด์");
+			}
 			else
 				this.tDupCheckList.Text += " and CheckDupField" + x.sourceField + "->" + x.destField + "\r\n";
 		}

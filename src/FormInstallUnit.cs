@@ -417,6 +417,9 @@ namespace Colposcopy
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.Message);
+				// There is nothing to set up: the dialog closes.
+				this.Close();
+				return;
 			}
 			dgInstallUnit.DataSource=dsInstall;
 			dgInstallUnit.DataMember="InstallUnit";
@@ -510,6 +513,8 @@ namespace Colposcopy
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.Message);
+				// Not saved: the dialog stays open with the edits instead of closing as OK.
+				this.DialogResult = DialogResult.None;
 			}
 		}
 
@@ -654,8 +659,10 @@ namespace Colposcopy
 			Op.FilterIndex = 1;
 			if ( Op.ShowDialog() == DialogResult.OK )
 			{
-				// Image.FromFile keeps the file open as long as this Image lives.
-				picImage.Image = Image.FromFile(Op.FileName);
+				// A copy of the file's picture, so the file is not held open; the previous one is freed.
+				Image previous = picImage.Image;
+				using (Image file = Image.FromFile(Op.FileName)) picImage.Image = new Bitmap(file);
+				if (previous != null) previous.Dispose();
 				// For raster files PhysicalDimension gives the size in pixels. For example,
 				// 640x480 is over the 300 wide limit, so the warning below is shown.
 				lSize.Text="Size(WxH):"+picImage.Image.PhysicalDimension.Width.ToString()+"x"+picImage.Image.PhysicalDimension.Height.ToString();
@@ -666,6 +673,7 @@ namespace Colposcopy
 				// BackgroundImageChanged.
 				change[6]=true;
 			}
+			Op.Dispose();
 		}
 
 		private byte[] imageTobyte(Image image)

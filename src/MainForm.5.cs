@@ -228,7 +228,7 @@ namespace Colposcopy
         public static string ConvertSizeToString(System.Drawing.Size v)
         {
             try
-            { return v.Height.ToString() + "," + v.Width.ToString(); }
+            { return v.Width.ToString() + "," + v.Height.ToString(); }
             catch { return "0,0"; }
         }
 
@@ -594,6 +594,7 @@ namespace Colposcopy
             this.Enabled = false; // 🔒 ล็อค Mainform
             progressForm.Refresh();
 
+            Task<string> copyTask = null;
             try
             {
                 DataTable beforeCheck = m_dbAgent.Recheck_ImageVsVarBinForImagelistAndColoAsses();
@@ -615,7 +616,7 @@ namespace Colposcopy
                 int stableCount = 0;
 
                 // 🔁 รัน migration ใน background
-                var copyTask = Task.Run(() => m_dbAgent.Copy_ImageIntoVariableBinary());
+                copyTask = Task.Run(() => m_dbAgent.Copy_ImageIntoVariableBinary());
 
                 // 🔄 ตรวจ progress ระหว่างรอ
                 while (!copyTask.IsCompleted)
@@ -627,7 +628,8 @@ namespace Colposcopy
                         MessageBox.Show("ยกเลิกการคัดลอกแล้ว",
                                         "Cancelled", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         // This return, like the ones below, still runs the finally block, which
-                        // closes the progress form and re-enables the menu item and Mainform.
+                        // closes the progress form and, once the copy has ended, re-enables the
+                        // menu item and Mainform.
                         return;
                     }
 
@@ -683,6 +685,9 @@ namespace Colposcopy
             finally
             {
                 progressForm.Close();
+                // Cancel and a stall only stop the watching: the copy goes on, and no other copy
+                // or database action may start before it ends.
+                if (copyTask != null) await copyTask;
                 copyImageToVariableBinaryToolStripMenuItem.Enabled = true;
                 this.Enabled = true;
             }

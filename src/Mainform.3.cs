@@ -418,6 +418,7 @@ namespace Colposcopy
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message + "\n" + ex.ToString() + "\nThe colposcopy database schema may out of date.\nPlease update the database schema\n\r\n\rOr DateTime Format error!");
+                f.Dispose();
                 GC.Collect();
             }
             this.searchPatient(); //if patient search pattern was entered 
@@ -483,6 +484,10 @@ namespace Colposcopy
                 {
                     statusCount = statusCount + m_dbAgent.Update_RemiderStatus(Convert.ToInt32(dtChange.Rows[i]["ReminderLog_ID"]), Convert.ToInt32(dtChange.Rows[i]["Status_ID"]));
                 }
+                // The saved rows are marked unchanged, so the next Update Status counts only what
+                // changes after this one; a row still being edited keeps its pick for the next one.
+                foreach (DataRow r in dsReminder.Tables["Reminder_Log"].Rows)
+                    if (r.RowState == DataRowState.Modified && !r.HasVersion(DataRowVersion.Proposed)) r.AcceptChanges();
             }
 
             MessageBox.Show("มีรายการที่ปรับปรุงสถานะ (Status) ทั้งสิ้น: " + statusCount.ToString() + " รายการ");
@@ -588,12 +593,14 @@ namespace Colposcopy
 
         private void showReport(string reportName, DataSet dSource)
         {
+            ReportForm reportForm = null;
+            CrystalDecisions.CrystalReports.Engine.ReportDocument rpt = null;
             try
             {
                 this.Cursor = Cursors.WaitCursor;
 
-                ReportForm reportForm = new ReportForm(hisReportPath, false);
-                CrystalDecisions.CrystalReports.Engine.ReportDocument rpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
+                reportForm = new ReportForm(hisReportPath, false);
+                rpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
                 if (rpt.IsLoaded == true)
                 {
                     MessageBox.Show("Report document is not ready");
@@ -615,16 +622,20 @@ namespace Colposcopy
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
+                if (rpt != null) rpt.Dispose();
+                if (reportForm != null) reportForm.Dispose();
             }
             this.Cursor = Cursors.Default;
         }
 
         private void showReport(string reportName, DataSet dSource, string from, string to)
         {
+            ReportForm reportForm = null;
+            CrystalDecisions.CrystalReports.Engine.ReportDocument rpt = null;
             try
             {
-                ReportForm reportForm = new ReportForm(hisReportPath, false);
-                CrystalDecisions.CrystalReports.Engine.ReportDocument rpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
+                reportForm = new ReportForm(hisReportPath, false);
+                rpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
                 if (rpt.IsLoaded == true)
                 {
                     MessageBox.Show("Report document is not ready");
@@ -650,6 +661,8 @@ namespace Colposcopy
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
+                if (rpt != null) rpt.Dispose();
+                if (reportForm != null) reportForm.Dispose();
             }
         }
 

@@ -32,9 +32,9 @@ namespace Colposcopy
                         {
                             MessageBox.Show(configFile.errorMessage +
                                             "\n\ncolposcopy.conf file had something wrong\n\nS/W will automatic created file");
-                            // Application.Exit closes the windows but does not return from this
-                            // method, so the steps below still run.
-                            if (!createXmlConfFile(configFile.XmlFileNamePath)) Application.Exit();
+                            // Application.Exit closes the windows but does not leave this method,
+                            // so the return after it keeps the steps below from running.
+                            if (!createXmlConfFile(configFile.XmlFileNamePath)) { Application.Exit(); return; }
                         }
                     }
 
@@ -75,6 +75,7 @@ namespace Colposcopy
                         {
                             MessageBox.Show("Could not create colposcopy.conf, please consult our service ");
                             Application.Exit();
+                            return;
                         }
                     }
                     else if (ConfigureFile.hresult == -2147467261 | ConfigureFile.hresult == -2146232000)
@@ -85,6 +86,7 @@ namespace Colposcopy
                         {
                             MessageBox.Show("Could not create colposcopy.conf, please consult our service ");
                             Application.Exit();
+                            return;
                         }
                     }
                 }
@@ -354,7 +356,7 @@ namespace Colposcopy
                         {
                             MessageBox.Show(configFile.errorMessage +
                                             "\n\ncolposcopy.conf file was not founded\n\nS/W will automatic created file");
-                            if (!createXmlConfFile(configFile.XmlFileNamePath)) Application.Exit();
+                            if (!createXmlConfFile(configFile.XmlFileNamePath)) { Application.Exit(); return; }
                         }
                         else if (configFile.hresult == -2147467261)
                         {
@@ -374,7 +376,7 @@ namespace Colposcopy
                                 // creates carries on either way.
                                 MessageBox.Show(configFile.errorMessage +
                                                 "\n\ncolposcopy.conf file had something wrong\n\nS/W will automatic created file");
-                                if (!createXmlConfFile(configFile.XmlFileNamePath)) Application.Exit();
+                                if (!createXmlConfFile(configFile.XmlFileNamePath)) { Application.Exit(); return; }
                             }
                             if (configFile.create("/colposcopy/config", "DetailSplit2", "0"))
                                 i++;                                                    
