@@ -74,12 +74,48 @@ public class PatientDataTests
         Assert.Equal(pid, (int)rows[0][0]);
     }
 
+    // A new patient typed into the add form after Clear: no placeholder lost, the HN of the patient
+    // shown before Clear still counts as taken, a typed initial that only starts like "Ms." stays
+    // as typed, and the window opens again at the size it was closed with.
+    [Fact]
+    public void NewPatientTypedAfterClearIsCheckedAndSavedAsTyped()
+    {
+        int phy = Data.NewPhysician(db, "typed");
+        A.Add_NewPatientInAccount(phy, "Old", "Shown", "Miss", "Female", new DateTime(1970, 1, 1), "HN-T1", "");
+        int shown = Data.PatientId(db, "Old", "Shown");
+        string conf = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".conf");
+        File.WriteAllText(conf, "<colposcopy><config><AddPatSize>0,0</AddPatSize></config></colposcopy>"); // as createXmlConfFile writes it
+        Mainform.ConfigureFile = new ClassConfigureFile(conf);
+        FormAddPatient f = new FormAddPatient(phy, "Dr typed", A);
+        f.Show();
+        Assert.Equal("โปรดเลือก", Ui.Field<ComboBox>(f, "comboInitial").Text);
+        foreach (DataGridViewRow row in Ui.Field<DataGridView>(f, "dgPatient").Rows)
+            row.Selected = (int)row.Cells["Patient_ID"].Value == shown;
+        typeof(FormAddPatient).GetMethod("fillEntry", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, null);
+        Ui.Call(f, "bClear_Click");
+        Ui.Field<TextBox>(f, "tFirstName").Text = "New";
+        Ui.Field<TextBox>(f, "tLastName").Text = "Typed";
+        Ui.Field<ComboBox>(f, "comboInitial").Text = "Ms";
+        Ui.Field<TextBox>(f, "tHN").Text = "HN-T1";
+        Assert.Contains(Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bOK_Click")), t => t.Contains("HN"));
+        Assert.Empty(Data.Query(db, "SELECT Patient_ID FROM Patient WHERE LastName = 'Typed'").Rows);
+        Ui.Field<TextBox>(f, "tHN").Text = "HN-T2";
+        f.Size = new System.Drawing.Size(1000, 700);
+        Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bOK_Click")); // saved: the form closes
+        Assert.Equal("Ms", Data.Query(db, "SELECT Initial FROM Patient WHERE LastName = 'Typed'").Rows[0][0].ToString().Trim());
+        f = new FormAddPatient(phy, "Dr typed", A);
+        f.Show();
+        Assert.Equal(new System.Drawing.Size(1000, 700), f.Size);
+        f.Close();
+    }
+
     // ImportFromCSV with the file picked in Mono's file dialog (a path with '/'), mapped and saved in FormImportData.
     [Fact]
     public void CsvFileIsImportedFromAPlainPath()
     {
         string csv = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csv");
-        File.WriteAllText(csv, "FirstName,LastName,Initial,Sex,BirthDate,HN,IdCard\r\nCsv,Imported,Ms.,Female,15/01/1980,HN-CSV,ID-CSV\r\n");
+        File.WriteAllText(csv, "FirstName,LastName,Initial,Sex,BirthDate,HN,IdCard\r\nสมศรี,Imported,Ms.,Female,15/01/1980,HN-CSV,ID-CSV\r\n",
+            System.Text.Encoding.GetEncoding(874)); // a Thai name, saved by a Thai Windows in its code page
         Mainform.ConfigureFile = new ClassConfigureFile(Path.Combine(Path.GetTempPath(), "csv-test.conf"));
         FormAddPatient f = new FormAddPatient(Data.NewPhysician(db, "csv"), "Dr csv", A);
         f.Show();
@@ -100,7 +136,7 @@ public class PatientDataTests
             Ui.Call(f, "bImport_Click");
         f.Close();
         Assert.True(mapped);
-        Assert.Single(Data.Query(db, "SELECT Patient_ID FROM Patient WHERE FirstName = 'Csv' AND HN = 'HN-CSV'").Rows);
+        Assert.Single(Data.Query(db, "SELECT Patient_ID FROM Patient WHERE FirstName = @p0 AND HN = 'HN-CSV'", "สมศรี").Rows);
     }
 
     [Fact]
@@ -210,6 +246,14 @@ public class PatientDataTests
         A.Update_Physician(ds);
         Assert.Equal("doc@example.org", A.Get_Physician().Tables["Physician"].Select("Physician_ID = " + phy)[0]["Email"]);
         Assert.Empty(A.Get_PhysicianUnHideList().Tables["Physician"].Select("Physician_ID = " + phy));
+
+        // The own profile shows the stored password; leaving it unchanged asks for no retype.
+        r["Password"] = "pw";
+        f = new FormEditPhysician(true, r, A);
+        f.Show();
+        Ui.Call(f, "tPassword_LostFocus");
+        Assert.True(Ui.Field<Button>(f, "bOK").Enabled);
+        f.Close();
     }
 
     [Fact]
@@ -224,13 +268,41 @@ public class PatientDataTests
         A.Get_RegisterPatient(ref ds);
         FormImportData f = new FormImportData(csv, ref ds, "Patient", new[] { "BirthDate" }, A);
         f.Show();
+        Ui.Call(f, "bMap_Click"); // no field chosen yet: nothing mapped
         Ui.Call(f, "bAutoMap_Click");
         Ui.Call(f, "bTransform_Click");
+        // A second run under en-US fails on its first date; the two rows staged before are still saved.
+        Ui.Field<ComboBox>(f, "cbCulture").SelectedItem = "en-US";
+        Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bTransform_Click"));
         Assert.Contains(Ui.Answer(DialogResult.Yes, () => Ui.Call(f, "bOK_Click")), t => t.Contains(": 2 "));
         ds = new DataSet();
         A.Get_RegisterPatient(ref ds);
         Assert.Equal(new DateTime(1980, 12, 31), ds.Tables["Patient"].Select("LastName = 'Csvone'").Single()["BirthDate"]);
         Assert.Single(ds.Tables["Patient"].Select("LastName = 'Csvtwo'"));
+    }
+
+    // The duplicate check takes three fields at most; a fourth is refused, not left to match nothing.
+    [Fact]
+    public void DuplicateCheckFindsARowThatMatchesOnThreeFields()
+    {
+        A.Add_NewPatientInAccount(Data.NewPhysician(db, "dupchk"), "Mia", "Present", "Ms.", "Female", new DateTime(1980, 1, 1), "HN-D1", "");
+        DataTable csv = new DataTable();
+        foreach (string c in new[] { "FirstName", "LastName", "HN", "Initial" })
+            csv.Columns.Add(c, typeof(string));
+        csv.Rows.Add("Mia", "Present", "HN-D1", "Miss");
+        DataSet ds = new DataSet();
+        A.Get_RegisterPatient(ref ds);
+        FormImportData f = new FormImportData(csv, ref ds, "Patient", new[] { "BirthDate" }, A);
+        f.Show();
+        foreach (string c in csv.Columns.Cast<DataColumn>().Select(c => c.ColumnName))
+        {
+            Ui.Field<ComboBox>(f, "cbSource").SelectedItem = c;
+            Ui.Field<ComboBox>(f, "cbDest").SelectedItem = c;
+            Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bAddDup_Click"));
+        }
+        Assert.Equal(3, Ui.Field<TextBox>(f, "tDupCheckList").Lines.Count(l => l != ""));
+        Assert.Contains(Ui.Answer(DialogResult.OK, () => Ui.Call(f, "bDup_Click")), t => t.Contains("=1"));
+        f.Close();
     }
 
     [Fact]

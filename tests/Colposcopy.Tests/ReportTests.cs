@@ -72,6 +72,7 @@ public class ReportTests
         int inRange = Data.NewVisit(db, older, new DateTime(2021, 3, 10));
         Data.NewVisit(db, older, new DateTime(2021, 5, 10));
         Data.NewVisit(db, younger, new DateTime(2021, 3, 11));
+        Data.NewVisit(db, older, new DateTime(2021, 3, 31, 14, 0, 0)); // later on the end day
         Data.Query(db, "UPDATE PatientLogDetail SET PartnerSmoker = 1, Menopause = 0, BiopsyTakenPcs = 2 WHERE PatientLogDetail_ID = @p0", inRange);
         Mainform.ConfigureFile = new ClassConfigureFile(Path.Combine(Path.GetTempPath(), "export-test.conf"));
 
@@ -91,7 +92,10 @@ public class ReportTests
             () => ((Button)form.Controls.Find("bPreview", true)[0]).PerformClick());
         form.Close();
         Assert.Equal(new[] { "LastName", "VisitDateTime", "PartnerSmoker", "Menopause", "BiopsyTakenPcs" }, shown.Columns.Cast<DataGridViewColumn>().Select(c => c.Name));
-        DataGridViewRow row = shown.Rows.Cast<DataGridViewRow>().Single(r => new object[] { "Older", "Younger" }.Contains(r.Cells["LastName"].Value));
+        DataGridViewRow[] rows = shown.Rows.Cast<DataGridViewRow>().Where(r => new object[] { "Older", "Younger" }.Contains(r.Cells["LastName"].Value))
+            .OrderBy(r => (DateTime)r.Cells["VisitDateTime"].Value).ToArray();
+        Assert.Equal(new object[] { new DateTime(2021, 3, 10), new DateTime(2021, 3, 31, 14, 0, 0) }, rows.Select(r => r.Cells["VisitDateTime"].Value));
+        DataGridViewRow row = rows[0];
         Assert.Equal(new object[] { "Older", new DateTime(2021, 3, 10), "Yes", "No", (byte)2 }, row.Cells.Cast<DataGridViewCell>().Select(c => c.Value));
     }
 
