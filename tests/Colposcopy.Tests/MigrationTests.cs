@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Colposcopy;
 using Colposcopy.RSIP.ClassMigration;
@@ -14,10 +16,12 @@ using Xunit;
 public class MigrationTests : IClassFixture<DbFixture>
 {
     private readonly CDbAgent db;
+    private readonly string server;
 
     public MigrationTests(DbFixture fixture)
     {
         db = fixture.Agent;
+        server = fixture.Server;
     }
 
     // Puts the pictures back into image columns, as a database from before the VarBinary switch
@@ -86,6 +90,43 @@ public class MigrationTests : IClassFixture<DbFixture>
         Assert.DoesNotContain("rror", db.DeleteOldImageColumns());
         Assert.True(db.IsUsingVarBinary && !db.HasOldImageColumns());
         Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, db.QueryString("SELECT Picture FROM ImageList").Tables[0].Rows[0][0]);
+    }
+
+    // Cancel in the copy's progress window stops only the watching: Mainform stays locked while the
+    // copy, held here behind another connection's open write, goes on, and opens once it has ended.
+    [Fact]
+    public void CancelledCopyKeepsMainformLockedUntilTheCopyEnds()
+    {
+        UseImageColumns();
+        db.Add_VarBinIntoImage();
+        var mainform = new Mainform();
+        typeof(Mainform).GetField("m_dbAgent", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mainform, db);
+        SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext()); // the program's UI thread has it
+        using (var conn = new SqlConnection(new SqlConnectionStringBuilder { DataSource = server, InitialCatalog = "Colposcopy", UserID = "sa", Password = "sa" }.ConnectionString))
+        {
+            conn.Open();
+            SqlTransaction hold = conn.BeginTransaction();
+            new SqlCommand("UPDATE ImageList SET PicBin = NULL", conn, hold).ExecuteNonQuery();
+            Ui.Answer(DialogResult.OK, () =>
+            {
+                Ui.Call(mainform, "copyImageToVariableBinaryToolStripMenuItem_Click");
+                Ui.Call(Application.OpenForms.OfType<FormCopyImageProgress>().Single(), "bCancel_Click");
+                Pump(() => false, 3);
+            });
+            Assert.False(mainform.Enabled);
+            hold.Rollback();
+            Pump(() => mainform.Enabled, 15);
+        }
+        Assert.True(mainform.Enabled);
+        Assert.Equal(new object[] { 0, 0, 0 }, db.Recheck_ImageVsVarBinForImagelistAndColoAsses().Rows[0].ItemArray);
+        db.RenameColumnsToVarBin();
+        db.DeleteOldImageColumns();
+    }
+
+    private static void Pump(Func<bool> done, int seconds)
+    {
+        for (DateTime end = DateTime.Now.AddSeconds(seconds); !done() && DateTime.Now < end; Thread.Sleep(20))
+            Application.DoEvents();
     }
 
     [Fact]
