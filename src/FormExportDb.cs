@@ -376,7 +376,7 @@ namespace Colposcopy
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
-                // The assessment query threw: no data set of an earlier preview goes on with ret.
+                // No assessment data set of an earlier preview goes on to this one.
                 dsExColoAss = null;
             }
 
