@@ -303,10 +303,10 @@ namespace Colposcopy
             {
                 base.Size = size;
             }
-            int num = Mainform.ConvertToInt32(Mainform.ConfigureFile.read(@"/colposcopy/config/AddPatV"));
-            if (num != 0)
+            int splitterDistance = Mainform.ConvertToInt32(Mainform.ConfigureFile.read(@"/colposcopy/config/AddPatV"));
+            if (splitterDistance != 0)
             {
-                this.splitContainer1.SplitterDistance = num;
+                this.splitContainer1.SplitterDistance = splitterDistance;
             }
             this.dsInitial = this.m_dbAgent.Get_InitialPatient();
             this.comboInitial.DataSource = this.dsInitial.Tables[0];
@@ -717,23 +717,22 @@ namespace Colposcopy
             this.tFirstName.Text = this.dgPatient.SelectedRows[0].Cells["FirstName"].Value.ToString().Trim();
             this.tLastName.Text = this.dgPatient.SelectedRows[0].Cells["LastName"].Value.ToString().Trim();
             this.dBirthDate.Value = Convert.ToDateTime(this.dgPatient.SelectedRows[0].Cells["BirthDate"].Value);
-            // TrimEnd with an empty array strips trailing white space only.
-            this.NewPatientInitial = this.dgPatient.SelectedRows[0].Cells["Initial"].Value.ToString().TrimEnd(new char[0]);
+            this.NewPatientInitial = this.dgPatient.SelectedRows[0].Cells["Initial"].Value.ToString().TrimEnd();
             this.NewPatientSex = this.dgPatient.SelectedRows[0].Cells["Sex"].Value.ToString().Trim();
             this.tHN.Text = this.dgPatient.SelectedRows[0].Cells["HN"].Value.ToString().Trim();
             this.tIdCard.Text = this.dgPatient.SelectedRows[0].Cells["IdCard"].Value.ToString().Trim();
-            int num = 0;
+            int physicianId = 0;
             try
             {
                 // Convert.ToInt32 throws for DBNull. A row with no physician therefore gets 0 and
                 // is treated as another physician's patient.
-                num = Convert.ToInt32(this.dgPatient.SelectedRows[0].Cells["Physician_ID"].Value);
+                physicianId = Convert.ToInt32(this.dgPatient.SelectedRows[0].Cells["Physician_ID"].Value);
             }
             catch
             {
-                num = 0;
+                physicianId = 0;
             }
-            if (num == this.phy_id)
+            if (physicianId == this.phy_id)
             {
                 this.bOK.Enabled = false;
                 this.bOK.BackColor = Color.LightGray;
@@ -772,44 +771,44 @@ namespace Colposcopy
                 {
                     return;
                 }
-                int num2 = 0;
+                int addedCount = 0;
                 foreach (DataGridViewRow row in this.dgPatient.SelectedRows)
                 {
-                    int num;
+                    int physicianId;
                     try
                     {
                         // The unboxing cast throws for a null physician, and the catch then treats
                         // the row as belonging to no physician, so it is linked. Names are read
                         // per row, so the last readable row wins.
-                        num = (int)row.Cells["Physician_id"].Value;
+                        physicianId = (int)row.Cells["Physician_id"].Value;
                         this.selPatientFirstName = row.Cells["FirstName"].Value.ToString().Trim();
                         this.selPatientLastName = row.Cells["LastName"].Value.ToString().Trim();
                     }
                     catch
                     {
-                        num = 0;
+                        physicianId = 0;
                     }
-                    if (num != this.phy_id)
+                    if (physicianId != this.phy_id)
                     {
                         // Cells[0] indexes the bound column collection, not display order, so user
                         // column reordering does not change it. The first column of AllPatientLog
                         // is taken as the patient id. Return values are summed as the number of
                         // rows added.
-                        num2 += this.m_dbAgent.Add_PatientInAccount(this.phy_id, (int)row.Cells[0].Value);
+                        addedCount += this.m_dbAgent.Add_PatientInAccount(this.phy_id, (int)row.Cells[0].Value);
                     }
                 }
                 // Fewer added than selected is reported as the rest already being this physician's
                 // patients.
-                if (this.dgPatient.SelectedRows.Count > num2)
+                if (this.dgPatient.SelectedRows.Count > addedCount)
                 {
-                    MessageBox.Show("ได้ทำการเพิ่มคนไข้จำนวน: " + num2.ToString() + " คน ลงในรายการคนไข้ของ " + this.tPhysician.Text + "\r\n ส่วนที่เหลือของรายการที่เลือกนั้น อยู่ในรายการคนไข้ของแพทย์ท่านนี้อยู่แล้ว");
+                    MessageBox.Show("ได้ทำการเพิ่มคนไข้จำนวน: " + addedCount.ToString() + " คน ลงในรายการคนไข้ของ " + this.tPhysician.Text + "\r\n ส่วนที่เหลือของรายการที่เลือกนั้น อยู่ในรายการคนไข้ของแพทย์ท่านนี้อยู่แล้ว");
                 }
                 else
                 {
-                    MessageBox.Show("ได้ทำการเพิ่มคนไข้จำนวน: " + num2.ToString() + " คน ลงในรายการคนไข้ของ " + this.tPhysician.Text);
+                    MessageBox.Show("ได้ทำการเพิ่มคนไข้จำนวน: " + addedCount.ToString() + " คน ลงในรายการคนไข้ของ " + this.tPhysician.Text);
                 }
                 // The form closes with OK only when something was added; otherwise it stays open.
-                if (num2 > 0)
+                if (addedCount > 0)
                 {
                     base.DialogResult = DialogResult.OK;
                     base.Close();
@@ -826,27 +825,27 @@ namespace Colposcopy
                 {
                     if ((this.tFirstName.Text.Trim() != "") && (this.tLastName.Text.Trim() != ""))
                     {
-                        string text = this.comboInitial.Text;
+                        string initial = this.comboInitial.Text;
                         // FindStringExact is used rather than the prefix FindString, so a typed
                         // value that only starts like an existing entry still counts as new. A new
                         // value is added to the master table and saved before the patient, then
                         // reselected.
-                        if ((this.comboInitial.FindStringExact(text) == -1) && (this.comboInitial.Text != ""))
+                        if ((this.comboInitial.FindStringExact(initial) == -1) && (this.comboInitial.Text != ""))
                         {
                             DataRow row = this.dsInitial.Tables[0].NewRow();
-                            row["Initial"] = text;
+                            row["Initial"] = initial;
                             this.dsInitial.Tables[0].Rows.Add(row);
-                            MessageBox.Show("คุณได้กรอกข้อมูล Initial ใหม่ (" + text + ")\n\n" + "โปรแกรมจะทำการเพิ่มข้อมูลนี้ลงในฐานข้อมูล Master File InitialPatient โดยอัตโนมัติ" + "\n\nInsert Initial:" + this.m_dbAgent.Update_InitialPatient(this.dsInitial).ToString());
-                            this.NewPatientInitial = text;
+                            MessageBox.Show("คุณได้กรอกข้อมูล Initial ใหม่ (" + initial + ")\n\n" + "โปรแกรมจะทำการเพิ่มข้อมูลนี้ลงในฐานข้อมูล Master File InitialPatient โดยอัตโนมัติ" + "\n\nInsert Initial:" + this.m_dbAgent.Update_InitialPatient(this.dsInitial).ToString());
+                            this.NewPatientInitial = initial;
                         }
-                        string str2 = this.cbSex.Text;
-                        if ((this.cbSex.FindStringExact(str2) == -1) && (this.cbSex.Text != ""))
+                        string sex = this.cbSex.Text;
+                        if ((this.cbSex.FindStringExact(sex) == -1) && (this.cbSex.Text != ""))
                         {
-                            DataRow row2 = this.dsSex.Tables[0].NewRow();
-                            row2["Sex"] = str2;
-                            this.dsSex.Tables[0].Rows.Add(row2);
-                            MessageBox.Show("คุณได้กรอกข้อมูล Sex ใหม่ (" + str2 + ")\n\n" + "โปรแกรมจะทำการเพิ่มข้อมูลนี้ลงในฐานข้อมูล Master File SexPatient โดยอัตโนมัติ" + "\n\nInsert Sex:" + this.m_dbAgent.Update_SexPatient(this.dsSex).ToString());
-                            this.NewPatientSex = str2;
+                            DataRow sexRow = this.dsSex.Tables[0].NewRow();
+                            sexRow["Sex"] = sex;
+                            this.dsSex.Tables[0].Rows.Add(sexRow);
+                            MessageBox.Show("คุณได้กรอกข้อมูล Sex ใหม่ (" + sex + ")\n\n" + "โปรแกรมจะทำการเพิ่มข้อมูลนี้ลงในฐานข้อมูล Master File SexPatient โดยอัตโนมัติ" + "\n\nInsert Sex:" + this.m_dbAgent.Update_SexPatient(this.dsSex).ToString());
+                            this.NewPatientSex = sex;
                         }
                         // The national ID is checked for duplicates only when one is given.
                         if ((this.tIdCard.Text.Length > 0) && (this.m_dbAgent.Check_IdCard(this.tIdCard.Text, this.patient_id.ToString()) > 0))
@@ -857,17 +856,17 @@ namespace Colposcopy
                         {
                             // The birth date is parsed back from the picker's displayed text with
                             // the current culture.
-                            string str3 = this.m_dbAgent.Add_NewPatientInAccount(this.phy_id, this.tFirstName.Text, this.tLastName.Text, this.comboInitial.Text, this.cbSex.Text, Convert.ToDateTime(this.dBirthDate.Text), this.tHN.Text, this.tIdCard.Text);
+                            string result = this.m_dbAgent.Add_NewPatientInAccount(this.phy_id, this.tFirstName.Text, this.tLastName.Text, this.comboInitial.Text, this.cbSex.Text, Convert.ToDateTime(this.dBirthDate.Text), this.tHN.Text, this.tIdCard.Text);
                             // Returns "OK" on success and error text otherwise. Text naming
                             // IX_Patient is shown as a duplicate first and last name.
-                            if (str3 != "OK")
+                            if (result != "OK")
                             {
-                                string text3 = str3;
-                                if (text3.Contains("IX_Patient"))
+                                string message = result;
+                                if (message.Contains("IX_Patient"))
                                 {
-                                    text3 = "ไม่สามารถบันทึกข้อมูลได้ เนื่องจากมี ชื่อและนามสกุล ที่กรอกมีอยู่ในระบบฐานข้อมูลแล้ว โปรดตรวจสอบและแก้ไข\r\n\n" + text3;
+                                    message = "ไม่สามารถบันทึกข้อมูลได้ เนื่องจากมี ชื่อและนามสกุล ที่กรอกมีอยู่ในระบบฐานข้อมูลแล้ว โปรดตรวจสอบและแก้ไข\r\n\n" + message;
                                 }
-                                MessageBox.Show(text3);
+                                MessageBox.Show(message);
                             }
                             else
                             {
@@ -973,7 +972,7 @@ namespace Colposcopy
 
         private void searchProcess()
         {
-            string str = "";
+            string filter = "";
             // A searchData entry stays null until its box is first edited. Length then throws and
             // the empty catch skips that field, the same as an empty string.
             for (int i = 0; i < 6; i++)
@@ -982,17 +981,17 @@ namespace Colposcopy
                 {
                     if (this.searchData[i].Length > 0)
                     {
-                        if (str == "")
+                        if (filter == "")
                         {
                             // Each non-empty box adds a prefix match, and the boxes are ANDed.
                             // Example: first name "So" and HN "12" give "FirstName LIKE 'So*' AND
                             // HN LIKE '12*'". With no box filled the filter is empty and every row
                             // shows.
-                            str = this.searchFields[i] + " LIKE '" + escapeLikeValue(this.searchData[i]) + "*'";
+                            filter = this.searchFields[i] + " LIKE '" + escapeLikeValue(this.searchData[i]) + "*'";
                         }
                         else
                         {
-                            str = str + " AND " + this.searchFields[i] + " LIKE '" + escapeLikeValue(this.searchData[i]) + "*'";
+                            filter = filter + " AND " + this.searchFields[i] + " LIKE '" + escapeLikeValue(this.searchData[i]) + "*'";
                         }
                     }
                 }
@@ -1000,7 +999,7 @@ namespace Colposcopy
                 {
                 }
             }
-            this.dvPatient.RowFilter = str;
+            this.dvPatient.RowFilter = filter;
             // With AllowUserToAddRows off, RowCount equals the rows passing the filter.
             this.tVisibleRow.Text = this.dgPatient.RowCount.ToString();
             this.tVisibleRow.Refresh();
@@ -1036,7 +1035,6 @@ namespace Colposcopy
 
         private void bImport_Click(object sender, EventArgs e)
         {
-            int num = 0;
             try
             {
                 string fileName;
@@ -1046,23 +1044,19 @@ namespace Colposcopy
                 if (this.openFileDialog1.ShowDialog() == DialogResult.OK)
                 {
                     fileName = this.openFileDialog1.FileName;
-                    num = fileName.LastIndexOf(@"\");
-                    if (num < 0) num = fileName.LastIndexOf(Path.DirectorySeparatorChar); // the path Mono's dialog gives
-                    fileName.Substring(num + 1);
-                    string str2 = fileName.Substring(0, num) + @"\";
                 }
                 else
                 {
                     return;
                 }
                 // Read with the Thai code page 874. The first line must be the header.
-                string[] strArray = File.ReadAllLines(fileName, Encoding.GetEncoding(874));
+                string[] lines = File.ReadAllLines(fileName, Encoding.GetEncoding(874));
                 // Splitting on a plain comma means fields cannot contain commas, quoted or not. An
-                // empty file fails on strArray[0] and is reported by the catch below.
-                DataTable dt = this.CreateDataTableForCSVData(strArray[0]);
-                for (int i = 1; i < strArray.Length; i++)
+                // empty file fails on lines[0] and is reported by the catch below.
+                DataTable dt = this.CreateDataTableForCSVData(lines[0]);
+                for (int i = 1; i < lines.Length; i++)
                 {
-                    this.AddDataRowToTable(strArray[i], dt);
+                    this.AddDataRowToTable(lines[i], dt);
                 }
                 FormImportData data = new FormImportData(dt, ref this.ds, "Patient", new string[] { "BirthDate" }, this.m_dbAgent);
 
@@ -1083,38 +1077,38 @@ namespace Colposcopy
         private DataTable CreateDataTableForCSVData(string strLine)
         {
             DataTable table = new DataTable("NewTable");
-            string[] strArray = strLine.Split(new char[] { ',' });
-            this.m_iColumnCount = strArray.Length;
-            foreach (string str in strArray)
+            string[] headers = strLine.Split(new char[] { ',' });
+            this.m_iColumnCount = headers.Length;
+            foreach (string header in headers)
             {
-                table.Columns.Add(str, Type.GetType("System.String"));
+                table.Columns.Add(header, Type.GetType("System.String"));
             }
             return table;
         }
 
         private DataRow AddDataRowToTable(string strCSVLine, DataTable dt)
         {
-            string[] strArray = strCSVLine.Split(new char[] { ',' });
-            int length = strArray.Length;
+            string[] fields = strCSVLine.Split(new char[] { ',' });
+            int length = fields.Length;
             // A line with more fields than seen so far adds columns. Example: a 5-field header and
             // a 7-field line add Column-5 and Column-6. Shorter lines leave their trailing columns
             // null.
             if (length > this.m_iColumnCount)
             {
-                int num2 = length - this.m_iColumnCount;
-                for (int i = 0; i < num2; i++)
+                int addedColumns = length - this.m_iColumnCount;
+                for (int i = 0; i < addedColumns; i++)
                 {
                     string columnName = string.Format("Column-{0}", this.m_iColumnCount + i);
                     dt.Columns.Add(columnName, Type.GetType("System.String"));
                 }
                 this.m_iColumnCount = length;
             }
-            int num4 = 0;
+            int column = 0;
             DataRow row = dt.NewRow();
-            foreach (string str2 in strArray)
+            foreach (string field in fields)
             {
-                row[num4] = str2.Trim();
-                num4++;
+                row[column] = field.Trim();
+                column++;
             }
             dt.Rows.Add(row);
             return row;
