@@ -234,7 +234,7 @@ namespace Colposcopy
         /// </summary>
         private void FormAddPatient_FormClosed(object sender, FormClosedEventArgs e)
         {
-            Mainform.ConfigureFile.update(@"/colposcopy/config/AddPatSize", Mainform.ConvertSizeToString(base.Size));
+            Mainform.ConfigureFile.update(@"/colposcopy/config/AddPatSize", Mainform.ConvertSizeToString(this.Size));
             Mainform.ConfigureFile.update(@"/colposcopy/config/AddPatV", this.splitContainer1.SplitterDistance.ToString());
         }
 
@@ -301,7 +301,7 @@ namespace Colposcopy
             // default stays.
             if (size.Width != 0)
             {
-                base.Size = size;
+                this.Size = size;
             }
             int splitterDistance = Mainform.ConvertToInt32(Mainform.ConfigureFile.read(@"/colposcopy/config/AddPatV"));
             if (splitterDistance != 0)
@@ -386,231 +386,231 @@ namespace Colposcopy
             this.splitContainer1.Panel1.SuspendLayout();
             this.splitContainer1.Panel2.SuspendLayout();
             this.splitContainer1.SuspendLayout();
-            base.SuspendLayout();
-            this.tFirstName.Location = new Point(0x80, 0x42);
+            this.SuspendLayout();
+            this.tFirstName.Location = new Point(128, 66);
             this.tFirstName.MaxLength = 50;
             this.tFirstName.Name = "tFirstName";
-            this.tFirstName.Size = new Size(0x145, 0x16);
+            this.tFirstName.Size = new Size(325, 22);
             this.tFirstName.TabIndex = 2;
-            this.label1.Location = new Point(40, 0x22);
+            this.label1.Location = new Point(40, 34);
             this.label1.Name = "label1";
-            this.label1.Size = new Size(0x44, 0x1c);
+            this.label1.Size = new Size(68, 28);
             this.label1.TabIndex = 1;
             this.label1.Text = "Initial";
             this.label1.TextAlign = ContentAlignment.MiddleRight;
-            this.comboInitial.Location = new Point(0x80, 0x25);
+            this.comboInitial.Location = new Point(128, 37);
             this.comboInitial.Name = "comboInitial";
-            this.comboInitial.Size = new Size(0x7a, 0x18);
+            this.comboInitial.Size = new Size(122, 24);
             this.comboInitial.TabIndex = 0;
-            this.label2.Location = new Point(0x15, 0x3e);
+            this.label2.Location = new Point(21, 62);
             this.label2.Name = "label2";
-            this.label2.Size = new Size(0x57, 0x1a);
+            this.label2.Size = new Size(87, 26);
             this.label2.TabIndex = 3;
             this.label2.Text = "First Name";
             this.label2.TextAlign = ContentAlignment.MiddleRight;
-            this.label3.Location = new Point(0x15, 0x56);
+            this.label3.Location = new Point(21, 86);
             this.label3.Name = "label3";
-            this.label3.Size = new Size(0x57, 0x1a);
+            this.label3.Size = new Size(87, 26);
             this.label3.TabIndex = 5;
             this.label3.Text = "Last Name";
             this.label3.TextAlign = ContentAlignment.MiddleRight;
-            this.tLastName.Location = new Point(0x80, 90);
+            this.tLastName.Location = new Point(128, 90);
             this.tLastName.MaxLength = 50;
             this.tLastName.Name = "tLastName";
-            this.tLastName.Size = new Size(0x145, 0x16);
+            this.tLastName.Size = new Size(325, 22);
             this.tLastName.TabIndex = 3;
-            this.label4.Location = new Point(0x15, 0x6f);
+            this.label4.Location = new Point(21, 111);
             this.label4.Name = "label4";
-            this.label4.Size = new Size(0x57, 0x1a);
+            this.label4.Size = new Size(87, 26);
             this.label4.TabIndex = 6;
             this.label4.Text = "Birth Date";
             this.label4.TextAlign = ContentAlignment.MiddleRight;
-            this.label5.Location = new Point(0xfb, 0x23);
+            this.label5.Location = new Point(251, 35);
             this.label5.Name = "label5";
-            this.label5.Size = new Size(0x30, 0x1b);
+            this.label5.Size = new Size(48, 27);
             this.label5.TabIndex = 8;
             this.label5.Text = "Sex";
             this.label5.TextAlign = ContentAlignment.MiddleRight;
-            this.bOK.Font = new Font("Microsoft Sans Serif", 12f, FontStyle.Regular, GraphicsUnit.Point, 0xde);
-            this.bOK.Location = new Point(0x1c8, 0x10a);
+            this.bOK.Font = new Font("Microsoft Sans Serif", 12f, FontStyle.Regular, GraphicsUnit.Point, 222);
+            this.bOK.Location = new Point(456, 266);
             this.bOK.Name = "bOK";
-            this.bOK.Size = new Size(0x156, 0x2d);
+            this.bOK.Size = new Size(342, 45);
             this.bOK.TabIndex = 7;
             this.bOK.Text = "OK";
             this.bOK.Click += new EventHandler(this.bOK_Click);
-            this.bCancel.Font = new Font("Microsoft Sans Serif", 12f, FontStyle.Regular, GraphicsUnit.Point, 0xde);
-            this.bCancel.Location = new Point(0x328, 0x10a);
+            this.bCancel.Font = new Font("Microsoft Sans Serif", 12f, FontStyle.Regular, GraphicsUnit.Point, 222);
+            this.bCancel.Location = new Point(808, 266);
             this.bCancel.Name = "bCancel";
-            this.bCancel.Size = new Size(0x90, 0x2d);
+            this.bCancel.Size = new Size(144, 45);
             this.bCancel.TabIndex = 8;
             this.bCancel.Text = "EXIT";
             this.bCancel.Click += new EventHandler(this.bCancel_Click);
-            this.bClear.Location = new Point(0x1d0, 0x25);
+            this.bClear.Location = new Point(464, 37);
             this.bClear.Name = "bClear";
-            this.bClear.Size = new Size(0xd3, 0x1d);
+            this.bClear.Size = new Size(211, 29);
             this.bClear.TabIndex = 9;
             this.bClear.Text = "Clear data for new patient entry";
             this.bClear.Click += new EventHandler(this.bClear_Click);
             this.label7.Location = new Point(2, 0);
             this.label7.Name = "label7";
-            this.label7.Size = new Size(0xc2, 0x25);
+            this.label7.Size = new Size(194, 37);
             this.label7.TabIndex = 15;
             this.label7.Text = "Patient under an account of";
             this.label7.TextAlign = ContentAlignment.MiddleRight;
             this.tPhysician.BackColor = Color.DarkKhaki;
-            this.tPhysician.Location = new Point(0xce, 9);
+            this.tPhysician.Location = new Point(206, 9);
             this.tPhysician.Name = "tPhysician";
             this.tPhysician.ReadOnly = true;
-            this.tPhysician.Size = new Size(270, 0x16);
+            this.tPhysician.Size = new Size(270, 22);
             this.tPhysician.TabIndex = 100;
-            this.dBirthDate.Location = new Point(0x80, 0x73);
+            this.dBirthDate.Location = new Point(128, 115);
             this.dBirthDate.Name = "dBirthDate";
-            this.dBirthDate.Size = new Size(0xf0, 0x16);
+            this.dBirthDate.Size = new Size(240, 22);
             this.dBirthDate.TabIndex = 4;
-            this.label6.Font = new Font("Microsoft Sans Serif", 9.75f, FontStyle.Bold, GraphicsUnit.Point, 0xde);
-            this.label6.ForeColor = Color.FromArgb(0xc0, 0, 0);
-            this.label6.Location = new Point(0x15, 0xd5);
+            this.label6.Font = new Font("Microsoft Sans Serif", 9.75f, FontStyle.Bold, GraphicsUnit.Point, 222);
+            this.label6.ForeColor = Color.FromArgb(192, 0, 0);
+            this.label6.Location = new Point(21, 213);
             this.label6.Name = "label6";
-            this.label6.Size = new Size(0x90, 0x1b);
-            this.label6.TabIndex = 0x2a;
+            this.label6.Size = new Size(144, 27);
+            this.label6.TabIndex = 42;
             this.label6.Text = "Search criteria ->";
             this.label6.TextAlign = ContentAlignment.MiddleRight;
-            this.label8.Location = new Point(0xa5, 0xcc);
+            this.label8.Location = new Point(165, 204);
             this.label8.Name = "label8";
-            this.label8.Size = new Size(0x7d, 0x13);
-            this.label8.TabIndex = 0x2b;
+            this.label8.Size = new Size(125, 19);
+            this.label8.TabIndex = 43;
             this.label8.Text = "Patient First Name:";
             this.label8.TextAlign = ContentAlignment.MiddleRight;
-            this.label9.Location = new Point(0xa5, 0xe7);
+            this.label9.Location = new Point(165, 231);
             this.label9.Name = "label9";
-            this.label9.Size = new Size(0x7d, 0x12);
-            this.label9.TabIndex = 0x2c;
+            this.label9.Size = new Size(125, 18);
+            this.label9.TabIndex = 44;
             this.label9.Text = "Patient Last Name:";
             this.label9.TextAlign = ContentAlignment.MiddleRight;
-            this.tSearchFirstName.Location = new Point(290, 0xcc);
+            this.tSearchFirstName.Location = new Point(290, 204);
             this.tSearchFirstName.Name = "tSearchFirstName";
-            this.tSearchFirstName.Size = new Size(0x9a, 0x16);
-            this.tSearchFirstName.TabIndex = 0x2d;
-            this.tSearchLastName.Location = new Point(290, 0xe7);
+            this.tSearchFirstName.Size = new Size(154, 22);
+            this.tSearchFirstName.TabIndex = 45;
+            this.tSearchLastName.Location = new Point(290, 231);
             this.tSearchLastName.Name = "tSearchLastName";
-            this.tSearchLastName.Size = new Size(0x9a, 0x16);
-            this.tSearchLastName.TabIndex = 0x2e;
-            this.tSearchPhyLast.Location = new Point(0x255, 0xe7);
+            this.tSearchLastName.Size = new Size(154, 22);
+            this.tSearchLastName.TabIndex = 46;
+            this.tSearchPhyLast.Location = new Point(597, 231);
             this.tSearchPhyLast.Name = "tSearchPhyLast";
-            this.tSearchPhyLast.Size = new Size(0x9b, 0x16);
+            this.tSearchPhyLast.Size = new Size(155, 22);
             this.tSearchPhyLast.TabIndex = 50;
-            this.tSearchPhyFirst.Location = new Point(0x255, 0xcc);
+            this.tSearchPhyFirst.Location = new Point(597, 204);
             this.tSearchPhyFirst.Name = "tSearchPhyFirst";
-            this.tSearchPhyFirst.Size = new Size(0x9b, 0x16);
-            this.tSearchPhyFirst.TabIndex = 0x31;
-            this.label10.Location = new Point(0x1c5, 0xe7);
+            this.tSearchPhyFirst.Size = new Size(155, 22);
+            this.tSearchPhyFirst.TabIndex = 49;
+            this.label10.Location = new Point(453, 231);
             this.label10.Name = "label10";
-            this.label10.Size = new Size(0x90, 0x12);
-            this.label10.TabIndex = 0x30;
+            this.label10.Size = new Size(144, 18);
+            this.label10.TabIndex = 48;
             this.label10.Text = "Physician Last Name:";
             this.label10.TextAlign = ContentAlignment.MiddleRight;
-            this.label11.Location = new Point(0x1c5, 0xcc);
+            this.label11.Location = new Point(453, 204);
             this.label11.Name = "label11";
-            this.label11.Size = new Size(0x90, 0x13);
-            this.label11.TabIndex = 0x2f;
+            this.label11.Size = new Size(144, 19);
+            this.label11.TabIndex = 47;
             this.label11.Text = "Physician First Name:";
             this.label11.TextAlign = ContentAlignment.MiddleRight;
-            this.tHN.Location = new Point(0x80, 0x8d);
+            this.tHN.Location = new Point(128, 141);
             this.tHN.MaxLength = 20;
             this.tHN.Name = "tHN";
-            this.tHN.Size = new Size(0xc0, 0x16);
+            this.tHN.Size = new Size(192, 22);
             this.tHN.TabIndex = 5;
-            this.label12.Location = new Point(60, 0x89);
+            this.label12.Location = new Point(60, 137);
             this.label12.Name = "label12";
-            this.label12.Size = new Size(0x30, 0x1a);
-            this.label12.TabIndex = 0x34;
+            this.label12.Size = new Size(48, 26);
+            this.label12.TabIndex = 52;
             this.label12.Text = "HN";
             this.label12.TextAlign = ContentAlignment.MiddleRight;
-            this.tSearchHn.Location = new Point(800, 0xcc);
+            this.tSearchHn.Location = new Point(800, 204);
             this.tSearchHn.Name = "tSearchHn";
-            this.tSearchHn.Size = new Size(0x98, 0x16);
-            this.tSearchHn.TabIndex = 0x36;
-            this.label13.Location = new Point(0x2f8, 0xcc);
+            this.tSearchHn.Size = new Size(152, 22);
+            this.tSearchHn.TabIndex = 54;
+            this.label13.Location = new Point(760, 204);
             this.label13.Name = "label13";
-            this.label13.Size = new Size(40, 0x13);
-            this.label13.TabIndex = 0x35;
+            this.label13.Size = new Size(40, 19);
+            this.label13.TabIndex = 53;
             this.label13.Text = "HN:";
             this.label13.TextAlign = ContentAlignment.MiddleRight;
-            this.bExport.Location = new Point(0x19, 0x10a);
+            this.bExport.Location = new Point(25, 266);
             this.bExport.Name = "bExport";
-            this.bExport.Size = new Size(130, 0x1a);
+            this.bExport.Size = new Size(130, 26);
             this.bExport.TabIndex = 60;
             this.bExport.Text = "ExportToExcel";
             this.bExport.Click += new EventHandler(this.bExport_Click);
-            this.bImport.Location = new Point(0xa9, 0x10a);
+            this.bImport.Location = new Point(169, 266);
             this.bImport.Name = "bImport";
-            this.bImport.Size = new Size(130, 0x1a);
-            this.bImport.TabIndex = 0x3d;
+            this.bImport.Size = new Size(130, 26);
+            this.bImport.TabIndex = 61;
             this.bImport.Text = "ImportFromCSV";
             this.bImport.Click += new EventHandler(this.bImport_Click);
             this.openFileDialog1.FileName = "openFileDialog1";
-            this.label14.Location = new Point(0x25c, 2);
+            this.label14.Location = new Point(604, 2);
             this.label14.Name = "label14";
-            this.label14.Size = new Size(0xfe, 0x24);
-            this.label14.TabIndex = 0x39;
+            this.label14.Size = new Size(254, 36);
+            this.label14.TabIndex = 57;
             this.label14.Text = "Total patient registered recorded:";
             this.label14.TextAlign = ContentAlignment.MiddleRight;
-            this.tTotalPat.Location = new Point(0x361, 9);
+            this.tTotalPat.Location = new Point(865, 9);
             this.tTotalPat.Name = "tTotalPat";
             this.tTotalPat.ReadOnly = true;
-            this.tTotalPat.Size = new Size(0x54, 0x16);
-            this.tTotalPat.TabIndex = 0x65;
-            this.bEditPat.Location = new Point(0x1d0, 0x90);
+            this.tTotalPat.Size = new Size(84, 22);
+            this.tTotalPat.TabIndex = 101;
+            this.bEditPat.Location = new Point(464, 144);
             this.bEditPat.Name = "bEditPat";
-            this.bEditPat.Size = new Size(0xb0, 0x1b);
+            this.bEditPat.Size = new Size(176, 27);
             this.bEditPat.TabIndex = 70;
             this.bEditPat.Text = "Edit Selected Patient Row";
             this.bEditPat.Click += new EventHandler(this.bEditPat_Click);
-            this.tVisibleRow.Location = new Point(0x361, 0x24);
+            this.tVisibleRow.Location = new Point(865, 36);
             this.tVisibleRow.Name = "tVisibleRow";
             this.tVisibleRow.ReadOnly = true;
-            this.tVisibleRow.Size = new Size(0x54, 0x16);
-            this.tVisibleRow.TabIndex = 0x66;
-            this.label15.Location = new Point(0x284, 0x1c);
+            this.tVisibleRow.Size = new Size(84, 22);
+            this.tVisibleRow.TabIndex = 102;
+            this.label15.Location = new Point(644, 28);
             this.label15.Name = "label15";
-            this.label15.Size = new Size(0xd6, 0x24);
-            this.label15.TabIndex = 0x3d;
+            this.label15.Size = new Size(214, 36);
+            this.label15.TabIndex = 61;
             this.label15.Text = "Visible patients rows count:";
             this.label15.TextAlign = ContentAlignment.MiddleRight;
             this.dgPatient.AllowUserToAddRows = false;
             this.dgPatient.AllowUserToDeleteRows = false;
             this.dgPatient.AllowUserToOrderColumns = true;
-            this.dgPatient.ColumnHeadersHeight = 0x1d;
+            this.dgPatient.ColumnHeadersHeight = 29;
             this.dgPatient.Dock = DockStyle.Fill;
             this.dgPatient.Location = new Point(0, 0);
             this.dgPatient.Name = "dgPatient";
             this.dgPatient.ReadOnly = true;
-            this.dgPatient.RowHeadersWidth = 0x33;
-            this.dgPatient.RowTemplate.Height = 0x18;
+            this.dgPatient.RowHeadersWidth = 51;
+            this.dgPatient.RowTemplate.Height = 24;
             this.dgPatient.RowTemplate.Resizable = DataGridViewTriState.True;
             this.dgPatient.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             this.dgPatient.ShowCellToolTips = false;
-            this.dgPatient.Size = new Size(0x4f5, 0x1b7);
-            this.dgPatient.TabIndex = 0x3f;
-            this.tIdCard.Location = new Point(0x80, 0xa5);
+            this.dgPatient.Size = new Size(1269, 439);
+            this.dgPatient.TabIndex = 63;
+            this.tIdCard.Location = new Point(128, 165);
             this.tIdCard.MaxLength = 20;
             this.tIdCard.Name = "tIdCard";
-            this.tIdCard.Size = new Size(0xc0, 0x16);
+            this.tIdCard.Size = new Size(192, 22);
             this.tIdCard.TabIndex = 6;
-            this.label16.Location = new Point(14, 0xa1);
+            this.label16.Location = new Point(14, 161);
             this.label16.Name = "label16";
-            this.label16.Size = new Size(0x5e, 0x1a);
-            this.label16.TabIndex = 0x41;
+            this.label16.Size = new Size(94, 26);
+            this.label16.TabIndex = 65;
             this.label16.Text = "National ID";
             this.label16.TextAlign = ContentAlignment.MiddleRight;
-            this.tSearchId.Location = new Point(800, 0xe5);
+            this.tSearchId.Location = new Point(800, 229);
             this.tSearchId.Name = "tSearchId";
-            this.tSearchId.Size = new Size(0x98, 0x16);
-            this.tSearchId.TabIndex = 0x37;
-            this.label17.Location = new Point(0x2f8, 0xe5);
+            this.tSearchId.Size = new Size(152, 22);
+            this.tSearchId.TabIndex = 55;
+            this.label17.Location = new Point(760, 229);
             this.label17.Name = "label17";
             this.label17.Size = new Size(40, 20);
-            this.label17.TabIndex = 0x42;
+            this.label17.TabIndex = 66;
             this.label17.Text = "N.ID:";
             this.label17.TextAlign = ContentAlignment.MiddleRight;
             this.splitContainer1.Dock = DockStyle.Fill;
@@ -658,18 +658,18 @@ namespace Colposcopy
             this.splitContainer1.Panel1.Controls.Add(this.tPhysician);
             this.splitContainer1.Panel1.Controls.Add(this.tSearchFirstName);
             this.splitContainer1.Panel2.Controls.Add(this.dgPatient);
-            this.splitContainer1.Size = new Size(0x4f5, 0x343);
-            this.splitContainer1.SplitterDistance = 0x188;
-            this.splitContainer1.TabIndex = 0x44;
+            this.splitContainer1.Size = new Size(1269, 835);
+            this.splitContainer1.SplitterDistance = 392;
+            this.splitContainer1.TabIndex = 68;
             this.cbSex.FormattingEnabled = true;
-            this.cbSex.Location = new Point(0x131, 0x23);
+            this.cbSex.Location = new Point(305, 35);
             this.cbSex.Name = "cbSex";
-            this.cbSex.Size = new Size(0x94, 0x18);
+            this.cbSex.Size = new Size(148, 24);
             this.cbSex.TabIndex = 1;
-            base.AutoScaleBaseSize = new Size(6, 15);
-            base.ClientSize = new Size(0x4f5, 0x343);
-            base.Controls.Add(this.splitContainer1);
-            base.Name = "FormAddPatient";
+            this.AutoScaleBaseSize = new Size(6, 15);
+            this.ClientSize = new Size(1269, 835);
+            this.Controls.Add(this.splitContainer1);
+            this.Name = "FormAddPatient";
             this.Text = "Add Patient under physician account";
             ((System.ComponentModel.ISupportInitialize)this.dgPatient).EndInit();
             this.splitContainer1.Panel1.ResumeLayout(false);
@@ -677,7 +677,7 @@ namespace Colposcopy
             this.splitContainer1.Panel2.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)this.splitContainer1).EndInit();
             this.splitContainer1.ResumeLayout(false);
-            base.ResumeLayout(false);
+            this.ResumeLayout(false);
         }
 
         private void update_allPatient()
@@ -692,11 +692,11 @@ namespace Colposcopy
             this.dgPatient.Columns["Physician_id"].Visible = false;
             this.dgPatient.Columns["DfirstName"].Width = 130;
             this.dgPatient.Columns["DfirstName"].HeaderText = "Physician's Name";
-            this.dgPatient.Columns["DLastName"].Width = 0x91;
+            this.dgPatient.Columns["DLastName"].Width = 145;
             this.dgPatient.Columns["DLastName"].HeaderText = "Physician's Surname";
             this.dgPatient.Columns["FirstName"].Width = 120;
             this.dgPatient.Columns["FirstName"].HeaderText = "Patient's Name";
-            this.dgPatient.Columns["LastName"].Width = 0x7d;
+            this.dgPatient.Columns["LastName"].Width = 125;
             this.dgPatient.Columns["LastName"].HeaderText = "Patient's Surname";
             this.dgPatient.Columns["HN"].Width = 90;
             this.dgPatient.Columns["IdCard"].Width = 90;
@@ -810,8 +810,8 @@ namespace Colposcopy
                 // The form closes with OK only when something was added; otherwise it stays open.
                 if (addedCount > 0)
                 {
-                    base.DialogResult = DialogResult.OK;
-                    base.Close();
+                    this.DialogResult = DialogResult.OK;
+                    this.Close();
                 }
             }
             else
@@ -872,10 +872,10 @@ namespace Colposcopy
                             {
                                 // The names are stored for SelectPatientFirstName and
                                 // SelectPatientLastName before closing with OK.
-                                base.DialogResult = DialogResult.OK;
+                                this.DialogResult = DialogResult.OK;
                                 this.selPatientFirstName = this.tFirstName.Text.Trim();
                                 this.selPatientLastName = this.tLastName.Text.Trim();
-                                base.Close();
+                                this.Close();
                             }
                         }
                         else
@@ -1017,7 +1017,7 @@ namespace Colposcopy
                 this.saveFileDialog1.Filter = "Excel files (*.xls)|*.xls";
                 if (this.saveFileDialog1.ShowDialog() == DialogResult.OK)
                 {
-                    base.Cursor = Cursors.WaitCursor;
+                    this.Cursor = Cursors.WaitCursor;
                     try
                     {
                         // Exports the whole dataset, not the filtered view. The cursor is restored
@@ -1028,7 +1028,7 @@ namespace Colposcopy
                     {
                         MessageBox.Show(exception.Message);
                     }
-                    base.Cursor = Cursors.Default;
+                    this.Cursor = Cursors.Default;
                 }
             }
         }
@@ -1196,7 +1196,7 @@ namespace Colposcopy
             this.update_allPatient();
             this.tTotalPat.Text = this.ds.Tables["Patient"].Rows.Count.ToString();
             this.searchProcess();
-            base.Refresh();
+            this.Refresh();
         }
 
         private void bCancel_Click(object sender, EventArgs e)
@@ -1205,13 +1205,13 @@ namespace Colposcopy
             // otherwise.
             if (this.patEditChange)
             {
-                base.DialogResult = DialogResult.OK;
+                this.DialogResult = DialogResult.OK;
             }
             else
             {
-                base.DialogResult = DialogResult.Cancel;
+                this.DialogResult = DialogResult.Cancel;
             }
-            base.Close();
+            this.Close();
         }
     }
 }
