@@ -740,9 +740,8 @@ namespace Colposcopy
             }
             else
             {
-                // Must match the caption compared in bOK_Click character for character, or linking
-                // falls through to the new-patient path.
-                this.bOK.Text = "เพื่อรายชื่อคนไข้เดิมของแพทย์ท่านอื่น ให้แพทย์ท่านนี้";
+                // bOK_Click links the selected rows while the caption is addExistPatient.
+                this.bOK.Text = addExistPatient;
                 this.bOK.BackColor = Color.Yellow;
                 this.bOK.Enabled = true;
             }
@@ -761,11 +760,10 @@ namespace Colposcopy
 
         private void bOK_Click(object sender, EventArgs e)
         {
-            // The button caption is the mode switch. This exact text, set by fillEntry for another
+            // The button caption is the mode switch. addExistPatient, set by fillEntry for another
             // physician's patient, means link the selected rows. Any other caption means save the
-            // entry fields as a new patient. Keep it identical to addExistPatient and the text in
-            // fillEntry.
-            if (this.bOK.Text == "เพื่อรายชื่อคนไข้เดิมของแพทย์ท่านอื่น ให้แพทย์ท่านนี้")
+            // entry fields as a new patient.
+            if (this.bOK.Text == addExistPatient)
             {
                 if (MessageBox.Show("ท่านได้เลือกรายการคนไข้ทั้งหมดจำนวน: " + this.dgPatient.SelectedRows.Count.ToString() + " คน เพื่อเพิ่มในรายการคนไข้ของ " + this.tPhysician.Text, "WARNING", MessageBoxButtons.YesNo) == DialogResult.No)
                 {
@@ -898,7 +896,7 @@ namespace Colposcopy
             // values.
             this.tFirstName.Text = null;
             this.tLastName.Text = null;
-            this.bOK.Text = "เพิ่มรายชือคนไข้ใหม่";
+            this.bOK.Text = addNewPatient;
             this.bOK.BackColor = SystemColors.Control;
             this.bOK.Enabled = true;
             this.tHN.Text = null;
