@@ -1159,21 +1159,21 @@ namespace Colposcopy
                             MessageBox.Show("Could not delete patient");
                         }
                     }
-                    catch (Exception exception2)
+                    catch (Exception exception)
                     {
                         // A delete failure whose message names one of these tables is shown with
                         // its reason. The break skips the refresh.
-                        if (exception2.Message.IndexOf("PatientLogDetail", 0) > 0)
+                        if (exception.Message.IndexOf("PatientLogDetail", 0) > 0)
                         {
-                            MessageBox.Show(exception2.Message + "\n\nCan not delete! The examination recored still exist");
+                            MessageBox.Show(exception.Message + "\n\nCan not delete! The examination recored still exist");
                         }
-                        else if (exception2.Message.IndexOf("ReminderLog", 0) > 0)
+                        else if (exception.Message.IndexOf("ReminderLog", 0) > 0)
                         {
-                            MessageBox.Show(exception2.Message + "\n\nCan not delete! The remider recored still exist");
+                            MessageBox.Show(exception.Message + "\n\nCan not delete! The remider recored still exist");
                         }
                         else
                         {
-                            MessageBox.Show(exception2.Message);
+                            MessageBox.Show(exception.Message);
                         }
                         break;
                     }
