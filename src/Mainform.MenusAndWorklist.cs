@@ -564,14 +564,14 @@ namespace Colposcopy
                     // await makes those writes visible.
                     DCXOBJ dcxWorkList = MeHand.CreateWorkListObject(stationName, exactDate, exactDt, fromChecked, fromDt, toChecked, toDt, anyModality, queryModality);
 
-                    var state1 = DCXOBJ.DCXMSGSTATE.STATE_ERROR;
+                    var state = DCXOBJ.DCXMSGSTATE.STATE_ERROR;
                     DCXASSOC.DCXRESULT result;
                     string assocErrMsg = "";
-                    var dcxAssoc = MeHand.requestAssoc(dcxWorkList, ref state1, out result, out assocErrMsg);
+                    var dcxAssoc = MeHand.requestAssoc(dcxWorkList, ref state, out result, out assocErrMsg);
 
                     if (result == DCXASSOC.DCXRESULT.RESULT_OK)
                     {
-                        switch (state1)
+                        switch (state)
                         {
                             case DCXOBJ.DCXMSGSTATE.STATE_PENDING:
                             case DCXOBJ.DCXMSGSTATE.STATE_ERROR:
@@ -580,13 +580,10 @@ namespace Colposcopy
                                 break;
                             case DCXOBJ.DCXMSGSTATE.STATE_SUCCESS:
                                 {
-                                    var dcxArr = dcxAssoc.getQueryResponses();
-                                    var ss = (rzdcxLib.DCXOBJ[])dcxArr;
+                                    var responses = (rzdcxLib.DCXOBJ[])dcxAssoc.getQueryResponses();
 
-                                    foreach (var s in ss)
+                                    foreach (var objWorklist in responses)
                                     {
-                                        var objWorklist = s;
-
                                         // DICOM tags are packed as group << 16 | element. For
                                         // example, 0x100010 is group 0x0010, element 0x0010.
                                         string patientName = getElementByTagID(objWorklist, 0x100010),
@@ -623,7 +620,7 @@ namespace Colposcopy
                                         // Each response object is released once its values are
                                         // copied out as strings, so no COM reference leaves the
                                         // worker thread.
-                                        ReleaseComObject(s);
+                                        ReleaseComObject(objWorklist);
                                     }
                                     break;
                                 }
