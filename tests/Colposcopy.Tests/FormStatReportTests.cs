@@ -15,7 +15,7 @@ public class FormStatReportTests
         {
             using (var f = new FormStatReport(new DateTime(2023, 3, 15), new DateTime(2024, 12, 2)))
             {
-                // Mainform.6.cs splits on '/': index 0 the month, index 1 the year.
+                // Mainform's statistic report menu splits on '/': index 0 the month, index 1 the year.
                 Assert.Equal(new[] { "3", "2023" }, f.startDate.Split('/'));
                 Assert.Equal(new[] { "12", "2024" }, f.endDate.Split('/'));
                 Assert.True(f.selectAllVisit);

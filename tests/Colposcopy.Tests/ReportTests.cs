@@ -51,7 +51,7 @@ public class ReportTests
             new[] { typeof(string), typeof(DataSet), typeof(string), typeof(string) }, null);
         object[] shown = null;
         string heading = null;
-        // "12/2023" to "12/2023": Mainform.6.cs passes the month after the end month as the bound.
+        // "12/2023" to "12/2023": Mainform's statistic report menu passes the month after the end month as the bound.
         WhenShown<ReportForm>(f =>
         {
             DataGridView g = Grids(f).Single();
