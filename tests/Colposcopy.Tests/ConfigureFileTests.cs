@@ -11,7 +11,7 @@ public class ConfigureFileTests
     }
 
     [Fact]
-    public void FailedReadsGiveTheCodesTheStartupTests()
+    public void FailedReadsGiveTheCodesTheStartUpChecks()
     {
         string path = tempConf();
         var cf = new ClassConfigureFile(path);
