@@ -150,7 +150,7 @@ CREATE TEMP VIEW ""INFORMATION_SCHEMA.ROUTINES"" AS SELECT '$db' AS ROUTINE_CATA
 
         // ---- the wire ----
 
-        static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
+        internal static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
 
         void Serve(TcpClient tc)
         {
@@ -241,7 +241,7 @@ CREATE TEMP VIEW ""INFORMATION_SCHEMA.ROUTINES"" AS SELECT '$db' AS ROUTINE_CATA
                 return null;
             }
             w.EnvDb(ses.Db, "master");
-            w.Env(7, new byte[] { 5, 0x09, 0x04, 0xD0, 0x00, 0x34, 0 });
+            w.Env(7, new byte[] { 5 }.Concat(Collation).Concat(new byte[] { 0 }).ToArray());
             var ps = Encoding.Unicode.GetBytes(size.ToString());
             w.Env(4, new[] { (byte)(ps.Length / 2) }.Concat(ps).Concat(new byte[] { 4 }).Concat(Encoding.Unicode.GetBytes("4096")).ToArray());
             w.LoginAck("Microsoft SQL Server");
@@ -485,7 +485,7 @@ CREATE TEMP VIEW ""INFORMATION_SCHEMA.ROUTINES"" AS SELECT '$db' AS ROUTINE_CATA
                 case 'x': B(0x68); B(1); break; case 'r': B(0x6D); B(4); break; case 'f': B(0x6D); B(8); break;
                 case 'm': B(0x6A); B(17); B(38); B(c.Scale); break;
                 case 'd': B(0x6F); B(8); break;
-                case 'n': B(0xE7); U16(c.Max ? 0xFFFF : 8000); Raw(new byte[] { 0x09, 0x04, 0xD0, 0x00, 0x34 }); break;
+                case 'n': B(0xE7); U16(c.Max ? 0xFFFF : 8000); Raw(Server.Collation); break;
                 case 'v': B(0xA5); U16(c.Max ? 0xFFFF : 8000); break;
                 default: B(0x24); B(16); break;
             }
