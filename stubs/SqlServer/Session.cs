@@ -99,7 +99,7 @@ namespace SqlServerStandIn
 
         void Stmt(List<Tok> t)
         {
-            var f = t[0].U; var s1 = t.Count > 1 ? t[1].U : "";
+            var f = t[0].U;
             switch (f)
             {
                 case "SELECT": Select(t); return;
@@ -131,7 +131,7 @@ namespace SqlServerStandIn
                 case "BACKUP": case "RESTORE": case "DBCC": case "RECONFIGURE": case "KILL": case "SHUTDOWN": case "CHECKPOINT": throw Lacks(f);
                 case "SAVE": throw Unsupported("SAVE TRANSACTION");
             }
-            throw Unsupported("the statement " + f + " " + s1);
+            throw Unsupported("the statement " + f + " " + (t.Count > 1 ? t[1].U : ""));
         }
 
         void Done(int status, int cmd, long count) => W.Done(procDepth > 0 ? (byte)0xFF : (byte)0xFD, nocount ? status & ~0x10 : status, cmd, count);

@@ -391,9 +391,9 @@ namespace SqlServerStandIn
             if (f.Is("WHILE") || f.Is("GOTO") || f.Is("OPEN") || f.Is("FETCH") || f.Is("WAITFOR") || f.Is("MERGE") || f.Is("BREAK") || f.Is("CONTINUE"))
                 throw Tsql.Unsupported(f.U);
             if (f.Is("ELSE") || f.Is("END")) throw new SqlErr(156, "Incorrect syntax near the keyword '" + f.U + "'.");
-            int st = p, q2 = p + 1;
-            if (Is(q2, "OR") && Is(q2 + 1, "ALTER")) q2 += 2;
-            if ((f.Is("CREATE") || f.Is("ALTER")) && (Is(q2, "PROC") || Is(q2, "PROCEDURE") || Is(q2, "VIEW") || Is(q2, "FUNCTION") || Is(q2, "TRIGGER")))
+            int st = p, kindAt = p + 1;
+            if (Is(kindAt, "OR") && Is(kindAt + 1, "ALTER")) kindAt += 2;
+            if ((f.Is("CREATE") || f.Is("ALTER")) && (Is(kindAt, "PROC") || Is(kindAt, "PROCEDURE") || Is(kindAt, "VIEW") || Is(kindAt, "FUNCTION") || Is(kindAt, "TRIGGER")))
             {
                 p = t.Count; return new Node { T = t.GetRange(st, p - st) };
             }
@@ -422,9 +422,9 @@ namespace SqlServerStandIn
                 if (k.Is("IF") && (prev.Is("TABLE") || prev.Is("VIEW") || prev.Is("PROCEDURE") || prev.Is("PROC") || prev.Is("INDEX") || prev.Is("COLUMN") || prev.Is("CONSTRAINT") || prev.Is("DATABASE"))) continue;
                 break;
             }
-            var node2 = new Node { T = t.GetRange(st, p - st) };
+            var statement = new Node { T = t.GetRange(st, p - st) };
             if (Is(p, ";")) p++;
-            return node2;
+            return statement;
         }
     }
 }
