@@ -164,12 +164,12 @@ namespace DbAgent
             catch { return -1; }
         }
 
-        public void Add_PhysicianLogDetail(int physicianLogId, int patientId, int n, string action, string timeText)
+        public void Add_PhysicianLogDetail(int physicianLogId, int patientId, int patientLogDetailId, string action, string timeText)
         {
             try
             {
                 Execute("INSERT INTO PhysicianLogDetail (PhysicianLog_ID, Patient_ID, PatientLogDetail_ID, ActionDes, ActionTime) VALUES (@PhysicianLog_ID, @Patient_ID, @PatientLogDetail_ID, @ActionDes, @ActionTime)",
-                    P("@PhysicianLog_ID", physicianLogId), P("@Patient_ID", patientId), P("@PatientLogDetail_ID", n), P("@ActionDes", action), P("@ActionTime", timeText));
+                    P("@PhysicianLog_ID", physicianLogId), P("@Patient_ID", patientId), P("@PatientLogDetail_ID", patientLogDetailId), P("@ActionDes", action), P("@ActionTime", timeText));
             }
             catch { }
         }
