@@ -46,9 +46,9 @@ namespace Colposcopy
 				this.dgvStatus.BindingContext[this.dsStatus.Tables[0]].EndCurrentEdit();
 				MessageBox.Show("Update Reminder Status: " + m_dbAgent.Update_status(dsStatus).ToString() + " Rows");
 			}
-			catch (Exception z)
+			catch (Exception ex)
 			{
-				MessageBox.Show(z.Message);
+				MessageBox.Show(ex.Message);
 			}
 		}
 

@@ -55,8 +55,8 @@ namespace Colposcopy
 				for (int i = 0; i < dtSample.Rows.Count; i++)
 				{
 					DataRow r = dtSample.Rows[i];
-					byte[] a = r["Original"] as byte[], b = r["Copy"] as byte[];
-					listSample.Items.Add((i + 1) + ": " + r["Source"] + "  " + a.Length + " / " + (b == null ? "missing" : b.Length + (a.SequenceEqual(b) ? " bytes, same" : " bytes, DIFFERENT")));
+					byte[] originalData = r["Original"] as byte[], copyData = r["Copy"] as byte[];
+					listSample.Items.Add((i + 1) + ": " + r["Source"] + "  " + originalData.Length + " / " + (copyData == null ? "missing" : copyData.Length + (originalData.SequenceEqual(copyData) ? " bytes, same" : " bytes, DIFFERENT")));
 				}
 				lStatus.Text = dtSample.Rows.Count + " sampled pictures";
 				if (listSample.Items.Count > 0)

@@ -12,9 +12,9 @@ namespace DrawTools
         /// </summary>
         public Image FixedSize(Image imgPhoto, int width, int height)
         {
-            float percent = Math.Min((float)width / imgPhoto.Width, (float)height / imgPhoto.Height);
-            int w = (int)(imgPhoto.Width * percent);
-            int h = (int)(imgPhoto.Height * percent);
+            float scale = Math.Min((float)width / imgPhoto.Width, (float)height / imgPhoto.Height);
+            int w = (int)(imgPhoto.Width * scale);
+            int h = (int)(imgPhoto.Height * scale);
             Bitmap bmPhoto = new Bitmap(width, height);
             using (Graphics g = Graphics.FromImage(bmPhoto))
             {
