@@ -84,7 +84,7 @@ namespace Colposcopy
 				}
 				svc.Start();
 				svc.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
-				MessageBox.Show(tService.Text + ": " + svc.Status.ToString());
+				MessageBox.Show(tService.Text + ": " + svc.Status);
 			}
 			catch (Exception ex)
 			{

@@ -44,7 +44,7 @@ namespace Colposcopy
 			{
 				this.dgvStatus.EndEdit();
 				this.dgvStatus.BindingContext[this.dsStatus.Tables[0]].EndCurrentEdit();
-				MessageBox.Show("Update Reminder Status: " + m_dbAgent.Update_status(dsStatus).ToString() + " Rows");
+				MessageBox.Show("Update Reminder Status: " + m_dbAgent.Update_status(dsStatus) + " Rows");
 			}
 			catch (Exception ex)
 			{

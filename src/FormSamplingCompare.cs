@@ -22,7 +22,7 @@ namespace Colposcopy
 		private System.Windows.Forms.Label lCopy;
 		private System.Windows.Forms.Label lStatus;
 
-		private DbAgent.CDbAgent m_dbAgent;
+		private CDbAgent m_dbAgent;
 		private DataTable dtSample = new DataTable();
 
 		public FormSamplingCompare(CDbAgent dbA)
