@@ -75,7 +75,7 @@ namespace Colposcopy
 			this.comboUnitId.SelectedIndexChanged += new System.EventHandler(this.comboUnitId_SelectedIndexChanged);
 			this.tReportLine1.TextChanged += new System.EventHandler(this.tReportLine1_TextChanged);
 			this.tReportLine2.TextChanged += new System.EventHandler(this.tReportLine2_TextChanged);
-			this.picImage.BackgroundImageChanged += new System.EventHandler(this.pictureBox1_BackgroundImageChanged);
+			this.picImage.BackgroundImageChanged += new System.EventHandler(this.picImage_BackgroundImageChanged);
 			this.cbHeadAlign.SelectedIndexChanged += new EventHandler(CbHeadAlign_SelectedIndexChanged);
 		}
 
@@ -442,8 +442,7 @@ namespace Colposcopy
 				{
 					// The Logo column is cast to a byte array. A null or unreadable value throws
 					// here, and the picture box is then left empty.
-					Bitmap bm = new Bitmap(new MemoryStream((byte[])dsInstall.Tables["InstallUnit"].Rows[0]["Logo"]));
-					picImage.Image = bm;
+					picImage.Image = new Bitmap(new MemoryStream((byte[])dsInstall.Tables["InstallUnit"].Rows[0]["Logo"]));
 				}
 				catch
 				{
@@ -574,8 +573,7 @@ namespace Colposcopy
 						ImageResize img = new ImageResize();
 						// Resizes to _w by _h (300 by 300) before storing. BMP is uncompressed, so
 						// the stored size grows with width times height.
-						byte[] byteImg = imageTobyte(img.FixedSize(picImage.Image, _w, _h));
-						dr["Logo"]=byteImg;
+						dr["Logo"]=imageTobyte(img.FixedSize(picImage.Image, _w, _h));
 					}
 					break;
 			}
@@ -640,7 +638,7 @@ namespace Colposcopy
 			change[5] = true;
 		}
 
-		private void pictureBox1_BackgroundImageChanged(object sender, System.EventArgs e)
+		private void picImage_BackgroundImageChanged(object sender, System.EventArgs e)
 		{
 			change[6] = true;
 		}
