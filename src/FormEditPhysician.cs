@@ -83,18 +83,17 @@ namespace Colposcopy
 			comboInitial.DisplayMember = "Initial";
 			comboInitial.ValueMember = "Initial";
 
-			string String_Find;
-			String_Find=dr["Initial"].ToString().Trim();
+			string initial=dr["Initial"].ToString().Trim();
 
-			int Find = comboInitial.FindStringExact(String_Find);
-			if( Find >=0 )
+			int index = comboInitial.FindStringExact(initial);
+			if( index >=0 )
 			{                      
-				comboInitial.SelectedIndex=Find;
+				comboInitial.SelectedIndex=index;
 			}
 			else
 			{
 				comboInitial.SelectedIndex=-1;
-				comboInitial.Text = String_Find;
+				comboInitial.Text = initial;
 			}
 
 
@@ -543,9 +542,9 @@ namespace Colposcopy
 		}
 		private void bOK_Click(object sender, System.EventArgs e)
 		{
-			string Scan=comboInitial.Text;
+			string initial=comboInitial.Text;
 
-			dr["Initial"]=Scan;
+			dr["Initial"]=initial;
 			dr["FirstName"]=tFirstName.Text;
 			dr["LastName"]=tLastName.Text;
 			dr["PositionDes"]=tPosition.Text;
@@ -567,12 +566,12 @@ namespace Colposcopy
 			dr["OfficeTel"]=tOfficeTel.Text;
 			dr["Email"]=tEmail.Text;
 
-			if( comboInitial.FindStringExact(Scan)==-1&&comboInitial.Text!="")
+			if( comboInitial.FindStringExact(initial)==-1&&comboInitial.Text!="")
 			{
-				DataRow Newdr = dsInitial.Tables[0].NewRow();
-				Newdr["Initial"]= Scan;
-				dsInitial.Tables[0].Rows.Add(Newdr);
-				MessageBox.Show("คุณได้กรอกข้อมูล Initial ใหม่ ("+Scan+")\n\nโปรแกรมจะทำการเพิ่มข้อมูลนี้ลงในฐานข้อมูล Master File โดยอัตโนมัติ\n\nInsert Initial:"+m_dbAgent.Update_Initial(dsInitial).ToString());
+				DataRow newInitial = dsInitial.Tables[0].NewRow();
+				newInitial["Initial"]= initial;
+				dsInitial.Tables[0].Rows.Add(newInitial);
+				MessageBox.Show("คุณได้กรอกข้อมูล Initial ใหม่ ("+initial+")\n\nโปรแกรมจะทำการเพิ่มข้อมูลนี้ลงในฐานข้อมูล Master File โดยอัตโนมัติ\n\nInsert Initial:"+m_dbAgent.Update_Initial(dsInitial).ToString());
 			}
         }
     }
