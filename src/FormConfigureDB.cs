@@ -34,7 +34,7 @@ namespace Colposcopy
 		/// Written by the connection thread and polled by testSqlConnection; it becomes true once
 		/// Open has returned or thrown.
 		/// </summary>
-		private bool bfinallize;
+		private bool bFinished;
 		
 		private SqlConnection sqlCon;
 		private bool bConnectionSuccess;
@@ -276,10 +276,7 @@ namespace Colposcopy
 
             // Testing master first checks the server and login, whether or not the Colposcopy
             // database exists.
-            var connectSuccess = this.testSqlConnection(m_server, m_login, m_password, "master"); 
-
-
-            if (!connectSuccess) 
+            if (!this.testSqlConnection(m_server, m_login, m_password, "master")) 
 			{
                 //connection fail.
                 if (MessageBox.Show("ไม่สามารถติดต่อกับ SQL server ตามที่ระบุไว้ได้ ท่านจะเข้าหน้าจอ Setup ข้อมูล หรือไม่?", 
@@ -408,7 +405,7 @@ namespace Colposcopy
 			sqlOpenThread.Start();
 			int i = 0;
 			tStatus.Text += "#\\";
-			while (!bfinallize)
+			while (!bFinished)
 			{
 				if (i % 2 > 0)
 				{
@@ -428,7 +425,7 @@ namespace Colposcopy
 			tStatus.Text = tStatus.Text.Replace("#/","");
 			tStatus.Refresh();
 			// Reset here so the next call waits for its own thread.
-			this.bfinallize = false;
+			this.bFinished = false;
 			this.sqlOpenThread = null;
 			if(this.bConnectionSuccess)
 			{
@@ -455,7 +452,7 @@ namespace Colposcopy
 		private void openConnection()
 		{
 		
-			this.bfinallize = false;
+			this.bFinished = false;
 			try
 			{
 				sqlCon.Open();
@@ -468,7 +465,7 @@ namespace Colposcopy
 				// the user dismisses it.
 				MessageBox.Show(err.Message);
 			}
-			this.bfinallize = true;
+			this.bFinished = true;
 			
 		}
 
