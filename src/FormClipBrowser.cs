@@ -91,17 +91,17 @@ namespace Colposcopy
 			{
 				string file = Path.GetFileName(clip);
 				
-				ListViewItem i = new ListViewItem();
-				i.Text = file;
+				ListViewItem item = new ListViewItem();
+				item.Text = file;
 				// Expects "ClipLog<id>_A-B-C-D-E-F" plus a three-letter extension. The last four
 				// characters are cut, and at least six dash parts are required or the indexing
 				// below throws.
-				int cleft = file.IndexOf("_", 0);
-				string[] sd = file.Substring(cleft + 1, file.Length - cleft - 5).Split('-');
+				int underscore = file.IndexOf("_", 0);
+				string[] dateParts = file.Substring(underscore + 1, file.Length - underscore - 5).Split('-');
 
 				// A, B and C are shown in reverse order: "ClipLog7_A-B-C-D-E-F.avi" gives "C/B/A
 				// D:E:F".
-				i.SubItems.Add(sd[2] + @"/" + sd[1] + @"/" + sd[0] + @" " + sd[3] + @":" + sd[4] + @":" + sd[5]);
+				item.SubItems.Add(dateParts[2] + @"/" + dateParts[1] + @"/" + dateParts[0] + @" " + dateParts[3] + @":" + dateParts[4] + @":" + dateParts[5]);
 
 				// Doubling single quotes keeps a quote in a file name from ending the RowFilter
 				// string literal.
@@ -109,26 +109,26 @@ namespace Colposcopy
 				
 				if (dvClip.Count > 0)
 				{
-					string s = "";
+					string visitDates = "";
 					for (int k = 0; k < dvClip.Count; k++)
 					{
 						// With one visit the cell holds just its date. With several, each date
 						// gets a " *" prefix, as in " *d1 *d2".
 						if (dvClip.Count > 1)
 						{
-							s += " *";
+							visitDates += " *";
 						}
-						s += dvClip[k].Row["VisitDateTime"].ToString();
+						visitDates += dvClip[k].Row["VisitDateTime"].ToString();
 					}
-					i.SubItems.Add(s);
+					item.SubItems.Add(visitDates);
 				}
 				else
 				{
 					// bSelectNoRef_Click and bBrowserDelete_Click compare against this exact text,
 					// so all three must stay identical.
-					i.SubItems.Add("No Reference");
+					item.SubItems.Add("No Reference");
 				}
-				listViewClip.Items.Add(i);
+				listViewClip.Items.Add(item);
 			}
 			listViewClip.Refresh();
 		}
@@ -260,7 +260,7 @@ namespace Colposcopy
 		{	
 			try
 			{
-				m_playMedia.PlayClip(@setupVideoPath + @"\" 
+				m_playMedia.PlayClip(setupVideoPath + @"\" 
 					+ listViewClip.Items[listViewClip.FocusedItem.Index].Text);	
 			}
 			catch (Exception err)
