@@ -583,13 +583,13 @@ namespace Colposcopy
 				{
 					string jpeg = Path.Combine(folder, r["ImageList_ID"] + ".jpg"), dicom = Path.Combine(folder, r["ImageList_ID"] + ".dcm");
 					File.WriteAllBytes(jpeg, (byte[])r["Picture"]);
-					DCXOBJ obj = new DCXOBJ();
+					DCXOBJ dicomObject = new DCXOBJ();
 					// The text goes in as UTF-8 (ISO_IR 192), so a Thai name reaches PACS as it is written.
 					string[,] elements = { { "00080005", "ISO_IR 192" }, { "00100010", patientName }, { "00100020", HN }, { "00100040", dicomSex() }, { "00100030", birth.ToString("yyyyMMdd") },
 						{ "0020000D", StudyInstanceUID }, { "0020000E", SeriesInstanceUID }, { "00080050", AccessNumber }, { "00080060", Modality } };
 					for (int i = 0; i < elements.GetLength(0); i++)
-						if (!string.IsNullOrEmpty(elements[i, 1])) obj.insertElement(Convert.ToInt32(elements[i, 0], 16), elements[i, 1]);
-					obj.saveFile(dicom, jpeg);
+						if (!string.IsNullOrEmpty(elements[i, 1])) dicomObject.insertElement(Convert.ToInt32(elements[i, 0], 16), elements[i, 1]);
+					dicomObject.saveFile(dicom, jpeg);
 					files.Add(dicom);
 				}
 				IEnumerable<string[]> associations = Mainform.ConvertToBoolean(Mainform.ConfigureFile.read("/colposcopy/config/MultiFilePac"))
