@@ -121,10 +121,10 @@ namespace Colposcopy
 
 		private void cbCulture_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			System.Globalization.CultureInfo TThai = new System.Globalization.CultureInfo(this.cbCulture.SelectedItem.ToString());
+			System.Globalization.CultureInfo culture = new System.Globalization.CultureInfo(this.cbCulture.SelectedItem.ToString());
 			// Shows the pattern the source dates must follow, e.g. en-GB gives dd/MM/yyyy and
 			// en-US gives M/d/yyyy.
-			lCulture.Text = TThai.DateTimeFormat.ShortDatePattern;
+			lCulture.Text = culture.DateTimeFormat.ShortDatePattern;
 		}
 
 		/// <summary>
@@ -518,8 +518,7 @@ namespace Colposcopy
 		{
 			this.Cursor = Cursors.WaitCursor;
 
-			System.Globalization.CultureInfo TThai = new System.Globalization.CultureInfo(this.cbCulture.SelectedItem.ToString());
-			int xRecVar = 0;
+			System.Globalization.CultureInfo culture = new System.Globalization.CultureInfo(this.cbCulture.SelectedItem.ToString());
 			// Turns on auto-selection in dgSn_RowsAdded, so every staged row ends up highlighted.
 			bSelected = true;
 
@@ -527,7 +526,7 @@ namespace Colposcopy
 			{
 				int dateError = 0;
 				string dateErrText="";
-				foreach (DataRow rows in sTable.Rows)
+				foreach (DataRow sourceRow in sTable.Rows)
 				{
 					// Each source row becomes one new destination row. Destination columns with no
 					// mapping keep their defaults.
@@ -549,27 +548,25 @@ namespace Colposcopy
 							// With th-TH the parse uses the Thai Buddhist calendar, which is 543
 							// years ahead. A Gregorian "1957" read that way is stored as year
 							// 1414.
-							nRow[f.destField] = Convert.ToDateTime(rows[f.sourceField].ToString(),TThai);
+							nRow[f.destField] = Convert.ToDateTime(sourceRow[f.sourceField].ToString(),culture);
 
-							DateTime x = (DateTime)nRow[f.destField];
+							DateTime date = (DateTime)nRow[f.destField];
 							// A year this low means a Gregorian date was read as Buddhist-era. The
 							// row is still staged, and only the last bad year is kept for the
 							// message.
-							if(x.Year < 1891)
+							if(date.Year < 1891)
 							{
 								dateError ++;
-								x = (DateTime)nRow[f.destField];
-								dateErrText = x.Year.ToString();
+								dateErrText = date.Year.ToString();
 
 							}
 						}
 						else
 						{
-							nRow[f.destField] = rows[f.sourceField];
+							nRow[f.destField] = sourceRow[f.sourceField];
 						}
 					}	// f
 
-					xRecVar++;
 					dTable.Rows.Add(nRow);
 					// newRow is the only record of staged rows, and both undo and save work from
 					// it. If a row fails partway, the rows staged before it stay in dTable and
