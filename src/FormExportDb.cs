@@ -23,7 +23,7 @@ namespace Colposcopy
         private DataSet dsPatientLogDetail;
         private DataSet dsColpoAss;
         private DataSet dsExLogDetail;
-        private DataSet dsExColoAss;//export colpoAssessment
+        private DataSet dsExColpoAss;//export colpoAssessment
         private DataTable dtExLogDetailDecode;
         private IContainer components;
         private DataGridView dgFieldLogDetail;
@@ -59,16 +59,16 @@ namespace Colposcopy
             // button shorter than its text: let them grow to it.
             foreach (Button b in new[] { bPreview, bExit, bAllAssess, bAllPatientLog }) b.AutoSize = true;
             m_dbAgent = dbA;
-            DataGridViewCheckBoxColumn dgvColumn = new DataGridViewCheckBoxColumn();
+            DataGridViewCheckBoxColumn logDetailCheckColumn = new DataGridViewCheckBoxColumn();
             // The checkbox column is inserted before the data binding, so it stays at index 0. The
             // bound columns follow, with COLUMN_NAME at 1 and DATA_TYPE at 2, and the select
             // builder relies on these indexes.
-            dgvColumn.HeaderText = "[/]";
-            dgFieldLogDetail.Columns.Insert(0, dgvColumn);
+            logDetailCheckColumn.HeaderText = "[/]";
+            dgFieldLogDetail.Columns.Insert(0, logDetailCheckColumn);
             //---
-            DataGridViewCheckBoxColumn dgvColumn1 = new DataGridViewCheckBoxColumn();
-            dgvColumn1.HeaderText = "[/]";
-            dgFieldColpoAss.Columns.Insert(0, dgvColumn1);
+            DataGridViewCheckBoxColumn colpoAssCheckColumn = new DataGridViewCheckBoxColumn();
+            colpoAssCheckColumn.HeaderText = "[/]";
+            dgFieldColpoAss.Columns.Insert(0, colpoAssCheckColumn);
             dgFieldLogDetail.CellValueChanged += dgFieldLogDetail_CellValueChanged;
             dgFieldLogDetail.CellMouseUp += dgFieldLogDetail_CellMouseUp;
 
@@ -213,7 +213,7 @@ namespace Colposcopy
         private bool getDbColumn()
         {
             string strSelectFields = "";
-            string strSelectFields1 = "";//for table colpoAssessment
+            string strSelectColpoAssFields = "";//for table colpoAssessment
             string strWhere = "";
             string strOrder = "";
 
@@ -321,11 +321,11 @@ namespace Colposcopy
                         string fieldname = row.Cells[1].Value.ToString().Trim();
                         if (row.Cells[2].Value.ToString().Trim() == "char")
                         {
-                            strSelectFields1 = strSelectFields1 + "TRIM(" + fieldname + ") as " + fieldname + " ,";
+                            strSelectColpoAssFields = strSelectColpoAssFields + "TRIM(" + fieldname + ") as " + fieldname + " ,";
                         }
                         else
                         {
-                            strSelectFields1 = strSelectFields1 + fieldname + " ,";
+                            strSelectColpoAssFields = strSelectColpoAssFields + fieldname + " ,";
                         }
                     }
                 }
@@ -335,7 +335,7 @@ namespace Colposcopy
             }
             //----
 
-            if (strSelectFields == "" & strSelectFields1 == "")
+            if (strSelectFields == "" & strSelectColpoAssFields == "")
             {
                 MessageBox.Show("You have to select [/] some field in DB for exporting to excel");
                 return false;
@@ -361,23 +361,23 @@ namespace Colposcopy
                     // null marks that no field of this view was chosen.
                     dsExLogDetail = null;
                 }
-                if (strSelectFields1 != "")
+                if (strSelectColpoAssFields != "")
                 {
-                    dsExColoAss = m_dbAgent.QueryString("select " + strSelectFields1.Substring(0, strSelectFields1.Length - 1)
+                    dsExColpoAss = m_dbAgent.QueryString("select " + strSelectColpoAssFields.Substring(0, strSelectColpoAssFields.Length - 1)
                                     + " from View_ExcelColpoAssessment" + strWhere + strOrder);
-                    dsExColoAss.Tables[0].TableName = "ColpoAssesment";
+                    dsExColpoAss.Tables[0].TableName = "ColpoAssesment";
                     ret = true;
                 }
                 else
                 {
-                    dsExColoAss = null;
+                    dsExColpoAss = null;
                 }
             }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
                 // No assessment data set of an earlier preview goes on to this one.
-                dsExColoAss = null;
+                dsExColpoAss = null;
             }
 
             return ret;
@@ -497,7 +497,7 @@ namespace Colposcopy
                 // The cursor is reset before the modal preview opens, so the preview does not show
                 // a wait cursor. The reset after the if covers the failure path.
                 Cursor = Cursors.Default;
-                FormPreviewDb frmPreview = new FormPreviewDb(dsExLogDetail, dsExColoAss)
+                FormPreviewDb frmPreview = new FormPreviewDb(dsExLogDetail, dsExColpoAss)
                 {
                     Location = this.Location
                 };
