@@ -268,7 +268,6 @@ namespace Colposcopy
             if (strWhere != "")
                 strWhere = " where " + strWhere;
 
-            strOrder = "";
             // With both boxes checked, rows sort by first name, then visit date. With neither
             // checked, no order clause is added.
             if (cbOrderByPname.Checked & cbOrderVisit.Checked)
@@ -417,8 +416,7 @@ namespace Colposcopy
                     {
                         if (dc.DataType == typeof(Byte) & dc.ColumnName != "BiopsyTakenPcs")
                         {
-                            string decoded = ConvertChoiceToString.ChoiceString(dr[dc.ColumnName].ToString());
-                            dtExLogDetailDecode.Rows[iRow][dc.ColumnName] = decoded;
+                            dtExLogDetailDecode.Rows[iRow][dc.ColumnName] = ConvertChoiceToString.ChoiceString(dr[dc.ColumnName].ToString());
                             decode = true;
                         }
                     }
