@@ -271,9 +271,9 @@ namespace Colposcopy
                 MessageBox.Show("Sex of Patient was update: " + m_dbAgent.Update_SexPatient(dsSexPatient).ToString() + " Rows");
                 
             }
-            catch (Exception z)
+            catch (Exception ex)
             {
-                MessageBox.Show(z.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -294,9 +294,9 @@ namespace Colposcopy
                 this.dgStatus.BindingContext[this.dsStatus.Tables[0]].EndCurrentEdit();
                 MessageBox.Show("Update Reminder Status: " + m_dbAgent.Update_status(dsStatus).ToString() + " Rows");
             }
-            catch (Exception z)
+            catch (Exception ex)
             {
-                MessageBox.Show(z.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -309,9 +309,9 @@ namespace Colposcopy
                 this.dgvInitialPatient.BindingContext[this.dsInitialPatient.Tables[0]].EndCurrentEdit();
                 MessageBox.Show("Initial Patient was update: " + m_dbAgent.Update_InitialPatient(dsInitialPatient).ToString() + " Rows");
             }
-            catch (Exception z)
+            catch (Exception ex)
             {
-                MessageBox.Show(z.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -324,9 +324,9 @@ namespace Colposcopy
                 this.dgvInitial.BindingContext[this.dsInitial.Tables[0]].EndCurrentEdit();
                 MessageBox.Show("Initial Physician was update: " + m_dbAgent.Update_Initial(dsInitial).ToString() + " Rows");
             }
-            catch (Exception z)
+            catch (Exception ex)
             {
-                MessageBox.Show(z.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
