@@ -286,10 +286,10 @@ namespace Colposcopy
                 // While maximized or minimized, Location is not the normal-state position, so
                 // RestoreBounds is used instead. The value is stored as "X,Y", for example
                 // "120,80".
-                Point tempLocation = (this.WindowState == FormWindowState.Normal)
+                Point normalLocation = (this.WindowState == FormWindowState.Normal)
                         ? this.Location : this.RestoreBounds.Location;
                 ConfigureFile.update("/colposcopy/config/MainLocation",
-                    String.Format("{0},{1}", tempLocation.X, tempLocation.Y));
+                    String.Format("{0},{1}", normalLocation.X, normalLocation.Y));
             }
         }
 
@@ -357,8 +357,7 @@ namespace Colposcopy
             this.cbEnableStatus.CheckedChanged += new EventHandler(this.cbEnableStatus_CheckedChanged);
             this.tMwlSearchHn.TextChanged += new EventHandler(this.TMwlSearchHn_TextChanged);
             path =  System.Windows.Forms.Application.StartupPath;
-            string appComCfgPath = "colposcopy.conf";
-            m_strConfigurePath = Path.Combine(System.Windows.Forms.Application.StartupPath, appComCfgPath);
+            m_strConfigurePath = Path.Combine(System.Windows.Forms.Application.StartupPath, "colposcopy.conf");
             // Each new Mainform replaces the static ConfigureFile that every other reader shares.
             // It always points at colposcopy.conf in the startup folder.
             ConfigureFile = new ClassConfigureFile(m_strConfigurePath);
