@@ -349,11 +349,11 @@ namespace Colposcopy
                         UInt64 seriesInstanceUIDSuffix = 1;
                         UInt32 preInstanceNumber;
                         String instancenumber = "1";
-                        String seriesInstanceUIDSuffix2 = studyACC[0].Substring(studyACC[0].LastIndexOf('.') + 1);
-                        if (seriesInstanceUIDSuffix2.Length > 4)
+                        String seriesInstanceUIDSuffixText = studyACC[0].Substring(studyACC[0].LastIndexOf('.') + 1);
+                        if (seriesInstanceUIDSuffixText.Length > 4)
                         {
-                            instancenumber = seriesInstanceUIDSuffix2.Substring(0, seriesInstanceUIDSuffix2.Length - 4);
-                            preInstanceNumber = Convert.ToUInt32(seriesInstanceUIDSuffix2.Substring(seriesInstanceUIDSuffix2.Length - 4));
+                            instancenumber = seriesInstanceUIDSuffixText.Substring(0, seriesInstanceUIDSuffixText.Length - 4);
+                            preInstanceNumber = Convert.ToUInt32(seriesInstanceUIDSuffixText.Substring(seriesInstanceUIDSuffixText.Length - 4));
                             preInstanceNumber++;
                             instancenumber = instancenumber + preInstanceNumber.ToString();
                         }
@@ -528,9 +528,9 @@ namespace Colposcopy
                                 }
                                 m_dbAgent.Update_Patient(pId, f.FirstName, f.LastName, f.Initial, f.Sex, f.BirthDate, f.HN, f.IdCard);
                             }
-                            catch (Exception ex1)
+                            catch (Exception ex)
                             {
-                                String emsg = ex1.Message;
+                                String emsg = ex.Message;
                                 if (emsg.Contains("IX_Patient") == true)
                                 {
                                     emsg = "ไม่สามารถแก้ไขข้อมูลได้ เนื่องจากมี ชื่อและนามสกุล ซ้ำกับข้อมูลในฐานข้อมูล โปรแกรมตรวจสอบและแก้ไข\r\n\n" + emsg;
