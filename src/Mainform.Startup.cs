@@ -38,23 +38,22 @@ namespace Colposcopy
                         }
                     }
 
-                Point p;
                 // MainLocation is stored as "x,y" text. For example, "0,0" puts the window's
                 // top-left corner at the top-left of the primary screen.
-                p = ConvertToDrawingPoint(configFile.read("/colposcopy/config/MainLocation"));
+                Point savedLocation = ConvertToDrawingPoint(configFile.read("/colposcopy/config/MainLocation"));
 
-                var r = new Rectangle(p, Size);
+                var savedBounds = new Rectangle(savedLocation, Size);
 
                 // A saved position from a screen that is no longer attached would place the window
                 // off screen, so it falls back to 0,0.
-                if (!IsRectVisibleOnAnyScreen(r))
-                    p = new Point(0, 0);
+                if (!IsRectVisibleOnAnyScreen(savedBounds))
+                    savedLocation = new Point(0, 0);
 
                 // Location only takes effect with a manual start position. Maximizing after
                 // setting it makes the window open maximized on the screen that holds the saved
                 // point.
                 StartPosition = FormStartPosition.Manual;
-                Location = p;
+                Location = savedLocation;
                 WindowState = FormWindowState.Maximized;
                 showLogo(true);
                 PicWait.Visible = false;
@@ -363,118 +362,118 @@ namespace Colposcopy
                             MessageBox.Show(configFile.errorMessage +
                                             "\n\ncolposcopy.conf file was Version<9.0.20\n\nS/W will automatic updated");
 
-                            // i counts the keys created successfully. The success message appears
-                            // only if all 33 creates succeed, so adding or removing a key here
+                            // keysCreated counts the keys created successfully. The success message
+                            // appears only if all 33 creates succeed, so adding or removing a key here
                             // means changing the 33 as well.
-                            int i = 0;
+                            int keysCreated = 0;
                             if (configFile.create("/colposcopy/config", "DetailSplit1", "0"))
-                                i++;
+                                keysCreated++;
                             else
                             {
                                 // Only the first key gets an error message and a file rebuild.
-                                // Failures on the other keys just leave i short, and the loop of
+                                // Failures on the other keys just leave keysCreated short, and the run of
                                 // creates carries on either way.
                                 MessageBox.Show(configFile.errorMessage +
                                                 "\n\ncolposcopy.conf file had something wrong\n\nS/W will automatic created file");
                                 if (!createXmlConfFile(configFile.XmlFileNamePath)) { Application.Exit(); return; }
                             }
                             if (configFile.create("/colposcopy/config", "DetailSplit2", "0"))
-                                i++;                                                    
+                                keysCreated++;                                                    
 
                             if (configFile.create("/colposcopy/config", "DetailWidth", "0"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "DetailHeight", "0"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "MainSplit1", "0"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "MainSplit2", "0"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "MainSplit3", "0"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "MainSplit4", "0"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "MainSplit5", "0"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "MultiFilePac", "True"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "FixSplitPanel", "False"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "FormHeight", "0"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "FormWidth", "0"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "bShowFileName", "True"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "bShowHn", "True"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "bShowDateTime", "True"))
-                            i++;
+                            keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "TextFontName", "Arial"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "TextFontSize", "20"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "TextFontStyle", "0"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "DateColor", "Red"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "DateLeft", "0"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "DateTop", "0"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "FormPatientDatailLocation", "0,0"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "FormCaptureLocation", "0,0"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "FixCaptureFrame", "False"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "dbFormHeight", "0"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "dbFormWidth", "0"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "maxRow", "40"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "HideMwlPane", "False"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "MainSplit6", "0"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "AddPatSize", "0,0"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "AddPatV", "0"))
-                                i++;
+                                keysCreated++;
 
                             if (configFile.create("/colposcopy/config", "MainSplit7", "0"))
-                                i++;
+                                keysCreated++;
 
-                            if (i == 33){
+                            if (keysCreated == 33){
                                 MessageBox.Show("Success update Colposcopy.conf for V9.0.20");
                                 }
                         }
