@@ -200,8 +200,8 @@ namespace Colposcopy
             {
                 // Expects "width,height", for example "800,600" gives Size(800, 600). A null
                 // value, a missing part or a part that is not a number gives 0,0.
-                string[] vLocation = v.Split(new char[] { ',' });
-                return new System.Drawing.Size(int.Parse(vLocation[0]), int.Parse(vLocation[1]));
+                string[] vSize = v.Split(new char[] { ',' });
+                return new System.Drawing.Size(int.Parse(vSize[0]), int.Parse(vSize[1]));
             }
             catch { return new System.Drawing.Size(0, 0); }
         }
@@ -418,25 +418,25 @@ namespace Colposcopy
             // three files is backed up on its own, so one failure does not stop the others, and
             // all outcomes are shown together in one message.
             updateConfigFile();
-            string Message = "";
+            string message = "";
             if (!ConfigureFile.BackupConfigFile(ConfigureFile.XmlFileNamePath + ".bak"))
             {
-                Message += ConfigureFile.XmlFileNamePath + ".bak Error:" + ConfigureFile.errorMessage;
+                message += ConfigureFile.XmlFileNamePath + ".bak Error:" + ConfigureFile.errorMessage;
             }
             else
             {
-                Message += "Backup " + ConfigureFile.XmlFileNamePath + ".bak Succeeded!";
+                message += "Backup " + ConfigureFile.XmlFileNamePath + ".bak Succeeded!";
             }
             LibConfigureFile.ClassConfigureFile cf = new LibConfigureFile.ClassConfigureFile(
                 System.Windows.Forms.Application.StartupPath + "\\MyViewClass.conf");
 
             if (!cf.BackupConfigFile(cf.XmlFileNamePath + ".bak"))
             {
-                Message += "\n\n" + cf.XmlFileNamePath + ".bak Error:" + cf.errorMessage;
+                message += "\n\n" + cf.XmlFileNamePath + ".bak Error:" + cf.errorMessage;
             }
             else
             {
-                Message += "\n\nBackup " + cf.XmlFileNamePath + ".bak Succeeded!";
+                message += "\n\nBackup " + cf.XmlFileNamePath + ".bak Succeeded!";
             }
 
             cf = new LibConfigureFile.ClassConfigureFile(
@@ -444,14 +444,14 @@ namespace Colposcopy
 
             if (!cf.BackupConfigFile(cf.XmlFileNamePath + ".bak"))
             {
-                Message += "\n\n" + cf.XmlFileNamePath + ".bak Error:" + cf.errorMessage;
+                message += "\n\n" + cf.XmlFileNamePath + ".bak Error:" + cf.errorMessage;
             }
             else
             {
-                Message += "\n\nBackup " + cf.XmlFileNamePath + ".bak Succeeded!";
+                message += "\n\nBackup " + cf.XmlFileNamePath + ".bak Succeeded!";
             }
 
-            MessageBox.Show(Message);
+            MessageBox.Show(message);
         }
         #region MyTool
         private void physicianLogInHistoryToolStripMenuItem_Click(object sender, EventArgs e)
