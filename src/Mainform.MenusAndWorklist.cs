@@ -24,7 +24,7 @@ namespace Colposcopy
         private void rollbackUsingPictureFromImageOldTypeToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (MessageBox.Show("ระบบจะย้อนกลับไปใช้ Picture_Old (image)\nและ rename column กลับเป็นแบบเดิม\n\nต้องการดำเนินการหรือไม่?",
-                $"Rollback", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No) return;
+                "Rollback", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No) return;
 
             bool bUsingVarBinary = m_dbAgent.IsUsingVarBinary,
                 hasPicBinCols = m_dbAgent.HasVarBinColumns(),
@@ -57,7 +57,7 @@ namespace Colposcopy
                 dbVersion = CheckDbVersion();
 
                 ClassLogManager.Write(migrationLogFile,
-                    $"=== Rollback Using DbTYpe Image (Old) ===");
+                    "=== Rollback Using DbTYpe Image (Old) ===");
 
                 MessageBox.Show("ระบบได้ rollback กลับไปใช้ Picture (Image) แล้ว",
                     "Completed", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -218,18 +218,18 @@ namespace Colposcopy
                         // December rolls the year. For example, "12/2023" becomes "1/2024" and
                         // "3/2024" becomes "4/2024". Index 0 is taken as the month, so the dialog
                         // dates are read as month/year.
-                        int to = Convert.ToInt32(toDate[0]);
-                        if (to < 12)
+                        int toMonth = Convert.ToInt32(toDate[0]);
+                        if (toMonth < 12)
                         {
-                            to++;
-                            toDate[0] = (to).ToString();
+                            toMonth++;
+                            toDate[0] = toMonth.ToString();
                         }
                         else
                         {
                             toDate[0] = "1";
-                            int y = Convert.ToInt32(toDate[1]);
-                            y++;
-                            toDate[1] = y.ToString();
+                            int toYear = Convert.ToInt32(toDate[1]);
+                            toYear++;
+                            toDate[1] = toYear.ToString();
                         }
                     }
                     catch (Exception error)
