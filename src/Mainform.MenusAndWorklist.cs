@@ -261,21 +261,19 @@ namespace Colposcopy
                 FormSetupVideoDevice form = new FormSetupVideoDevice();
                 form.StartPosition = FormStartPosition.CenterParent;
 
-                string tmpVDevice = configFile.read("/colposcopy/config/videodevice");
-
-                tmpVDevice = configFile.read("/colposcopy/config/UseInternalCapture");
+                string useInternal = configFile.read("/colposcopy/config/UseInternalCapture");
                 // The stored flag is mapped to the capture ID the dialog expects: "TRUE" becomes 0
                 // and "FALSE" becomes 1. Any other value must already be a number, or Convert
                 // throws and the catch shows the error.
-                if (tmpVDevice == "TRUE")
+                if (useInternal == "TRUE")
                 {
-                    tmpVDevice = "0";
+                    useInternal = "0";
                 }
-                else if (tmpVDevice == "FALSE")
+                else if (useInternal == "FALSE")
                 {
-                    tmpVDevice = "1";
+                    useInternal = "1";
                 }
-                form.mUseCaptureID = Convert.ToInt32(tmpVDevice);
+                form.mUseCaptureID = Convert.ToInt32(useInternal);
                 if (form.ShowDialog() == DialogResult.OK)
                 {
                     configFile.update("/colposcopy/config/UseInternalCapture", form.mUseCaptureID.ToString());
