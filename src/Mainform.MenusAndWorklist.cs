@@ -755,13 +755,13 @@ namespace Colposcopy
 
                 // Only the first character of the separator is used. With format "S^N^I" and name
                 // "DOE^JANE^X", the result is SurName "DOE", Name "JANE", Initial "X".
-                string[] namePart = mwlNameFormat.Split(new char[] { mwlNameSeperator[0] });
-                int totalPart = namePart.Length;
+                string[] formatPart = mwlNameFormat.Split(new char[] { mwlNameSeperator[0] });
+                int totalPart = formatPart.Length;
                 pInitial = "";
                 pName = "";
                 pSurName = "";
 
-                if (namePart.Length != 0)
+                if (formatPart.Length != 0)
                 {
                     string[] realName = patientName.Split(new char[] { mwlNameSeperator[0] });
                     // If the worklist name has a different number of parts than the format, all
@@ -769,18 +769,18 @@ namespace Colposcopy
                     // but the format has no I, N or S token.
                     if (realName.Length == totalPart)
                     {
-                        int count1 = 0;
+                        int matchedTokens = 0;
                         for (int i = 0; i < totalPart; i++)
                         {
-                            switch (namePart[i])
+                            switch (formatPart[i])
                             {
-                                case "I": count1 += 1; pInitial = realName[i]; break;
-                                case "N": count1 += 1; pName = realName[i]; break;
-                                case "S": count1 += 1; pSurName = realName[i]; break;
+                                case "I": matchedTokens += 1; pInitial = realName[i]; break;
+                                case "N": matchedTokens += 1; pName = realName[i]; break;
+                                case "S": matchedTokens += 1; pSurName = realName[i]; break;
                                 default: break;
                             }
                         }
-                        if (count1 < 1) pName = patientName;
+                        if (matchedTokens < 1) pName = patientName;
                     }
                 }
                 else pName = patientName;
