@@ -211,7 +211,7 @@ namespace Colposcopy
                              toDate = form.endDate.Split(new char[] { '/' });
                     // The unadjusted end date is kept for the report heading, so the heading shows
                     // the month the user chose, not the shifted bound.
-                    string tmpDate = form.endDate;
+                    string chosenEndDate = form.endDate;
                     try
                     {
                         // The month after the chosen end month is passed as the upper bound, and
@@ -237,7 +237,7 @@ namespace Colposcopy
                         MessageBox.Show(error.Message);
                         return;
                     }
-                    showReport("rptColpoStat.rpt", m_dbAgent.Get_PatientLogDetail(fromDate[0], fromDate[1], toDate[0], toDate[1]), fromDate[0] + "/" + fromDate[1], tmpDate);
+                    showReport("rptColpoStat.rpt", m_dbAgent.Get_PatientLogDetail(fromDate[0], fromDate[1], toDate[0], toDate[1]), fromDate[0] + "/" + fromDate[1], chosenEndDate);
                 }
 
             }
